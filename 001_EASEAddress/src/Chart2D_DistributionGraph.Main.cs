@@ -1,0 +1,331 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+using S3.GUI;
+using ALSAZO.SignalProc;
+
+using EASE.Address.Objects;
+
+namespace EASE.Address
+{
+	/// <summary>Chart for distribution graph visualization</summary>
+	public partial class Chart2D_DistributionGraph : Chart2D
+	{
+		/// <summary>Distribution</summary>
+		private DistributionData _distribution;
+
+		/// <summary>Marked frequencies</summary>
+		private List<float> _markedFrequencies = new List<float>();
+
+		/// <summary>Color spectrum for marking bars</summary>
+		private ColorSpectrum _marksColorSpectrum;
+
+		/// <summary>Initializes a new instance of the <see cref="Chart2D_DistributionGraph" /> class.</summary>
+		public Chart2D_DistributionGraph()
+		{
+			// Int32.MinValue lies below any bin index, so no bar is highlighted until a real index
+			// is set.
+			markerIndex = Int32.MinValue;
+			_markedFrequencies = new List<float>();
+			_distribution = null;
+			InitializeComponent();
+			this.__n17ee6ac16a512c9cb63df51d.__n216a6bbd2653609466e44d1a = Strings._275;
+			this.__n689eb917eb0b146d1063f216.__n216a6bbd2653609466e44d1a = Strings._266;
+		}
+
+		#region Properties
+
+		/// <summary>Marked frequencies</summary>
+		public List<float> MarkedFrequencies
+		{
+			get { return _markedFrequencies; }
+			set { _markedFrequencies = value; }
+		}
+
+		#endregion
+
+		/// <summary>Makes a chart title from current settings</summary>
+		public void MakeTitle()
+		{
+			string title;
+			switch (EASE.EASEAddress.sj.MappingAveraging)
+			{
+				case 3:
+					title = EASE.EASEAddress.sj.MappingSNRatio
+					        	? Strings.v
+					        	: Strings.z;
+					this.__n17ee6ac16a512c9cb63df51d.__n216a6bbd2653609466e44d1a = String.Format(title, EASE.EASEAddress.sj.MappingAWeighted ? Strings._256 : Strings._165);
+					return;
+				default:
+					title = EASE.EASEAddress.sj.MappingSNRatio
+					        	? Strings._274
+					        	: Strings._267;
+					break;
+			}
+
+			this.__n17ee6ac16a512c9cb63df51d.__n216a6bbd2653609466e44d1a = String.Format(title, ((LogSpectrumResolution) EASE.EASEAddress.sd).GetFrequencyISOLabel(
+			                                                                  	EASE.EASEAddress.sd.GetBandIndex(
+			                                                                  		EASE.EASEAddress.sj.MappingFrequency),
+			                                                                  	true), EASE.EASEAddress.bl(), EASE.EASEAddress.sj.MappingAWeighted ? Strings._256 : Strings._165);
+		}
+
+		/// <summary>Gets or sets the distribution data</summary>
+		public DistributionData Distribution
+		{
+			get { return _distribution; }
+			set
+			{
+				_distribution = value;
+				if (_distribution != null)
+				{
+					var maximum = Single.MinValue;
+					// Scans only the bins from octaveFirst to octaveLast; the maximum found sets
+					// the top of the Y axis below.
+					for (var octave = _distribution.octaveFirst; octave <= _distribution.octaveLast; octave++)
+						maximum = Math.Max(maximum, _distribution.normalized[octave]);
+					this.__n42dc869db5c3559c5d8cc69d();
+					var markers = new List<ChartTick>();
+					for (var octave = _distribution.octaveFirst; octave <= _distribution.octaveLast; octave++)
+					{
+						// Tick priority rises with divisibility: every bin gets Lvl1, even bins
+						// Lvl2, multiples of 4 Lvl3 and multiples of 10 Lvl4, so the axis can thin
+						// out labels when space is short.
+						var priority = TickPriorities.Lvl1;
+						if (octave % 2 == 0) priority |= TickPriorities.Lvl2;
+						if (octave % 4 == 0) priority |= TickPriorities.Lvl3;
+						if (octave % 10 == 0) priority |= TickPriorities.Lvl4;
+						// Bin indices are multiplied by steping to give the axis value; with
+						// steping 2, bin 5 sits at 10.
+						var currentTick = new ChartTick(octave * _distribution.steping, string.Format("{0}", octave * _distribution.steping), priority);
+						markers.Add(currentTick);
+					}
+					this.__nbc07fdc0d074166add6118ab(markers);
+					// The X range reaches half a step beyond the outer bins so the first and last
+					// bars are shown at full width; with steping 2 and bins 3 to 7 the range is 5
+					// to 15.
+					this.__n17ee6ac16a512c9cb63df51d.__nd3bff2f46df9d97c71c9e1e2 = _distribution.steping * (_distribution.octaveFirst - 0.5f);
+					this.__n17ee6ac16a512c9cb63df51d.__n42dc869db5c3559c5d8cc69d = _distribution.steping * (_distribution.octaveLast + 0.5f);
+					this.__n689eb917eb0b146d1063f216.__nd3bff2f46df9d97c71c9e1e2 = 0;
+					// Scaling by 0.103 leaves about 3% headroom before rounding up to a multiple
+					// of ten; a maximum of 47 gives ceil(4.841) = 5, so the top is 50.
+					this.__n689eb917eb0b146d1063f216.__n42dc869db5c3559c5d8cc69d = (float) (10.0 * Math.Ceiling(0.103f * maximum));
+					this.__n216a6bbd2653609466e44d1a();
+				}
+			}
+		}
+
+		/// <summary>Gets or sets the index of the marker.</summary>
+		/// <value>The index of the marker.</value>
+		public int markerIndex { get; set; }
+
+		/// <summary>Color spectrum for showing the marked bars</summary>
+		public ColorSpectrum MarksColorSpectrum
+		{
+			get { return _marksColorSpectrum; }
+			set
+			{
+				_marksColorSpectrum = value;
+				Invalidate();
+			}
+		}
+
+		/// <summary>Paints the bars of the graph</summary>
+		private void LayerBar_OnLayerPaint(object sender, LayerPaintEventArgs e)
+		{
+			try
+			{
+				// Nothing is drawn until data and a colour spectrum are both set, since each bar's
+				// fill colour comes from the spectrum.
+				if (_distribution == null || _distribution.normalized.Count <= 0 || _marksColorSpectrum == null) return;
+				using (var barPen = new Pen(Color.Black))
+				{
+					using (var fillBrush = new SolidBrush(Color.White))
+					{
+						for (var octave = _distribution.octaveFirst; octave <= _distribution.octaveLast; octave++)
+						{
+							var bottomLeft = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF((octave - 0.5f) * _distribution.steping, 0));
+							var topRight = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF((octave + 0.5f) * _distribution.steping, _distribution.normalized[octave]));
+							fillBrush.Color = _marksColorSpectrum.__n02b12c6625d8eb937a299901(octave * _distribution.steping);
+							// Min and Abs give a positive width and height whichever way the axis
+							// transform flips Y.
+							e.__nd3bff2f46df9d97c71c9e1e2.FillRectangle(fillBrush, Math.Min(bottomLeft.X, topRight.X), Math.Min(bottomLeft.Y, topRight.Y), Math.Abs(bottomLeft.X - topRight.X), Math.Abs(bottomLeft.Y - topRight.Y));
+							e.__nd3bff2f46df9d97c71c9e1e2.DrawRectangle(barPen, Math.Min(bottomLeft.X, topRight.X), Math.Min(bottomLeft.Y, topRight.Y), Math.Abs(bottomLeft.X - topRight.X), Math.Abs(bottomLeft.Y - topRight.Y));
+						}
+						// Highlight is drawn only when markerIndex falls inside the shown bins;
+						// the default Int32.MinValue never does.
+						if (markerIndex >= _distribution.octaveFirst && markerIndex <= _distribution.octaveLast)
+						{
+							var bottomLeft = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF((markerIndex - 0.5f) * _distribution.steping, 0));
+							var topRight = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF((markerIndex + 0.5f) * _distribution.steping, _distribution.normalized[markerIndex]));
+							// The highlight is two outlines around the bar's sides and top: a
+							// white one 1 pixel outside the bar, then a black one 2 pixels
+							// outside, so it stands out against any fill colour.
+							bottomLeft.X--;
+							topRight.X++;
+							topRight.Y--;
+							barPen.Color = Color.White;
+							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(barPen, bottomLeft.X, bottomLeft.Y, bottomLeft.X, topRight.Y);
+							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(barPen, bottomLeft.X, topRight.Y, topRight.X, topRight.Y);
+							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(barPen, topRight.X, topRight.Y, topRight.X, bottomLeft.Y);
+							bottomLeft.X--;
+							topRight.X++;
+							topRight.Y--;
+							barPen.Color = Color.Black;
+							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(barPen, bottomLeft.X, bottomLeft.Y, bottomLeft.X, topRight.Y);
+							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(barPen, bottomLeft.X, topRight.Y, topRight.X, topRight.Y);
+							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(barPen, topRight.X, topRight.Y, topRight.X, bottomLeft.Y);
+						}
+					}
+				}
+			}
+			catch
+			{
+				// Any failure while painting just requests another repaint instead of raising out
+				// of the paint handler.
+				Invalidate();
+			}
+		}
+
+		/// <summary>Adjust padding, paints the labels of the markers of the octaves</summary>
+		private void LayerBarTicks_OnLayerPaint(object sender, LayerPaintEventArgs e)
+		{
+			var padding = this.__n0f2d42860a1380dd685b84d7;
+			var count = _markedFrequencies == null ? 0 : _markedFrequencies.Count;
+			// Figure out if the labels even fit
+			if (count > 0 && _distribution != null)
+			{
+				var maximum = int.MinValue;
+				Point p0;
+				Point p1;
+				int size;
+				bool fits;
+				for (var octave = _distribution.octaveFirst; octave <= _distribution.octaveLast; octave++)
+				{
+					// Matching against MarkedFrequencies uses exact float equality with octave *
+					// steping, so marked values must be produced by the same product.
+					var aaa = octave * _distribution.steping;
+					if (!_markedFrequencies.Contains(aaa)) continue;
+					var info = string.Format(@"{0:F1}", _distribution.normalized[octave]);
+					maximum = Math.Max(maximum, Static.__n42dc869db5c3559c5d8cc69d(info, this.Font));
+				}
+				p0 = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(0, 0));
+				p1 = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(_distribution.steping, 0));
+				size = p1.X - p0.X;
+				// Labels are drawn upright only when one bin is wider than the widest label plus a
+				// 2-pixel margin; otherwise they are turned 90 degrees.
+				fits = size > maximum + 2;
+				// Adjust padding of component if needed
+				var bottom = this.__n0f2d42860a1380dd685b84d7.Right - this.__n0f2d42860a1380dd685b84d7.Bottom;
+				// When no marked bin is shown, maximum stays int.MinValue and the default bottom
+				// value is kept.
+				if (maximum > 0)
+				{
+					if (fits)
+					{
+						bottom = Static.__n216a6bbd2653609466e44d1a("X", this.Font) + 2;
+					}
+					else
+					{
+						if (Static.__n216a6bbd2653609466e44d1a("X", this.Font) < size - 2)
+						{
+							bottom = maximum + 2;
+						}
+					}
+				}
+				this.__n0f2d42860a1380dd685b84d7 = new Padding(this.__n0f2d42860a1380dd685b84d7.Left, this.__n0f2d42860a1380dd685b84d7.Bottom + bottom, this.__n0f2d42860a1380dd685b84d7.Right, this.__n0f2d42860a1380dd685b84d7.Bottom);
+				// Draw the labels of the marked frequencies
+				if (bottom <= this.__n0f2d42860a1380dd685b84d7.Right - this.__n0f2d42860a1380dd685b84d7.Bottom) return;
+				for (var octave = _distribution.octaveFirst; octave <= _distribution.octaveLast; octave++)
+				{
+					var midsample = octave * _distribution.steping;
+					if (!_markedFrequencies.Contains(midsample)) continue;
+					// Marked frequency that will be drawn
+					var info = string.Format(@"{0:F1}", _distribution.normalized[octave]);
+					var strSize = e.__nd3bff2f46df9d97c71c9e1e2.MeasureString(info, this.Font);
+					var pF0 = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(midsample - 0.5f * _distribution.steping, 0));
+					var pF1 = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(midsample + 0.5f * _distribution.steping, 0));
+					if (fits)
+					{
+						// Centered, with padding
+						pF0.X += 1;
+						pF1.X -= 1;
+						var rectSelection = new Rectangle(pF0.X, this.__n0f2d42860a1380dd685b84d7.Bottom - 1, pF1.X - pF0.X, (int) Math.Round(strSize.Height));
+						e.__nd3bff2f46df9d97c71c9e1e2.FillRectangle(Brushes.White, rectSelection);
+						e.__nd3bff2f46df9d97c71c9e1e2.DrawRectangle(Pens.Black, rectSelection);
+						e.__nd3bff2f46df9d97c71c9e1e2.DrawString(info, this.Font, Brushes.Black, 0.5f * (pF0.X + pF1.X), this.__n0f2d42860a1380dd685b84d7.Bottom, Static.__n31f3e944208936b5ff53cfaf);
+						continue;
+					}
+					// Located at bottom, transformed 90 degrees
+					var containerstate = e.__nd3bff2f46df9d97c71c9e1e2.BeginContainer();
+					e.__nd3bff2f46df9d97c71c9e1e2.TranslateTransform(0.5f * (pF0.X + pF1.X), this.__n0f2d42860a1380dd685b84d7.Bottom);
+					using (var rectBrush = new SolidBrush(Color.FromArgb(200, Color.White)))
+					{
+						// The backing box is no wider than the bin, so neighbouring rotated labels
+						// do not overlap.
+						var height = (float) Math.Min(pF1.X - pF0.X, strSize.Height);
+						e.__nd3bff2f46df9d97c71c9e1e2.FillRectangle(rectBrush, -0.5f * height, 0, height, maximum);
+						e.__nd3bff2f46df9d97c71c9e1e2.DrawRectangle(Pens.Black, -0.5f * height, 0, height, maximum);
+					}
+					e.__nd3bff2f46df9d97c71c9e1e2.RotateTransform(270f);
+					e.__nd3bff2f46df9d97c71c9e1e2.DrawString(info, this.Font, Brushes.Black, 0, -1, Static.__nffdd50dda2e596e1a951fe52);
+					e.__nd3bff2f46df9d97c71c9e1e2.EndContainer(containerstate);
+				}
+				return;
+			}
+			// Without marked labels the padding is reset, so space added on an earlier paint does
+			// not remain.
+			this.__n0f2d42860a1380dd685b84d7 = new Padding(padding.Left, padding.Right, padding.Right, padding.Bottom);
+		}
+
+		/// <summary>Paints the marker info</summary>
+		private void LayerMarkers_OnLayerPaint(object sender, LayerPaintEventArgs e)
+		{
+			if (_distribution != null)
+			{
+				if (_distribution.total != null)
+				{
+					// The target range is symmetric around 0 on the X axis, from
+					// -MappingRelativeTarget to +MappingRelativeTarget.
+					PointF axisXLow = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(-EASE.EASEAddress.sj.MappingRelativeTarget, 0));
+					PointF axisXHigh = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(EASE.EASEAddress.sj.MappingRelativeTarget, 0));
+					float left = axisXLow.X;
+					float right = axisXHigh.X;
+					float y = axisXLow.Y - 5;
+					var clipping = e.__nd3bff2f46df9d97c71c9e1e2.Clip;
+					// The clip is widened for the marker and restored afterwards so the other
+					// layers keep their clipping.
+					e.__nd3bff2f46df9d97c71c9e1e2.SetClip(e.__n5af0acca57065538ce20fc86);
+					using (var pen = new Pen(Color.Black))
+					{
+						using (var fillBrush = new SolidBrush(Color.Black))
+						{
+							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(pen, left, axisXLow.Y, left, axisXLow.Y - 10);
+							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(pen, right, axisXLow.Y, right, axisXLow.Y - 10);
+							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(pen, left, y, right, y);
+							// Two small filled triangles, 6 pixels long and 6 high, turn the
+							// horizontal line into a double arrow spanning the target range.
+							e.__nd3bff2f46df9d97c71c9e1e2.FillPolygon(fillBrush, new[] {new PointF(left, y), new PointF(left + 6, y - 3), new PointF(left + 6, y + 3)});
+							e.__nd3bff2f46df9d97c71c9e1e2.FillPolygon(fillBrush, new[] {new PointF(right, y), new PointF(right - 6, y - 3), new PointF(right - 6, y + 3)});
+							var container = e.__nd3bff2f46df9d97c71c9e1e2.BeginContainer();
+							// total is a fraction, shown as a percentage; 0.853 becomes "85.3%".
+							var info = String.Format("{0:F1}%", 100 * _distribution.total);
+							var strSize = Static.__naa52cd823b66ae2f51565341(info, this.Font);
+							e.__nd3bff2f46df9d97c71c9e1e2.TranslateTransform(0.5f * (left + right), y + 3);
+							using (var rectBrush = new SolidBrush(Color.FromArgb(220, Color.White)))
+							{
+								e.__nd3bff2f46df9d97c71c9e1e2.FillRectangle(rectBrush, new RectangleF(-(strSize.Width + 1) / 2, -strSize.Height, strSize.Width, strSize.Height));
+							}
+							e.__nd3bff2f46df9d97c71c9e1e2.DrawString(info, this.Font, fillBrush, 0, 0, Static.__na6e6d93557fd8f8dac766a7b);
+							e.__nd3bff2f46df9d97c71c9e1e2.EndContainer(container);
+						}
+					}
+					e.__nd3bff2f46df9d97c71c9e1e2.Clip = clipping;
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,139 @@
+namespace EASE.Address.Objects
+{
+    using System.Collections.Generic;
+    using System.ComponentModel;
+    using System.Drawing;
+    using System.Drawing.Drawing2D;
+    using System.Drawing.Imaging;
+    using S3.Global;
+
+    /// <summary>
+    /// Computes, off the UI thread, what share of a floor polygon the loudspeaker circles cover,
+    /// rasterised onto a 100 by 100 bitmap.
+    /// </summary>
+    public class BackgroundWorkerCoverage
+    {
+        private BackgroundWorker worker;
+        private CoverageCalculationArgs pendingArgs;
+
+        public event CoverageCalculatedEventHandler CoverageCalculated;
+
+        public BackgroundWorkerCoverage()
+        {
+            this.worker = new BackgroundWorker();
+            this.worker.WorkerSupportsCancellation = true;
+            this.worker.WorkerReportsProgress = false;
+            this.worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.Worker_RunWorkerCompleted);
+            this.worker.DoWork += new DoWorkEventHandler(this.Worker_DoWork);
+        }
+
+        public void Calculate(CoverageCalculationArgs args)
+        {
+            // Stored before the busy check so a cancelled run restarts with the latest request;
+            // repeated calls while cancelling only replace the arguments.
+            this.pendingArgs = args;
+            if (this.worker.IsBusy){
+                if (this.worker.CancellationPending){
+                    return;
+                }
+                // The restart happens in Worker_RunWorkerCompleted, because RunWorkerAsync throws
+                // while the worker is still busy.
+                this.worker.CancelAsync();
+            }
+            else{
+                this.worker.RunWorkerAsync(args);
+            }
+        }
+
+        private unsafe void Worker_DoWork(object sender, DoWorkEventArgs e)
+        {
+            CoverageCalculationArgs argument = (CoverageCalculationArgs) e.Argument;
+            BackgroundWorker worker = (BackgroundWorker) sender;
+            PointF[] points = argument.PointsPixel;
+            List<Loudspeaker> list = argument.Loudspeakers;
+            float num = argument.Coverage;
+            GraphicsPath objectReference = new GraphicsPath();
+            objectReference.AddPolygon(points);
+            objectReference.CloseAllFigures();
+            RectangleF bounds = objectReference.GetBounds();
+            int length = 100;
+            Bitmap image = new Bitmap(length, length);
+            Graphics graphics = Graphics.FromImage(image);
+            graphics.SmoothingMode = SmoothingMode.None;
+            graphics.PixelOffsetMode = PixelOffsetMode.None;
+            // Maps the polygon's bounds onto the whole bitmap with Y flipped: bounds' top-left
+            // goes to (0, length), top-right to (length, length) and bottom-left to (0, 0).
+            graphics.Transform = new Matrix(bounds, new PointF[] { 
+                new PointF(0f, (float) length), new PointF((float) length, (float) length), new PointF(0f, 0f) });
+            graphics.Clear(Color.White);
+            graphics.FillPath(Brushes.Black, objectReference);
+            int num3 = 0;
+            // Format32bppRgb gives one uint per pixel with no row padding, so the buffer can be
+            // walked as length*length entries.
+            BitmapData bitmapdata = image.LockBits(new Rectangle(0, 0, length, length), ImageLockMode.ReadOnly, PixelFormat.Format32bppRgb);
+            uint* scan = (uint*) bitmapdata.Scan0;
+            for (int i = 0; i < (length * length); i++)
+            {
+                // Only the low (blue) byte is tested; black fill gives 0 there, the white
+                // background gives 0xff.
+                if ((scan[0] & 0xff) == 0)
+                {
+                    num3++;
+                }
+                scan++;
+            }
+            image.UnlockBits(bitmapdata);
+            // Cancellation is checked only here, between the two passes.
+            if (worker.CancellationPending)
+            {
+                e.Cancel = true;
+            }
+            else
+            {
+                graphics.Clear(Color.White);
+                // Clipping to the polygon keeps circle parts outside the floor from being counted.
+                graphics.SetClip(objectReference);
+                for (int j = 0; j < list.Count; j++)
+                {
+                    float radius = list[j].n(num);
+                    // The circles are drawn in the same transformed space as the polygon, so z, aa
+                    // and the radius must share the polygon's pixel units.
+                    graphics.FillEllipse(Brushes.Black, (list[j].z - radius), (list[j].aa - radius), (2f * radius), (2f * radius));
+                }
+                int num4 = 0;
+                bitmapdata = image.LockBits(new Rectangle(0, 0, length, length), ImageLockMode.ReadOnly, PixelFormat.Format32bppRgb);
+                scan = (uint*) bitmapdata.Scan0;
+                for (int k = 0; k < (length * length); k++)
+                {
+                    if ((scan[0] & 0xff) == 0)
+                    {
+                        num4++;
+                    }
+                    scan++;
+                }
+                image.UnlockBits(bitmapdata);
+                // Covered pixels divided by polygon pixels, e.g. 2500 of 5000 gives 0.5; a polygon
+                // covering no pixel gives 0/0 = NaN, or an infinite value if circles still
+                // counted.
+                e.Result = new CoverageCalculatedEventArgs(((float) num4) / ((float) num3));
+            }
+        }
+
+        private void Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            // A cancel always comes from Calculate asking for a new run, so it restarts with the
+            // pending arguments instead of reporting.
+            if (e.Cancelled)
+            {
+                this.worker.RunWorkerAsync(this.pendingArgs);
+            }
+            else
+            {
+                if (this.CoverageCalculated != null)
+                {
+                    this.CoverageCalculated(this, (CoverageCalculatedEventArgs) e.Result);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,203 @@
+namespace EASE.Address.Objects
+{
+    using S3.CustomTypes;
+    using System;
+    using System.Drawing;
+
+    /// <summary>
+    /// Level grid of one mapping pass in dB per band, plus a cached band average for display.
+    /// </summary>
+    public class MappingCalculationCompletedEventArgs
+    {
+        private bool cachedAWeighted;
+        private bool cacheValid;
+        private NoiseLevels cachedNoiseLevels;
+        private MappingAveragedData averagedData;
+        /// <summary>
+        /// Index order is x, y, band; NaN means not computed, negative infinity means outside the
+        /// area.
+        /// </summary>
+        public float[,,] Values; // SERIALIZE
+        public RectangleF MappingBounds; // SERIALIZE
+        public int LevelInterval; // SERIALIZE
+        public int FirstX;
+        public int FirstY;
+        /// <summary>
+        /// Cache keys; frequency index -1 makes the first call always compute.
+        /// </summary>
+        private MappingAveraging cachedAveraging = MappingAveraging.Broadband;
+        private int cachedFrequencyIndex = -1;
+
+        public MappingCalculationCompletedEventArgs(float[,,] result, RectangleF mappingBounds, int levelInterval, int firstX, int firstY)
+        {
+            this.Values = result;
+            this.MappingBounds = mappingBounds;
+            this.LevelInterval = levelInterval;
+            this.FirstX = firstX;
+            this.FirstY = firstY;
+        }
+
+        public MappingCalculationCompletedEventArgs() // DESERIALIZE
+        {
+        }
+        public void Deserialize(SBProperties properties, string path)
+        {
+            this.FirstX = properties.m(path + ".FirstX", this.FirstX);
+            this.FirstY = properties.m(path + ".FirstY", this.FirstY);
+            this.LevelInterval = properties.m(path + ".LevelInterval", this.LevelInterval);
+            float x = properties.k(path + ".MappingBounds.X", this.MappingBounds.X);
+            float y = properties.k(path + ".MappingBounds.Y", this.MappingBounds.Y);
+            float width = properties.k(path + ".MappingBounds.Width", this.MappingBounds.Width);
+            float height = properties.k(path + ".MappingBounds.Height", this.MappingBounds.Height);
+            this.MappingBounds = new RectangleF(x, y, width, height);
+            // An empty stored string gives null Values, which GetWeightedAveraged cannot handle.
+            string serializedValues = properties.l(path + ".Values", "");
+            if (serializedValues.Length > 0)
+            {
+                this.Values = SBProperties.x(serializedValues);                
+            }
+            else
+            {
+                this.Values = null;
+            }
+        }
+        public void Serialize(ref SBProperties properties, string path)
+        {
+            properties.f(path + ".FirstX", this.FirstX);
+            properties.f(path + ".FirstY", this.FirstY);
+            properties.f(path + ".LevelInterval", this.LevelInterval);
+            properties.e(path + ".MappingBounds.X", this.MappingBounds.X);
+            properties.e(path + ".MappingBounds.Y", this.MappingBounds.Y);
+            properties.e(path + ".MappingBounds.Width", this.MappingBounds.Width);
+            properties.e(path + ".MappingBounds.Height", this.MappingBounds.Height);
+            properties.d(path + ".Values", SBProperties.w(this.Values));
+        }
+
+
+        public MappingAveragedData GetUnweightedAveraged()
+        {
+            return this.GetWeightedAveraged(null);
+        }
+
+        public MappingAveragedData GetWeightedAveraged(NoiseLevels noiseLevels)
+        {
+            // Noise subtraction applies only when the signal-to-noise setting is on.
+            if (!EASEAddress.sj.MappingSNRatio)
+            {
+                noiseLevels = null;
+            }
+            return this.GetWeightedAveraged((MappingAveraging)EASEAddress.sj.MappingAveraging, EASEAddress.sd.GetBandIndex(EASEAddress.sj.MappingFrequency), EASEAddress.sj.MappingAWeighted, noiseLevels);
+        }
+
+        public MappingAveragedData GetWeightedAveraged(MappingAveraging averaging, int frequencyIndex, bool AWeighted, NoiseLevels noiseLevels)
+        {
+            // Any change of settings drops the cache; a different noise object also forces
+            // recalculation, compared by reference.
+            if ((AWeighted != this.cachedAWeighted) || ((averaging != this.cachedAveraging) || (frequencyIndex != this.cachedFrequencyIndex)))
+            {
+                averagedData = null;
+            }
+            if (averagedData == null || this.cachedNoiseLevels != noiseLevels)
+            {
+                int length = Values.GetLength(0);
+                int num3 = Values.GetLength(1);
+                float[,] objectReference = new float[length, num3];
+                int index = 0;
+                int num5 = EASEAddress.sd.NumberOfBands - 1;
+                float num6 = float.MaxValue;
+                float single4 = float.MinValue;
+                // Chooses the band range: the single band, the band and its neighbours, four bands
+                // either side, or otherwise all bands.
+                switch (averaging)
+                {
+                    case MappingAveraging.Unweighted:
+                        index = frequencyIndex;
+                        num5 = frequencyIndex;
+                        break;
+
+                    case MappingAveraging.OneThird:
+                        index = Math.Max(index, frequencyIndex - 1);
+                        num5 = Math.Min(frequencyIndex + 1, num5);
+                        break;
+
+                    case MappingAveraging.OneSixth:
+                        index = Math.Max(index, frequencyIndex - 4);
+                        num5 = Math.Min(frequencyIndex + 4, num5);
+                        break;
+
+                    default:
+                        break;
+                }
+                double num7 = 0.0;
+                float num8 = 0f;
+                if (noiseLevels != null)
+                {
+                    for (int k = index; k <= num5; k++)
+                    {
+                        num7 += Math.Pow(10.0, 0.1 * noiseLevels.bd_[k]);
+                    }
+                    // Noise bands summed as powers and turned back to dB, e.g. two 40 dB bands
+                    // give about 43 dB.
+                    num8 = (float)(10.0 * Math.Log10(num7));
+                }
+                // Only points on this pass's grid are averaged; others stay 0 in the output array.
+                for (int i = this.FirstX; i < length; i += this.LevelInterval) 
+                {
+                    int j = this.FirstY;
+                    while (j < num3)
+                    {
+                        // Outside points keep negative infinity and stay out of the min and max.
+                        if (float.IsNegativeInfinity(Values[i, j, 0]))
+                        {
+                            objectReference[i, j] = float.NegativeInfinity;
+                        }
+                        else
+                        {
+                            double num10 = 0.0;
+                            if (index == num5)
+                            {
+                                objectReference[i, j] = Values[i, j, index];
+                                if (AWeighted)
+                                {
+                                    objectReference[i, j] += EASEAddress.ea[index];
+                                }
+                            }
+                            else
+                            {
+                                for (int num11 = index; num11 <= num5; num11++)
+                                {
+                                    double d = AWeighted ? (Values[i, j, num11] + EASEAddress.ea[num11]) : Values[i, j, num11];
+                                    // Bands are added as powers; two equal 60 dB bands give about
+                                    // 63 dB.
+                                    num10 += Math.Pow(10.0, 0.1 * d);
+                                }
+                                num10 = 10.0 * Math.Log10(num10);
+                                objectReference[i, j] = (float)num10;
+                            }
+                            // Subtracting the noise level in dB gives a signal-to-noise ratio;
+                            // with no noise 0 is subtracted.
+                            objectReference[i, j] -= num8;
+                            if (objectReference[i, j] < num6)
+                            {
+                                num6 = objectReference[i, j];
+                            }
+                            if (objectReference[i, j] > single4)
+                            {
+                                single4 = objectReference[i, j];
+                            }
+                        }
+                        j += this.LevelInterval;
+                    }
+                }
+                // With no point averaged, the min stays float.MaxValue and the max float.MinValue.
+                this.averagedData = new MappingAveragedData(objectReference, num6, single4);
+                this.averagedData.d = this.FirstX;
+                this.averagedData.e = this.FirstY;
+                this.averagedData.f = this.LevelInterval;
+                this.averagedData.g = this.Values.GetLength(0);
+                this.averagedData.h = this.Values.GetLength(1);
+            }
+            return averagedData.a();
+        }
+    }
+}
