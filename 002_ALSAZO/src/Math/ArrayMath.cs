@@ -2,7 +2,7 @@ namespace ALSAZO.Math
 {
 	using System;
 
-	public class ArrayMath
+	public static class ArrayMath
 	{
 		#region Private member
 		/// <summary>
@@ -148,7 +148,7 @@ namespace ALSAZO.Math
             return dMean;
         }
 
-        public static double GetMax(double[] daData)
+        public static double GetMax(this double[] daData)
         {
             int dummy;
             return GetMax(daData, daData.GetLowerBound(0), daData.Length, out dummy);
@@ -183,7 +183,7 @@ namespace ALSAZO.Math
             return dMax;
         }
 
-        public static double GetMin(double[] daData)
+        public static double GetMin(this double[] daData)
         {
             int dummy;
             return GetMin(daData, daData.GetLowerBound(0), daData.Length, out dummy);
@@ -225,11 +225,11 @@ namespace ALSAZO.Math
         public static void Power(double[] daData, double dPower, int iStart, int nSamples)
         {
             for (int t = iStart; t < iStart + nSamples; t++) {
-                daData[t] = Math.Pow(daData[t], dPower);
+                daData[t] = System.Math.Pow(daData[t], dPower);
             }
         }
 
-        public static double[] Copy(double[] daData)
+        public static double[] Copy(this double[] daData)
         {
             double[] daDest = new double[daData.Length];
             // Short arrays are copied in managed code. Arrays of 100 or more go to the native
@@ -310,7 +310,7 @@ namespace ALSAZO.Math
                 daData[t] = daData[t] * daData2[t];
             }
         }
-        public static void AddComplex2(double[] daReal1, double[] daImag1, double[] daReal2, double[] daImag2)
+        public static void AddComplex2(this double[] daReal1, double[] daImag1, double[] daReal2, double[] daImag2)
         {
             if (daReal1.Length < 100) {
                 for (int a = 0; a < daReal1.Length; a++) {
@@ -328,7 +328,7 @@ namespace ALSAZO.Math
             }
         }
 
-        public static void MultiplyComplex(double[] daReal, double[] daImag, double dFactor)
+        public static void MultiplyComplex(this double[] daReal, double[] daImag, double dFactor)
         {
             for (int a = 0; a < daReal.Length; a++) {
                 daReal[a] = dFactor * daReal[a];
@@ -338,7 +338,7 @@ namespace ALSAZO.Math
             }
         }
 
-        public static void MultiplyComplex2(double[] daReal1, double[] daImag1, double[] daReal2, double[] daImag2)
+        public static void MultiplyComplex2(this double[] daReal1, double[] daImag1, double[] daReal2, double[] daImag2)
         {
             for (int i = 0; i < daReal1.Length; i++){
                 double a = daReal2[i];
@@ -464,7 +464,7 @@ namespace ALSAZO.Math
 
             //Convert from magnitude-phase to cosine-sine.
             //The factor is 2*pi
-            double dTwoPi = 2 * Math.PI;
+            double dTwoPi = 2 * System.Math.PI;
             double dInv2Pi = 1 / dTwoPi;
             // Output overwrites the input in place, so the phase must be read before the imaginary
             // slot is written. daPhsToImag must be at least as long as daMagToReal.
@@ -477,12 +477,12 @@ namespace ALSAZO.Math
                 {
                     //Wrapping needed
                     index = _lookUpOffset +
-                        (int)Math.Round(_lookUpElementsPerRad * (de - dTwoPi * Math.Round(de * dInv2Pi)));
+                        (int)System.Math.Round(_lookUpElementsPerRad * (de - dTwoPi * System.Math.Round(de * dInv2Pi)));
                 }
                 else
                 {
                     //Phase fits in lookup table, just do it
-                    index = _lookUpOffset + (int)Math.Round(de * _lookUpElementsPerRad);
+                    index = _lookUpOffset + (int)System.Math.Round(de * _lookUpElementsPerRad);
                 }
                 // The index is always within the table here: wrapped phases fall in [-pi, pi],
                 // which must lie inside the lookup limit. With no wrapping the index would run
@@ -501,7 +501,7 @@ namespace ALSAZO.Math
         /// <param name="daImag">Array of type of imaginary part of complex values</param>
         /// <param name="daFreq">Frequency values (which scale the later phase values)</param>
         /// <param name="dTime">Delay time in sec.</param>
-        public static void MulRealImagByTimePhase(double[] daReal, double[] daImag, double[] daFreq, double dTime)
+        public static void MulRealImagByTimePhase(this double[] daReal, double[] daImag, double[] daFreq, double dTime)
         {
             //Initialize look up table
             while (!_isLookUpInitialized)
@@ -511,16 +511,16 @@ namespace ALSAZO.Math
 
             //Calculate and apply exp(j*2*pi*dFrequency[l_i] * time) to input array
             //lookupLimit = 2*pi*dFrequency[i]*time
-                double dLimitFrequency = _lookUpLimit / ((2 * Math.PI) * Math.Abs(dTime));
+                double dLimitFrequency = _lookUpLimit / ((2 * System.Math.PI) * System.Math.Abs(dTime));
                 //Constant factor
-                double dFactorToLookUpIndex = (2 * Math.PI) * dTime * _lookUpElementsPerRad;
+                double dFactorToLookUpIndex = (2 * System.Math.PI) * dTime * _lookUpElementsPerRad;
                 int i = 0;
                 // daFreq is assumed ascending, so once a frequency passes the limit, every later
                 // one needs wrapping. The bound Length - 1 always leaves at least the last bin to
                 // the second loop.
                 for (; daFreq[i] < dLimitFrequency && i < daReal.Length - 1; i++)
                 {
-                    int index = _lookUpOffset + (int)Math.Round(dFactorToLookUpIndex * daFreq[i]);
+                    int index = _lookUpOffset + (int)System.Math.Round(dFactorToLookUpIndex * daFreq[i]);
                     double dRe = _lookUpCos[index];
                     double dIm = _lookUpSin[index];
                     double daR = daImag[i];
@@ -531,14 +531,14 @@ namespace ALSAZO.Math
                     daImag[i] = daR * dRe + daRea * dIm;
                     daReal[i] = daRea * dRe - daR * dIm;
                 }
-                double dConstant = (2 * Math.PI) * _lookUpElementsPerRad;
+                double dConstant = (2 * System.Math.PI) * _lookUpElementsPerRad;
                 for (; i < daReal.Length; i++)
                 {
                     // f*t is in cycles, and subtracting its rounded value keeps it in [-0.5, 0.5].
                     // For example, 3.7 cycles becomes -0.3, which is -0.3*2*pi rad once scaled.
                     double dWrapped = daFreq[i] * dTime;
                     //Wrap between -1/2 and 1/2
-                    int index = _lookUpOffset + (int)Math.Round(dConstant * (dWrapped - Math.Round(dWrapped)));
+                    int index = _lookUpOffset + (int)System.Math.Round(dConstant * (dWrapped - System.Math.Round(dWrapped)));
                     double dRe = _lookUpCos[index];
                     double dIm = _lookUpSin[index];
                     double daR = daImag[i];
@@ -559,16 +559,13 @@ namespace ALSAZO.Math
             for (int i = 0; i < o; i++)
             {
                 daMagToReal[i] = dRand.NextDouble();
-                daPhsToImag[i] = dRand.NextDouble() * 6 * Math.PI - 3 * Math.PI;
+                daPhsToImag[i] = dRand.NextDouble() * 6 * System.Math.PI - 3 * System.Math.PI;
             }
             double[] daMagToRealCopy = Copy(daMagToReal);
             double[] daPhsToImagCopy = Copy(daPhsToImag);
-            ALSAZO.SignalProc.Base.Math.GetRealImagFromMagPhsFast(daMagToRealCopy, daPhsToImagCopy);
+            ALSAZO.Math.Math.GetRealImagFromMagPhsFast(daMagToRealCopy, daPhsToImagCopy);
         }
         #endregion
-        private ArrayMath()
-		{
-		}
 		#endregion
         #region Audio
         /// <summary>
@@ -576,7 +573,7 @@ namespace ALSAZO.Math
         /// example, 3.0 followed by -3.0 becomes 3.0 then 3.283. The array must hold at least one
         /// element.
         /// </summary>
-        public static void UnwrapPhase(double[] daPhase) {
+        public static void UnwrapPhase(this double[] daPhase) {
             double dLastPhase = daPhase[0];
             double dPhaseDiff, dPhaseDiffTotal;
             for (int dFreq = 1; dFreq < daPhase.Length; dFreq++) {
@@ -586,13 +583,13 @@ namespace ALSAZO.Math
                 dPhaseDiff = daPhase[dFreq] - dLastPhase;
                 dPhaseDiffTotal = daPhase[dFreq] - daPhase[dFreq - 1];
                 dLastPhase = daPhase[dFreq];
-                if (Math.Abs(dPhaseDiffTotal) > 3.14159265358979) {
+                if (System.Math.Abs(dPhaseDiffTotal) > 3.14159265358979) {
                     if (dPhaseDiff > 3.1415926535898) {
-                        daPhase[dFreq] = daPhase[dFreq - 1] + dPhaseDiff - 2 * Math.PI;
+                        daPhase[dFreq] = daPhase[dFreq - 1] + dPhaseDiff - 2 * System.Math.PI;
                         continue;
                     }
                     if (dPhaseDiff < -3.14159265358979) {
-                        daPhase[dFreq] = daPhase[dFreq - 1] + dPhaseDiff + 2 * Math.PI;
+                        daPhase[dFreq] = daPhase[dFreq - 1] + dPhaseDiff + 2 * System.Math.PI;
                     }
                     else {
                         daPhase[dFreq] = daPhase[dFreq - 1] + dPhaseDiff;
@@ -628,7 +625,7 @@ namespace ALSAZO.Math
                 //This means: smooth integration, a better solution would be to apply convolution
                 //with rect-window along the band
                 //Indices for start point
-                iasBin[0] = (int)Math.Floor(dBandLower / dDeltaF);
+                iasBin[0] = (int)System.Math.Floor(dBandLower / dDeltaF);
                 // Both band edges are clamped to the last bin, so a band above the spectrum
                 // collapses to that bin.
                 if (iasBin[0] > nElements - 1)
@@ -636,7 +633,7 @@ namespace ALSAZO.Math
                     iasBin[0] = nElements - 1;
                 }
                 //Indices for end point
-                iasBin[3] = (int)Math.Floor(dBandUpper / dDeltaF);
+                iasBin[3] = (int)System.Math.Floor(dBandUpper / dDeltaF);
                 if (iasBin[3] > nElements - 1)
                 {
                     iasBin[3] = nElements - 1;

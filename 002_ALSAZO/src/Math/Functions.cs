@@ -1,6 +1,5 @@
 using System;
 using ALSAZO.Base;
-using ALSAZO.GLI;
 
 namespace ALSAZO.Math
 {  

@@ -1,6 +1,7 @@
 using System;
 
 namespace ALSAZO.Base.Compression {
+  using Math = System.Math;
   /// <summary>
   /// Variable boolean buffer (VBB) compression code, assuming data vectors sampled at a fixed rate.
   /// The VBB-compression code allows for the reliable recovery of data values that are originally stored with 2 
