@@ -4,6 +4,7 @@ using ALSAZO.SignalProc;
 
 namespace ALSAZO.Acoustic
 {
+    using Math = System.Math;
     public class Measures
     {
         #region Private data

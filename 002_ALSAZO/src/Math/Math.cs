@@ -77,5 +77,52 @@ namespace ALSAZO.Math
 			dReal = dMag * System.Math.Cos(dPhs);
 			dImag = dMag * System.Math.Sin(dPhs);
 		}
+		/// <summary>
+		/// Levels resampled onto the bands of another definition, linear over log frequency and held
+		/// constant past either end.
+		/// </summary>
+		public static void InterpolateLevel(ALSAZO.SignalProc.LogSpectrumDefinition cSourceDef, double[] daSource, ALSAZO.SignalProc.LogSpectrumDefinition cDestDef, out double[] daDest)
+		{
+			daDest = new double[cDestDef.NumberOfBands];
+			int nLast = daSource.Length - 1;
+			for (int i = 0; i < daDest.Length; i++)
+			{
+				double dBand = Base.EnforceLimits(cSourceDef.GetBandFromLogFreq(cDestDef.GetLogFreqFromBand(i)), 0, nLast);
+				int i0 = System.Math.Min((int)System.Math.Floor(dBand), System.Math.Max(nLast - 1, 0));
+				int i1 = System.Math.Min(i0 + 1, nLast);
+				double dW = dBand - i0;
+				daDest[i] = daSource[i0] * (1 - dW) + daSource[i1] * dW;
+			}
+		}
+
+		/// <summary>Phases (radians, unwrapped) resampled as InterpolateLevel does.</summary>
+		public static void InterpolatePhase(ALSAZO.SignalProc.LogSpectrumDefinition cSourceDef, double[] daSource, ALSAZO.SignalProc.LogSpectrumDefinition cDestDef, out double[] daDest)
+		{
+			InterpolateLevel(cSourceDef, daSource, cDestDef, out daDest);
+		}
+
+		/// <summary>
+		/// For each destination band, the energy average of the source levels within dLogBandwidth
+		/// octaves around it; where no source band falls inside, the interpolated level.
+		/// </summary>
+		public static void SmoothLevel(ALSAZO.SignalProc.LogSpectrumDefinition cSourceDef, double[] daSource, ALSAZO.SignalProc.LogSpectrumDefinition cDestDef, double dLogBandwidth, out double[] daDest)
+		{
+			InterpolateLevel(cSourceDef, daSource, cDestDef, out daDest);
+			for (int i = 0; i < daDest.Length; i++)
+			{
+				double dCentre = cDestDef.GetLogFreqFromBand(i);
+				double dSum = 0;
+				int nCount = 0;
+				for (int j = 0; j < daSource.Length; j++)
+				{
+					if (System.Math.Abs(cSourceDef.GetLogFreqFromBand(j) - dCentre) <= dLogBandwidth / 2 + 1e-12)
+					{
+						dSum += GetPowFromLvl(daSource[j]);
+						nCount++;
+					}
+				}
+				if (nCount > 0) daDest[i] = GetLvlFromPow(dSum / nCount);
+			}
+		}
 	}
 }

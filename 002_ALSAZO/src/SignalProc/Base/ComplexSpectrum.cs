@@ -3,7 +3,6 @@ using System;
 using ALSAZO.SignalProc.Base;
 using ALSAZO.Math;
 using MathNsp = ALSAZO.Math.Math;
-using ALSAZO.Math.Interpolation;
 using ALSAZO.Math.Numerics;
 using ALSAZO.Base.MemoryStream;
 

@@ -2,6 +2,7 @@ using System;
 
 namespace ALSAZO.SignalProc.Base
 {
+	using Math = System.Math;
 	/// <summary>
 	/// Complex transfer function stored as real and imaginary doubles, like
 	/// ComplexTransferFunction.
