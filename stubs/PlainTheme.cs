@@ -77,6 +77,9 @@ namespace EASE.Address
         private class AutoHideStrip : AutoHideStripBase
         {
             public AutoHideStrip(DockPanel panel) : base(panel) { }
+            // The strip spans the whole dock panel and relies on a clipping region that Mono
+            // does not apply to child windows; with no tabs to show it keeps no area.
+            protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified) { base.SetBoundsCore(x, y, 0, 0, specified); }
             protected override int MeasureHeight() { return 0; }
             protected override IDockContent HitTest(Point point) { return null; }
             protected override Rectangle GetTabBounds(Tab tab) { return Rectangle.Empty; }

@@ -1,38 +1,155 @@
+using System;
+using System.ComponentModel;
 using System.Windows.Forms;
 using EASE.Address.Controls;
+using EASE.Address.Objects;
 using WeifenLuo.WinFormsUI.Docking;
 
 namespace EASE.Address
 {
     /// <summary>
     /// The main window: a menu strip, a dock panel holding the room view and the side panels, and
-    /// a status strip whose label shows progress and results.
+    /// a status strip whose label shows progress and results. It owns the open project.
     /// </summary>
     public class MainForm : Form
     {
+        private const string FileFilter = "Address projects (*.adp)|*.adp|All files (*.*)|*.*";
+
         public readonly DockPanel DockPanel = new DockPanel();
         public readonly MenuStrip MenuStrip = new MenuStrip();
         public readonly StatusStrip StatusStrip = new StatusStrip();
         public readonly BackcolorToolStripStatusLabel StatusLabel = new BackcolorToolStripStatusLabel();
+        public readonly Project Project = new Project();
+        public readonly DockPanelProjectProperties ProjectProperties = new DockPanelProjectProperties();
+
+        private readonly ToolStripMenuItem metricItem = new ToolStripMenuItem("&Metric units");
+        private readonly ToolStripMenuItem imperialItem = new ToolStripMenuItem("&Imperial units");
 
         public MainForm()
         {
-            Text = "Address";
             ClientSize = new System.Drawing.Size(1024, 720);
-            IsMdiContainer = true;
+            Icon = EASEAddress.ApplicationIcon;
 
             DockPanel.Dock = DockStyle.Fill;
             DockPanel.Theme = new PlainTheme();
             DockPanel.DocumentStyle = DocumentStyle.DockingWindow;
+            DockPanel.DockRightPortion = 280;
 
             StatusLabel.Spring = true;
             StatusLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             StatusStrip.Items.Add(StatusLabel);
 
+            var file = new ToolStripMenuItem("&File");
+            file.DropDownItems.Add("&New", null, (s, e) => NewProject());
+            file.DropDownItems.Add("&Open...", null, (s, e) => OpenProject());
+            file.DropDownItems.Add("&Save", null, (s, e) => SaveProject(Project.FileName));
+            file.DropDownItems.Add("Save &As...", null, (s, e) => SaveProject(null));
+            file.DropDownItems.Add(new ToolStripSeparator());
+            file.DropDownItems.Add("E&xit", null, (s, e) => Close());
+            var view = new ToolStripMenuItem("&View");
+            view.DropDownItems.Add("&Project properties", null, (s, e) => ProjectProperties.Show(DockPanel, DockState.DockRight));
+            var options = new ToolStripMenuItem("&Options");
+            metricItem.Click += (s, e) => EASEAddress.Settings.MetricUnits = true;
+            imperialItem.Click += (s, e) => EASEAddress.Settings.MetricUnits = false;
+            options.DropDownItems.AddRange(new ToolStripItem[] { metricItem, imperialItem });
+            MenuStrip.Items.AddRange(new ToolStripItem[] { file, view, options });
+
             Controls.Add(DockPanel);
             Controls.Add(StatusStrip);
             Controls.Add(MenuStrip);
             MainMenuStrip = MenuStrip;
+
+            ProjectProperties.Project = Project;
+            ProjectProperties.Show(DockPanel, DockState.DockRight);
+
+            Project.PropertyChanged += (s, e) => UpdateTitle();
+            EASEAddress.Instance.PropertyChanged += Settings_PropertyChanged;
+            UpdateUnitItems();
+            UpdateTitle();
+        }
+
+        private void Settings_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "MetricUnits") UpdateUnitItems();
+        }
+
+        private void UpdateUnitItems()
+        {
+            metricItem.Checked = EASEAddress.Settings.MetricUnits;
+            imperialItem.Checked = !EASEAddress.Settings.MetricUnits;
+        }
+
+        /// <summary>The title bar shows the project title (or file name) and a * while unsaved.</summary>
+        private void UpdateTitle()
+        {
+            string name = Project.Title.Length > 0 ? Project.Title
+                : Project.FileName != null ? System.IO.Path.GetFileNameWithoutExtension(Project.FileName) : "Untitled";
+            Text = "Address - " + name + (Project.IsDirty ? " *" : "");
+        }
+
+        /// <summary>Asks to save unsaved changes; false when the user cancels.</summary>
+        private bool ConfirmDiscard()
+        {
+            if (!Project.IsDirty) return true;
+            DialogResult answer = MessageBox.Show(this, "Save the changes to the project?", Text, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+            return answer == DialogResult.No || (answer == DialogResult.Yes && SaveProject(Project.FileName));
+        }
+
+        private void NewProject()
+        {
+            if (ConfirmDiscard()) Project.Clear();
+        }
+
+        private void OpenProject()
+        {
+            if (!ConfirmDiscard()) return;
+            using (var dialog = new OpenFileDialog { Filter = FileFilter })
+            {
+                if (dialog.ShowDialog(this) != DialogResult.OK) return;
+                try
+                {
+                    Project.Load(dialog.FileName);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+            }
+        }
+
+        /// <summary>Saves to fileName, or asks for a file when it is null; false when not saved.</summary>
+        private bool SaveProject(string fileName)
+        {
+            if (fileName == null)
+            {
+                using (var dialog = new SaveFileDialog { Filter = FileFilter, DefaultExt = "adp" })
+                {
+                    if (dialog.ShowDialog(this) != DialogResult.OK) return false;
+                    fileName = dialog.FileName;
+                }
+            }
+            try
+            {
+                Project.Save(fileName);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            if (!ConfirmDiscard()) e.Cancel = true;
+            base.OnFormClosing(e);
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            EASEAddress.Instance.PropertyChanged -= Settings_PropertyChanged;
+            base.OnFormClosed(e);
         }
     }
 }

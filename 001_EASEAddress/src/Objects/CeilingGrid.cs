@@ -35,19 +35,19 @@ namespace EASE.Address.Objects {
 
     public void  Checkpoint (ref SBProperties sbp, string filter_path) {
       sbp.Set  (filter_path+".Enabled",   mbEnabled);
-      sbp.Set  (filter_path+".XInterval", mXInterval);
-      sbp.Set  (filter_path+".YInterval", mYInterval);
-      sbp.Set  (filter_path+".XOffset",   mOffsetX);
-      sbp.Set  (filter_path+".YOffset",   mOffsetY);
-      sbp.Set  (filter_path+".Angle",     mAngle);
+      sbp.SetGeometryValue (filter_path+".XInterval", mXInterval);
+      sbp.SetGeometryValue (filter_path+".YInterval", mYInterval);
+      sbp.SetGeometryValue (filter_path+".XOffset",   mOffsetX);
+      sbp.SetGeometryValue (filter_path+".YOffset",   mOffsetY);
+      sbp.SetGeometryValue (filter_path+".Angle",     mAngle);
     }
 
     public void Restore (SBProperties sbp, string filter_path) {
-      mXInterval = sbp.ValueOf (filter_path+".XInterval", mXInterval);
-      mYInterval = sbp.ValueOf (filter_path+".YInterval", mYInterval);
-      mOffsetX   = sbp.ValueOf (filter_path+".XOffset", mOffsetX);
-      mOffsetY   = sbp.ValueOf (filter_path+".YOffset", mOffsetY);
-      mAngle     = sbp.ValueOf (filter_path+".Angle",   mAngle);
+      mXInterval = sbp.GetGeometryValueDouble (filter_path+".XInterval", mXInterval);
+      mYInterval = sbp.GetGeometryValueDouble (filter_path+".YInterval", mYInterval);
+      mOffsetX   = sbp.GetGeometryValueDouble (filter_path+".XOffset", mOffsetX);
+      mOffsetY   = sbp.GetGeometryValueDouble (filter_path+".YOffset", mOffsetY);
+      mAngle     = sbp.GetGeometryValueDouble (filter_path+".Angle",   mAngle);
       mmMatrix   = null;
       mmInverter = null;
       // Read last, and unlike the setters no GridChanged is raised on restore.

@@ -42,16 +42,16 @@ namespace EASE.Address.Objects
         }
         public void Deserialize(SBProperties properties, string path)
         {
-            this.FirstX = properties.m(path + ".FirstX", this.FirstX);
-            this.FirstY = properties.m(path + ".FirstY", this.FirstY);
-            this.LevelInterval = properties.m(path + ".LevelInterval", this.LevelInterval);
-            float x = properties.k(path + ".MappingBounds.X", this.MappingBounds.X);
-            float y = properties.k(path + ".MappingBounds.Y", this.MappingBounds.Y);
-            float width = properties.k(path + ".MappingBounds.Width", this.MappingBounds.Width);
-            float height = properties.k(path + ".MappingBounds.Height", this.MappingBounds.Height);
+            this.FirstX = properties.GetIntegerValue(path + ".FirstX", this.FirstX);
+            this.FirstY = properties.GetIntegerValue(path + ".FirstY", this.FirstY);
+            this.LevelInterval = properties.GetIntegerValue(path + ".LevelInterval", this.LevelInterval);
+            float x = properties.GetGeometryValueDouble(path + ".MappingBounds.X", this.MappingBounds.X);
+            float y = properties.GetGeometryValueDouble(path + ".MappingBounds.Y", this.MappingBounds.Y);
+            float width = properties.GetGeometryValueDouble(path + ".MappingBounds.Width", this.MappingBounds.Width);
+            float height = properties.GetGeometryValueDouble(path + ".MappingBounds.Height", this.MappingBounds.Height);
             this.MappingBounds = new RectangleF(x, y, width, height);
             // An empty stored string gives null Values, which GetWeightedAveraged cannot handle.
-            string serializedValues = properties.l(path + ".Values", "");
+            string serializedValues = properties.GetValue(path + ".Values", "");
             if (serializedValues.Length > 0)
             {
                 this.Values = SBProperties.x(serializedValues);                
@@ -63,14 +63,14 @@ namespace EASE.Address.Objects
         }
         public void Serialize(ref SBProperties properties, string path)
         {
-            properties.f(path + ".FirstX", this.FirstX);
-            properties.f(path + ".FirstY", this.FirstY);
-            properties.f(path + ".LevelInterval", this.LevelInterval);
-            properties.e(path + ".MappingBounds.X", this.MappingBounds.X);
-            properties.e(path + ".MappingBounds.Y", this.MappingBounds.Y);
-            properties.e(path + ".MappingBounds.Width", this.MappingBounds.Width);
-            properties.e(path + ".MappingBounds.Height", this.MappingBounds.Height);
-            properties.d(path + ".Values", SBProperties.w(this.Values));
+            properties.SetValue(path + ".FirstX", this.FirstX);
+            properties.SetValue(path + ".FirstY", this.FirstY);
+            properties.SetValue(path + ".LevelInterval", this.LevelInterval);
+            properties.SetGeometryValue(path + ".MappingBounds.X", this.MappingBounds.X);
+            properties.SetGeometryValue(path + ".MappingBounds.Y", this.MappingBounds.Y);
+            properties.SetGeometryValue(path + ".MappingBounds.Width", this.MappingBounds.Width);
+            properties.SetGeometryValue(path + ".MappingBounds.Height", this.MappingBounds.Height);
+            properties.SetValue(path + ".Values", SBProperties.w(this.Values));
         }
 
 

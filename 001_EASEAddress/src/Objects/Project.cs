@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+
+namespace EASE.Address.Objects
+{
+    /// <summary>
+    /// A project: its descriptive texts, the air it is calculated for and its rooms. It is saved
+    /// to and loaded from one SBProperties file.
+    /// </summary>
+    public class Project : INotifyPropertyChanged
+    {
+        private string author = "";
+        private string authorsCompany = "";
+        private string title = "";
+        private string notes = "";
+        private float temperature = 20;
+        private float airPressureFactor = 1;
+        private float humidityFactor = 0.5f;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>Raised by Repaint, so the views redraw the project.</summary>
+        public event EventHandler RepaintRequested;
+
+        /// <summary>A new project holds one room with a rectangular floor.</summary>
+        public Project()
+        {
+            Rooms.Add(new Room());
+        }
+
+        public List<Room> Rooms { get; } = new List<Room>();
+
+        /// <summary>The file the project was last loaded from or saved to; null for a new one.</summary>
+        public string FileName { get; private set; }
+
+        public bool IsDirty { get; private set; }
+
+        public string Author { get { return author; } set { Change(ref author, value, "Author"); } }
+        public string AuthorsCompany { get { return authorsCompany; } set { Change(ref authorsCompany, value, "AuthorsCompany"); } }
+        public string Title { get { return title; } set { Change(ref title, value, "Title"); } }
+        public string Notes { get { return notes; } set { Change(ref notes, value, "Notes"); } }
+
+        /// <summary>Air temperature in degrees Celsius.</summary>
+        public float Temperature { get { return temperature; } set { Change(ref temperature, value, "Temperature"); } }
+
+        /// <summary>Air pressure relative to 101.325 kPa, one of UnitHelper.AirPressureFactors.</summary>
+        public float AirPressureFactor { get { return airPressureFactor; } set { Change(ref airPressureFactor, value, "AirPressure"); } }
+
+        /// <summary>Relative humidity as a fraction, one of UnitHelper.HumidityFactors.</summary>
+        public float HumidityFactor { get { return humidityFactor; } set { Change(ref humidityFactor, value, "Humidity"); } }
+
+        private void Change<T>(ref T field, T value, string name)
+        {
+            if (Equals(field, value)) return;
+            field = value;
+            Notify(name);
+        }
+
+        private void Notify(string name)
+        {
+            if (PropertyChanged != null) PropertyChanged(this, new PropertyChangedEventArgs(name));
+        }
+
+        public void SetDirtyStatus()
+        {
+            IsDirty = true;
+            Notify("IsDirty");
+        }
+
+        public void Repaint()
+        {
+            if (RepaintRequested != null) RepaintRequested(this, EventArgs.Empty);
+        }
+
+        public void Save(string fileName)
+        {
+            var sbp = new SBProperties();
+            sbp.SetValue("Project.Author", author);
+            sbp.SetValue("Project.AuthorsCompany", authorsCompany);
+            sbp.SetValue("Project.Title", title);
+            sbp.SetValue("Project.Notes", notes);
+            sbp.SetGeometryValue("Project.Temperature", temperature);
+            sbp.SetGeometryValue("Project.AirPressureFactor", airPressureFactor);
+            sbp.SetGeometryValue("Project.HumidityFactor", humidityFactor);
+            sbp.SetValue("Project.Rooms", Rooms.Count);
+            for (int i = 0; i < Rooms.Count; i++)
+                Rooms[i].SaveToSBProperties(ref sbp, "Room" + i);
+            sbp.Save(fileName);
+
+            FileName = fileName;
+            IsDirty = false;
+            Notify("IsDirty");
+        }
+
+        /// <summary>
+        /// Replaces the whole project by the file's content; a key missing from the file keeps
+        /// the default of a new project.
+        /// </summary>
+        public void Load(string fileName)
+        {
+            SBProperties sbp = SBProperties.Load(fileName);
+            var fresh = new Project();
+            author = sbp.GetValue("Project.Author", fresh.author);
+            authorsCompany = sbp.GetValue("Project.AuthorsCompany", fresh.authorsCompany);
+            title = sbp.GetValue("Project.Title", fresh.title);
+            notes = sbp.GetValue("Project.Notes", fresh.notes);
+            temperature = sbp.GetGeometryValueDouble("Project.Temperature", fresh.temperature);
+            airPressureFactor = sbp.GetGeometryValueDouble("Project.AirPressureFactor", fresh.airPressureFactor);
+            humidityFactor = sbp.GetGeometryValueDouble("Project.HumidityFactor", fresh.humidityFactor);
+            Rooms.Clear();
+            int count = sbp.GetIntegerValue("Project.Rooms", 0);
+            for (int i = 0; i < count; i++)
+            {
+                var room = new Room();
+                room.LoadFromSBProperties(sbp, "Room" + i);
+                Rooms.Add(room);
+            }
+            if (Rooms.Count == 0) Rooms.Add(new Room());
+
+            FileName = fileName;
+            IsDirty = false;
+            Notify("ProjectLoaded");
+        }
+
+        /// <summary>Resets to a new project.</summary>
+        public void Clear()
+        {
+            var fresh = new Project();
+            author = fresh.author;
+            authorsCompany = fresh.authorsCompany;
+            title = fresh.title;
+            notes = fresh.notes;
+            temperature = fresh.temperature;
+            airPressureFactor = fresh.airPressureFactor;
+            humidityFactor = fresh.humidityFactor;
+            Rooms.Clear();
+            Rooms.AddRange(fresh.Rooms);
+            FileName = null;
+            IsDirty = false;
+            Notify("ProjectCleared");
+        }
+    }
+}
