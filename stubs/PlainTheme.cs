@@ -1,7 +1,7 @@
 // Stand-in for a DockPanelSuite theme package (ThemeVS2005 and its kin are not served, and the
 // package's own default theme is refused). A DockPanel needs a theme whose Extender has every
-// factory set; this one sets each to the plainest working control: untitled captions and strips,
-// bare splitters and indicators, and no drag outline.
+// factory set; this one sets each to the plainest working control: captions with a close box,
+// strips without tabs, bare splitters and indicators, and no drag outline.
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
@@ -58,10 +58,24 @@ namespace EASE.Address
             public Window(DockPanel dockPanel, DockState dockState) : base(dockPanel, dockState) { }
         }
 
+        /// <summary>The pane's caption text with a close box at its right end.</summary>
         private class Caption : DockPaneCaptionBase
         {
             public Caption(DockPane pane) : base(pane) { }
-            protected override int MeasureHeight() { return 0; }
+            protected override int MeasureHeight() { return 20; }
+
+            protected override void OnPaint(PaintEventArgs e)
+            {
+                e.Graphics.Clear(SystemColors.ActiveCaption);
+                TextRenderer.DrawText(e.Graphics, DockPane.CaptionText, Font, new Rectangle(2, 0, Width - 22, Height), SystemColors.ActiveCaptionText, TextFormatFlags.VerticalCenter);
+                TextRenderer.DrawText(e.Graphics, "x", Font, new Rectangle(Width - 20, 0, 20, Height), SystemColors.ActiveCaptionText, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+            }
+
+            protected override void OnMouseUp(MouseEventArgs e)
+            {
+                if (e.X >= Width - 20) DockPane.CloseActiveContent();
+                else base.OnMouseUp(e);
+            }
         }
 
         private class Strip : DockPaneStripBase

@@ -65,7 +65,7 @@ namespace EASE.Address
             Project.PropertyChanged += (s, e) => UpdateTitle();
             EASEAddress.Instance.PropertyChanged += Settings_PropertyChanged;
             UpdateUnitItems();
-            UpdateTitle();
+            Project.Clear();
         }
 
         private void Settings_PropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -90,8 +90,7 @@ namespace EASE.Address.Objects
             sbp.Save(fileName);
 
             FileName = fileName;
-            IsDirty = false;
-            Notify("IsDirty");
+            MarkClean();
         }
 
         /// <summary>
@@ -120,8 +119,18 @@ namespace EASE.Address.Objects
             if (Rooms.Count == 0) Rooms.Add(new Room());
 
             FileName = fileName;
-            IsDirty = false;
             Notify("ProjectLoaded");
+            MarkClean();
+        }
+
+        /// <summary>
+        /// Clears the dirty mark after a load or reset was announced: views that refresh on the
+        /// announcement write the loaded values back and would otherwise mark it dirty.
+        /// </summary>
+        private void MarkClean()
+        {
+            IsDirty = false;
+            Notify("IsDirty");
         }
 
         /// <summary>Resets to a new project.</summary>
@@ -138,8 +147,8 @@ namespace EASE.Address.Objects
             Rooms.Clear();
             Rooms.AddRange(fresh.Rooms);
             FileName = null;
-            IsDirty = false;
             Notify("ProjectCleared");
+            MarkClean();
         }
     }
 }

@@ -1,0 +1,117 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using EASE.Address.Objects;
+using Xunit;
+
+namespace EASE.Address.Tests.Application
+{
+    public class ProjectTests
+    {
+        private static string TempFile() { return Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".adp"); }
+
+        [Fact]
+        public void ProjectFileRoundTrip()
+        {
+            var project = new Project { Author = "Jane", AuthorsCompany = "Acme", Title = "Hall", Notes = "a=b\nline \\two", Temperature = 25.5f, AirPressureFactor = 0.9f, HumidityFactor = 0.8f };
+            var room = project.Rooms[0];
+            room.Name = "Foyer";
+            room.Height2 = 4.25f;
+            room.SetBoundaryPolygon(new[] { new PointF(0, 0), new PointF(6, 0), new PointF(6, 5), new PointF(3, 7), new PointF(0, 5) });
+            room.CeilingGrid.Enabled = true;
+            room.CeilingGrid.XInterval = 1.2f;
+            room.CeilingGrid.Angle = 30;
+            project.Rooms.Add(new Room { Name = "Second" });
+            project.SetDirtyStatus();
+            string file = TempFile();
+            project.Save(file);
+            Assert.False(project.IsDirty);
+
+            var back = new Project();
+            back.Load(file);
+            Assert.Equal(new object[] { "Jane", "Acme", "Hall", "a=b\nline \\two", 25.5f, 0.9f, 0.8f },
+                new object[] { back.Author, back.AuthorsCompany, back.Title, back.Notes, back.Temperature, back.AirPressureFactor, back.HumidityFactor });
+            Assert.Equal(2, back.Rooms.Count);
+            Assert.Equal("Foyer", back.Rooms[0].Name);
+            Assert.Equal(4.25f, back.Rooms[0].Height2);
+            Assert.Equal(room.GetBoundaryPolygon(), back.Rooms[0].GetBoundaryPolygon());
+            Assert.True(back.Rooms[0].CeilingGrid.Enabled);
+            Assert.Equal(1.2f, back.Rooms[0].CeilingGrid.XInterval);
+            Assert.Equal(30f, back.Rooms[0].CeilingGrid.Angle);
+            Assert.Equal(file, back.FileName);
+        }
+
+        [Fact]
+        public void NewProjectHasOneRectangularRoomAndClearRestoresIt()
+        {
+            var project = new Project { Title = "x" };
+            project.Rooms.Add(new Room());
+            var changed = new System.Collections.Generic.List<string>();
+            project.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            project.Clear();
+            Assert.Contains("ProjectCleared", changed);
+            Assert.Equal("", project.Title);
+            Assert.Single(project.Rooms);
+            Assert.Equal(4, project.Rooms[0].GetBoundaryPolygon().Length);
+        }
+
+        [Fact]
+        public void MissingKeysKeepDefaultsAndBadPolygonIsIgnored()
+        {
+            string file = TempFile();
+            File.WriteAllText(file, "Project.Title=Only\nProject.Rooms=1\nRoom0.Polygon.Count=2\nnot a line\n");
+            var project = new Project();
+            project.Load(file);
+            Assert.Equal("Only", project.Title);
+            Assert.Equal(20f, project.Temperature);
+            Assert.Equal(4, project.Rooms[0].GetBoundaryPolygon().Length);
+        }
+
+        [Fact]
+        public void PropertiesPanelWritesIntoTheProject()
+        {
+            using (var form = new MainForm())
+            {
+                form.Show();
+                var panel = form.ProjectProperties;
+                TextBox title = Find<TextBox>(panel, "textBoxTitle"), temperature = Find<TextBox>(panel, "textBoxTemperature");
+                TextBox author = Find<TextBox>(panel, "textBoxAuthor");
+                Assert.False(form.Project.IsDirty);
+
+                title.Focus();
+                title.Text = "Lecture hall";
+                author.Focus();
+                author.Text = "Jane";
+                temperature.Focus();
+                Assert.Equal("Lecture hall", form.Project.Title);
+                Assert.Equal("Jane", form.Project.Author);
+                Assert.True(form.Project.IsDirty);
+                Assert.EndsWith("Lecture hall *", form.Text);
+
+                temperature.Text = "25.5";
+                title.Focus();
+                Assert.Equal(25.5f, form.Project.Temperature);
+
+                // A wrong number resets the field to the project's temperature.
+                temperature.Focus();
+                temperature.Text = "warm";
+                title.Focus();
+                Assert.Equal("25.5", temperature.Text);
+                Assert.Equal(25.5f, form.Project.Temperature);
+
+                ComboBox humidity = Find<ComboBox>(panel, "comboBoxHumidity");
+                humidity.SelectedIndex = 4;
+                Assert.Equal(UnitHelper.HumidityFactors[4], form.Project.HumidityFactor);
+
+                form.Project.Save(TempFile());
+                form.Close();
+            }
+        }
+
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true)[0];
+        }
+    }
+}
