@@ -5,7 +5,6 @@ using EASE.Address.Controls;
 using EASE.Address.Objects;
 using EASE.Address.Properties;
 using EASE.Address.SB;
-using EASE.Base;
 using S3;
 using S3.GUI;
 using ALSAZO.SignalProc;
@@ -21,7 +20,12 @@ namespace EASE.Address
         LeftEar = 1,
         Minimum = 2,
         RightEar = 3,
-        SideColored = 4
+        SideColored = 4,
+        // Averaging of mapped levels over bands: the band alone, +-1 band, +-4 bands, all bands.
+        Unweighted = 0,
+        OneThird = 1,
+        OneSixth = 2,
+        Broadband = 3
     }
 
     public delegate void SetStatusTextDelegate(object sender, string text);

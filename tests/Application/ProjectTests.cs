@@ -22,6 +22,10 @@ namespace EASE.Address.Tests.Application
             room.CeilingGrid.Enabled = true;
             room.CeilingGrid.XInterval = 1.2f;
             room.CeilingGrid.Angle = 30;
+            var levels = new float[3, 2, EASEAddress.FrequencyViewScale.NumberOfBands];
+            levels[1, 1, 4] = 77.5f;
+            levels[2, 0, 0] = float.NegativeInfinity;
+            room.MappingResult = new MappingCalculationCompletedEventArgs(levels, new RectangleF(1, 2, 3, 4), 1, 0, 0);
             project.Rooms.Add(new Room { Name = "Second" });
             project.SetDirtyStatus();
             string file = TempFile();
@@ -40,6 +44,10 @@ namespace EASE.Address.Tests.Application
             Assert.Equal(1.2f, back.Rooms[0].CeilingGrid.XInterval);
             Assert.Equal(30f, back.Rooms[0].CeilingGrid.Angle);
             Assert.Equal(file, back.FileName);
+            var mapping = back.Rooms[0].MappingResult;
+            Assert.Equal(levels, mapping.Values);
+            Assert.Equal(new RectangleF(1, 2, 3, 4), mapping.MappingBounds);
+            Assert.Null(back.Rooms[1].MappingResult);
         }
 
         [Fact]

@@ -82,11 +82,11 @@ namespace EASE.Address.Objects
         public MappingAveragedData GetWeightedAveraged(NoiseLevels noiseLevels)
         {
             // Noise subtraction applies only when the signal-to-noise setting is on.
-            if (!EASEAddress.sj.MappingSNRatio)
+            if (!EASEAddress.Settings.MappingSNRatio)
             {
                 noiseLevels = null;
             }
-            return this.GetWeightedAveraged((MappingAveraging)EASEAddress.sj.MappingAveraging, EASEAddress.sd.GetBandIndex(EASEAddress.sj.MappingFrequency), EASEAddress.sj.MappingAWeighted, noiseLevels);
+            return this.GetWeightedAveraged((MappingAveraging)EASEAddress.Settings.MappingAveraging, EASEAddress.FrequencyViewScale.GetBandIndex(EASEAddress.Settings.MappingFrequency), EASEAddress.Settings.MappingAWeighted, noiseLevels);
         }
 
         public MappingAveragedData GetWeightedAveraged(MappingAveraging averaging, int frequencyIndex, bool AWeighted, NoiseLevels noiseLevels)
@@ -103,7 +103,7 @@ namespace EASE.Address.Objects
                 int num3 = Values.GetLength(1);
                 float[,] objectReference = new float[length, num3];
                 int index = 0;
-                int num5 = EASEAddress.sd.NumberOfBands - 1;
+                int num5 = EASEAddress.FrequencyViewScale.NumberOfBands - 1;
                 float num6 = float.MaxValue;
                 float single4 = float.MinValue;
                 // Chooses the band range: the single band, the band and its neighbours, four bands

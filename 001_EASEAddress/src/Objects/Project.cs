@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using S3.GUI;
 
 namespace EASE.Address.Objects
 {
@@ -62,6 +63,14 @@ namespace EASE.Address.Objects
         {
             if (PropertyChanged != null) PropertyChanged(this, new PropertyChangedEventArgs(name));
         }
+
+        /// <summary>The colours of the mapped levels, from 60 dB (blue) to 100 dB (red).</summary>
+        public ColorSpectrum GetColorSpectrum()
+        {
+            return colorSpectrum;
+        }
+
+        private readonly ColorSpectrum colorSpectrum = new ColorSpectrum(60, 100);
 
         public void SetDirtyStatus()
         {

@@ -18,6 +18,9 @@ namespace EASE.Address.Objects
 
         public CeilingGrid CeilingGrid { get; } = new CeilingGrid();
 
+        /// <summary>The levels of the last mapping pass; null before the first.</summary>
+        public MappingCalculationCompletedEventArgs MappingResult { get; set; }
+
         public PointF[] GetBoundaryPolygon()
         {
             return (PointF[])boundary.Clone();
@@ -40,6 +43,8 @@ namespace EASE.Address.Objects
                 dest.SetGeometryValue(person + ".Polygon." + i + ".Y", boundary[i].Y);
             }
             CeilingGrid.Checkpoint(ref dest, person + ".CeilingGrid");
+            if (MappingResult != null)
+                MappingResult.Serialize(ref dest, person + ".Mapping");
         }
 
         public void LoadFromSBProperties(SBProperties source, string person)
@@ -56,6 +61,12 @@ namespace EASE.Address.Objects
                                              source.GetGeometryValueDouble(person + ".Polygon." + i + ".Y", 0));
             }
             CeilingGrid.Restore(source, person + ".CeilingGrid");
+            MappingResult = null;
+            if (source.GetValue(person + ".Mapping.Values", "").Length > 0)
+            {
+                MappingResult = new MappingCalculationCompletedEventArgs();
+                MappingResult.Deserialize(source, person + ".Mapping");
+            }
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using EASE.Address.Properties;
 using EASE.Address.SB;
+using S3;
 using ALSAZO.SignalProc;
 
 #pragma warning disable 660,661 

@@ -1,5 +1,6 @@
 using EASE.Address.Properties;
 using EASE.Address.SB;
+using S3;
 using ALSAZO.SignalProc;
 
 #pragma warning disable 660,661 
