@@ -52,25 +52,25 @@ namespace EASE.Address
 		public void MakeTitle()
 		{
 			string title;
-			switch (EASE.EASEAddress.sj.MappingAveraging)
+			switch (EASE.EASEAddress.Settings.MappingAveraging)
 			{
 				case 3:
-					title = EASE.EASEAddress.sj.MappingSNRatio
+					title = EASE.EASEAddress.Settings.MappingSNRatio
 					        	? Strings.v
 					        	: Strings.z;
-					this.__n17ee6ac16a512c9cb63df51d.__n216a6bbd2653609466e44d1a = String.Format(title, EASE.EASEAddress.sj.MappingAWeighted ? Strings._256 : Strings._165);
+					this.__n17ee6ac16a512c9cb63df51d.__n216a6bbd2653609466e44d1a = String.Format(title, EASE.EASEAddress.Settings.MappingAWeighted ? Strings._256 : Strings._165);
 					return;
 				default:
-					title = EASE.EASEAddress.sj.MappingSNRatio
+					title = EASE.EASEAddress.Settings.MappingSNRatio
 					        	? Strings._274
 					        	: Strings._267;
 					break;
 			}
 
-			this.__n17ee6ac16a512c9cb63df51d.__n216a6bbd2653609466e44d1a = String.Format(title, ((LogSpectrumResolution) EASE.EASEAddress.sd).GetFrequencyISOLabel(
-			                                                                  	EASE.EASEAddress.sd.GetBandIndex(
-			                                                                  		EASE.EASEAddress.sj.MappingFrequency),
-			                                                                  	true), EASE.EASEAddress.bl(), EASE.EASEAddress.sj.MappingAWeighted ? Strings._256 : Strings._165);
+			this.__n17ee6ac16a512c9cb63df51d.__n216a6bbd2653609466e44d1a = String.Format(title, ((LogSpectrumResolution) EASE.EASEAddress.FrequencyViewScale).GetFrequencyISOLabel(
+			                                                                  	EASE.EASEAddress.FrequencyViewScale.GetBandIndex(
+			                                                                  		EASE.EASEAddress.Settings.MappingFrequency),
+			                                                                  	true), EASE.EASEAddress.bl(), EASE.EASEAddress.Settings.MappingAWeighted ? Strings._256 : Strings._165);
 		}
 
 		/// <summary>Gets or sets the distribution data</summary>
@@ -290,8 +290,8 @@ namespace EASE.Address
 				{
 					// The target range is symmetric around 0 on the X axis, from
 					// -MappingRelativeTarget to +MappingRelativeTarget.
-					PointF axisXLow = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(-EASE.EASEAddress.sj.MappingRelativeTarget, 0));
-					PointF axisXHigh = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(EASE.EASEAddress.sj.MappingRelativeTarget, 0));
+					PointF axisXLow = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(-EASE.EASEAddress.Settings.MappingRelativeTarget, 0));
+					PointF axisXHigh = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(EASE.EASEAddress.Settings.MappingRelativeTarget, 0));
 					float left = axisXLow.X;
 					float right = axisXHigh.X;
 					float y = axisXLow.Y - 5;

@@ -34,7 +34,7 @@ namespace EASE.Address
     public FormSpeakerProperties()
     {
       InitializeComponent();
-      Icon = EASEAddress.rx;
+      Icon = EASEAddress.ApplicationIcon;
 
       networkVoltage = NetworkVoltage.e;
 
@@ -175,8 +175,8 @@ namespace EASE.Address
           // The controls show the first speaker's values. Assigning a value outside a control's
           // range (±1000 for X and Y, ±90 for gain) throws.
           numericUpDownGain.Value = (decimal)loudspeakers[0].y;
-          numericUpDownX.Value = (decimal)UnitHelper.d(loudspeakers[0].z);
-          numericUpDownY.Value = (decimal)UnitHelper.d(loudspeakers[0].aa);
+          numericUpDownX.Value = (decimal)UnitHelper.ConvertM2X(loudspeakers[0].z);
+          numericUpDownY.Value = (decimal)UnitHelper.ConvertM2X(loudspeakers[0].aa);
           comboBoxType.SelectedItem = loudspeakers[0].w;
           if (networkVoltage.c > 0.0)
           {
@@ -267,8 +267,8 @@ namespace EASE.Address
           labelType.Visible = single;
           labelX.Visible = single;
           labelY.Visible = single;
-          labelX.Text = string.Format("X [{0}]:", UnitHelper.ah_);
-          labelY.Text = string.Format("Y [{0}]:", UnitHelper.ah_);
+          labelX.Text = string.Format("X [{0}]:", UnitHelper.LengthTag);
+          labelY.Text = string.Format("Y [{0}]:", UnitHelper.LengthTag);
 
           // The mute box becomes three-state: checked if all speakers are muted, unchecked if
           // none, indeterminate for a mix.
@@ -400,9 +400,9 @@ namespace EASE.Address
 
         if (checkBoxX.Checked)
         {
-          // The entered value is converted back with UnitHelper.a before comparing, so speakers
+          // The entered value is converted back with UnitHelper.ConvertX2M before comparing, so speakers
           // whose values are already equal count as unchanged.
-          float x = UnitHelper.a((float)numericUpDownX.Value);
+          float x = UnitHelper.ConvertX2M((float)numericUpDownX.Value);
           if (speaker.z != x)
           {
             if (!changes.Contains("SpeakerPosition"))
@@ -416,7 +416,7 @@ namespace EASE.Address
 
         if (checkBoxY.Checked)
         {
-          float y = UnitHelper.a((float)numericUpDownY.Value);
+          float y = UnitHelper.ConvertX2M((float)numericUpDownY.Value);
           if (speaker.aa != y)
           {
             if (!changes.Contains("SpeakerPosition"))

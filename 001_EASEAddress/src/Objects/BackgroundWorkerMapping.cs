@@ -84,7 +84,7 @@ namespace EASE.Address.Objects
             {
                 return 0f;
             }
-            MappingQuality mapQuality = (MappingQuality) EASEAddress.sj.MappingQuality;
+            MappingQuality mapQuality = (MappingQuality) EASEAddress.Settings.MappingQuality;
             float[] numArray = null;
             switch (mapQuality)
             {
@@ -136,7 +136,7 @@ namespace EASE.Address.Objects
         {
             try
             {
-                int bandIndex = this.logSpectrumDefinition.GetBandIndex(EASEAddress.sj.MappingFrequency);
+                int bandIndex = this.logSpectrumDefinition.GetBandIndex(EASEAddress.Settings.MappingFrequency);
                 BackgroundWorker bw_mapping = (BackgroundWorker) obj;
                 PointF[] vertices = this.room.be();
                 GraphicsPath path = new GraphicsPath();
@@ -166,12 +166,12 @@ namespace EASE.Address.Objects
                 int num15 = (num13 - num12) + 1;
                 PointF ptf = new PointF(num10 * num5, num12 * num5);
                 // NaN marks points not yet computed; later passes skip any point that is not NaN.
-                float[,,] fArray = new float[num14, num15, EASEAddress.sd.NumberOfBands];
+                float[,,] fArray = new float[num14, num15, EASEAddress.FrequencyViewScale.NumberOfBands];
                 for (int bandNumber = 0; bandNumber < num14; bandNumber++)
                 {
                     for (int i = 0; i < num15; i++)
                     {
-                        for (int j = 0; j < EASEAddress.sd.NumberOfBands; j++)
+                        for (int j = 0; j < EASEAddress.FrequencyViewScale.NumberOfBands; j++)
                         {
                             fArray[bandNumber, i, j] = float.NaN;
                         }
@@ -217,7 +217,7 @@ namespace EASE.Address.Objects
                         return;
                     }
                     double[] levels;
-                    double[] objectReference = new double[EASEAddress.sd.NumberOfBands];
+                    double[] objectReference = new double[EASEAddress.FrequencyViewScale.NumberOfBands];
                     for (int k = 0; k < objectReference.Length; k++)
                     {
                         objectReference[k] = double.NegativeInfinity;
@@ -258,7 +258,7 @@ namespace EASE.Address.Objects
                             {
                                 levels = objectReference;
                             }
-                            for (int j = 0; j < EASEAddress.sd.NumberOfBands; j++)
+                            for (int j = 0; j < EASEAddress.FrequencyViewScale.NumberOfBands; j++)
                             {
                                 fArray[bandNumber, i, j] = (float) levels[j];
                             }

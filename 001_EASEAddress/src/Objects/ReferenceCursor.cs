@@ -209,14 +209,14 @@ namespace EASE.Address.Objects
 					string levelNumericalText = "";
 					if (_room != null)
 					{
-						if (EASEAddress.Options.ReferenceCursorWithSPL)
+						if (EASEAddress.Settings.ReferenceCursorWithSPL)
 						{
 							double[] freq = _frequencyResponse != null ? _frequencyResponse : _room.GetFrequencyResponse(px, py, Balloon.MaxRayCount);
 							double levelNumericalValue = MappingAveragedData.GetHearingData(freq, _room.FrequencyWeighting);
 							// In relative mode every cursor except the first shows its level minus
 							// the first cursor's level. For example, 78.4 against 75.0 shows
 							// +3.4dB. ReferenceCursors must hold at least one entry.
-							if (EASEAddress.Options.FrequencyResponseRelative && !this.Equals(_room.ReferenceCursors[0]))
+							if (EASEAddress.Settings.FrequencyResponseRelative && !this.Equals(_room.ReferenceCursors[0]))
 							{
 								ReferenceCursor referenceCursor = _room.ReferenceCursors[0];
 								freq = referenceCursor._frequencyResponse != null ? referenceCursor._frequencyResponse : _room.GetFrequencyResponse(referenceCursor.px, referenceCursor.py, Balloon.MaxRayCount);
@@ -225,7 +225,7 @@ namespace EASE.Address.Objects
 							levelNumericalText = string.Format("{0:F1}{1}", levelNumericalValue, "dB");
 							// Only positive relative values need a sign added, because negative
 							// ones already format with a minus.
-							if (EASEAddress.Options.FrequencyResponseRelative && levelNumericalValue > 0 && this.Equals(_room.ReferenceCursors[0]) == false)
+							if (EASEAddress.Settings.FrequencyResponseRelative && levelNumericalValue > 0 && this.Equals(_room.ReferenceCursors[0]) == false)
 								levelNumericalText = "+" + levelNumericalText;
 						}
 					}
@@ -234,10 +234,10 @@ namespace EASE.Address.Objects
 					if (movableObject.IsDefaultObject)
 					{
 						// Coordinates are shown in the user's unit, while px and py stay metric.
-						string xText = "X = " + string.Format("{0:F2} {1}", UnitHelper.FromMetric(px), UnitHelper.DimensionString);
-						string yText = "Y = " + string.Format("{0:F2} {1}", UnitHelper.FromMetric(py), UnitHelper.DimensionString);
+						string xText = "X = " + string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(px), UnitHelper.LengthTag);
+						string yText = "Y = " + string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(py), UnitHelper.LengthTag);
 						string positionText = xText + System.Environment.NewLine + yText;
-						if (EASEAddress.Options.ReferenceCursorWithSPL)
+						if (EASEAddress.Settings.ReferenceCursorWithSPL)
 						{
 							positionText += System.Environment.NewLine + levelNumericalText;
 						}

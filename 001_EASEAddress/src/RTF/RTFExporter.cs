@@ -120,7 +120,7 @@ namespace EASE.Address.RTF
             RTF.h(doc);
             RTF.j(doc, "Arial", this.fontSize, 0, 1);
             RTF.k(doc, 0, 0);
-            RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.d(room.cu_), UnitHelper.ah_));
+            RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.cu_), UnitHelper.LengthTag));
             RTF.u(doc);
             RTF.v(doc);
             RTF.f(doc, RTF.zs);
@@ -136,7 +136,7 @@ namespace EASE.Address.RTF
             RTF.h(doc);
             RTF.j(doc, "Arial", this.fontSize, 0, 1);
             RTF.k(doc, 0, 0);
-            RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.d(room.cr_), UnitHelper.ah_));
+            RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.cr_), UnitHelper.LengthTag));
             RTF.u(doc);
             RTF.v(doc);
             RTF.f(doc, RTF.zs);
@@ -227,7 +227,7 @@ namespace EASE.Address.RTF
                 RTF.j(doc, "Arial", 10, 0, 1);
                 RTF.k(doc, 0, 0);
                 RTF.f(doc, RTF.zs);
-                RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.d(room.bw_.n), UnitHelper.ah_));
+                RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.bw_.n), UnitHelper.LengthTag));
                 RTF.u(doc);
                 RTF.v(doc);
                 RTF.r(doc, 0, 0, 0, 0, 0);
@@ -250,7 +250,7 @@ namespace EASE.Address.RTF
                 RTF.j(doc, "Arial", 10, 0, 1);
                 RTF.k(doc, 0, 0);
                 RTF.f(doc, RTF.zs);
-                RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.d(room.bw_.o), UnitHelper.ah_));
+                RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.bw_.o), UnitHelper.LengthTag));
                 RTF.u(doc);
                 RTF.v(doc);
                 RTF.r(doc, 0, 0, 0, 0, 0);
@@ -273,7 +273,7 @@ namespace EASE.Address.RTF
                 RTF.j(doc, "Arial", 10, 0, 1);
                 RTF.k(doc, 0, 0);
                 RTF.f(doc, RTF.zs);
-                RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.d(room.bw_.p), UnitHelper.ah_));
+                RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.bw_.p), UnitHelper.LengthTag));
                 RTF.u(doc);
                 RTF.v(doc);
                 RTF.r(doc, 0, 0, 0, 0, 0);
@@ -296,7 +296,7 @@ namespace EASE.Address.RTF
                 RTF.j(doc, "Arial", 10, 0, 1);
                 RTF.k(doc, 0, 0);
                 RTF.f(doc, RTF.zs);
-                RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.d(room.bw_.q), UnitHelper.ah_));
+                RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.bw_.q), UnitHelper.LengthTag));
                 RTF.u(doc);
                 RTF.v(doc);
                 RTF.r(doc, 0, 0, 0, 0, 0);
@@ -348,10 +348,10 @@ namespace EASE.Address.RTF
             RTF.l(doc, Strings.da);
             RTF.u(doc);
             RTF.s(doc);
-            RTF.l(doc, string.Format("X [{0}]", UnitHelper.ah_));
+            RTF.l(doc, string.Format("X [{0}]", UnitHelper.LengthTag));
             RTF.u(doc);
             RTF.s(doc);
-            RTF.l(doc, string.Format("Y [{0}]", UnitHelper.ah_));
+            RTF.l(doc, string.Format("Y [{0}]", UnitHelper.LengthTag));
             RTF.u(doc);
             RTF.g(doc);
             RTF.v(doc);
@@ -373,10 +373,10 @@ namespace EASE.Address.RTF
                 RTF.l(doc, string.Format("{0}", i + 1));
                 RTF.u(doc);
                 RTF.s(doc);
-                RTF.l(doc, string.Format("{0:F2}", UnitHelper.d(room.cn_[i].f)));
+                RTF.l(doc, string.Format("{0:F2}", UnitHelper.ConvertM2X(room.cn_[i].f)));
                 RTF.u(doc);
                 RTF.s(doc);
-                RTF.l(doc, string.Format("{0:F2}", UnitHelper.d(room.cn_[i].g)));
+                RTF.l(doc, string.Format("{0:F2}", UnitHelper.ConvertM2X(room.cn_[i].g)));
                 RTF.u(doc);
                 RTF.g(doc);
                 RTF.v(doc);
@@ -422,10 +422,10 @@ namespace EASE.Address.RTF
             RTF.u(doc);
             RTF.f(doc, RTF.zr);
             RTF.s(doc);
-            RTF.l(doc, string.Format("X [{0}]", UnitHelper.ah_));
+            RTF.l(doc, string.Format("X [{0}]", UnitHelper.LengthTag));
             RTF.u(doc);
             RTF.s(doc);
-            RTF.l(doc, string.Format("Y [{0}]", UnitHelper.ah_));
+            RTF.l(doc, string.Format("Y [{0}]", UnitHelper.LengthTag));
             RTF.u(doc);
             RTF.s(doc);
             // The header of the last column and the value in each row both depend on ca_.c > 0, so
@@ -469,10 +469,10 @@ namespace EASE.Address.RTF
                 RTF.u(doc);
                 RTF.f(doc, RTF.zr);
                 RTF.s(doc);
-                RTF.l(doc, string.Format("{0:F2}", UnitHelper.d(loudspeaker.z)));
+                RTF.l(doc, string.Format("{0:F2}", UnitHelper.ConvertM2X(loudspeaker.z)));
                 RTF.u(doc);
                 RTF.s(doc);
-                RTF.l(doc, string.Format("{0:F2}", UnitHelper.d(loudspeaker.aa)));
+                RTF.l(doc, string.Format("{0:F2}", UnitHelper.ConvertM2X(loudspeaker.aa)));
                 RTF.u(doc);
                 RTF.s(doc);
                 // When az_ is set, the row shows the Strings.cx text instead of a value, whichever
@@ -731,7 +731,7 @@ namespace EASE.Address.RTF
             RTF.h(doc);
             RTF.j(doc, "Arial", this.fontSize, 0, 1);
             RTF.k(doc, 0, 0);
-            RTF.l(doc, string.Format("{0:F1}{1}", UnitHelper.g(this.Project.bq_), UnitHelper.ag_));
+            RTF.l(doc, string.Format("{0:F1}{1}", UnitHelper.TemperatureFromInternal(this.Project.bq_), UnitHelper.TemperatureUnit));
             RTF.u(doc);
             RTF.v(doc);
             RTF.f(doc, RTF.zs);
@@ -750,7 +750,7 @@ namespace EASE.Address.RTF
             // If bs_ is not found in al_, IndexOf returns -1, and this is clamped to 0 so the
             // first label is shown instead of raising an index error. The same applies to br_
             // below.
-            RTF.l(doc, UnitHelper.ak_[Math.Max(0, Array.IndexOf<float>(UnitHelper.al_, this.Project.bs_))]);
+            RTF.l(doc, UnitHelper.HumidityUnits[Math.Max(0, Array.IndexOf<float>(UnitHelper.HumidityFactors, this.Project.bs_))]);
             RTF.u(doc);
             RTF.v(doc);
             RTF.f(doc, RTF.zs);
@@ -766,7 +766,7 @@ namespace EASE.Address.RTF
             RTF.h(doc);
             RTF.j(doc, "Arial", this.fontSize, 0, 1);
             RTF.k(doc, 0, 0);
-            RTF.l(doc, UnitHelper.ai_[Math.Max(0, Array.IndexOf<float>(UnitHelper.aj_, this.Project.br_))]);
+            RTF.l(doc, UnitHelper.AirPressureUnits[Math.Max(0, Array.IndexOf<float>(UnitHelper.AirPressureFactors, this.Project.br_))]);
             RTF.u(doc);
             RTF.v(doc);
             RTF.f(doc, RTF.zs);
@@ -783,10 +783,10 @@ namespace EASE.Address.RTF
             RTF.j(doc, "Arial", this.fontSize, 0, 1);
             RTF.k(doc, 0, 0);
             string str = "";
-            string str2 = ((LogSpectrumResolution)EASEAddress.sd).GetFrequencyISOLabel(EASEAddress.sd.GetBandIndex(EASEAddress.sj.MappingFrequency), true);
+            string str2 = ((LogSpectrumResolution)EASEAddress.FrequencyViewScale).GetFrequencyISOLabel(EASEAddress.FrequencyViewScale.GetBandIndex(EASEAddress.Settings.MappingFrequency), true);
             // An averaging value of 3 replaces the band label with a fixed text; values outside 0
             // to 3 leave the band part empty, and only the weighting text follows.
-            switch (EASEAddress.sj.MappingAveraging)
+            switch (EASEAddress.Settings.MappingAveraging)
             {
                 case 0:
                     str = str + string.Format("{0}", str2);
@@ -804,10 +804,10 @@ namespace EASE.Address.RTF
                     str = str + Strings.h;
                     break;
             }
-            str = str + (EASEAddress.sj.MappingAWeighted ? (", " + Strings.e) : (", " + Strings.go));
-            if (EASEAddress.sj.MappingIsRelative)
+            str = str + (EASEAddress.Settings.MappingAWeighted ? (", " + Strings.e) : (", " + Strings.go));
+            if (EASEAddress.Settings.MappingIsRelative)
             {
-                str = str + string.Format(", {0}: ±{1:F0}dB", Strings.ds, EASEAddress.sj.MappingRelativeTarget);
+                str = str + string.Format(", {0}: ±{1:F0}dB", Strings.ds, EASEAddress.Settings.MappingRelativeTarget);
             }
             RTF.l(doc, str);
             RTF.u(doc);
@@ -826,11 +826,11 @@ namespace EASE.Address.RTF
             RTF.j(doc, "Arial", this.fontSize, 0, 1);
             RTF.k(doc, 0, 0);
             // Any type other than 0 or 1 falls through to the third label.
-            if (EASEAddress.sj.InputSignalType == 1)
+            if (EASEAddress.Settings.InputSignalType == 1)
             {
                 RTF.l(doc, Strings.ej);
             }
-            else if (EASEAddress.sj.InputSignalType == 0)
+            else if (EASEAddress.Settings.InputSignalType == 0)
             {
                 RTF.l(doc, Strings.el);
             }
@@ -853,7 +853,7 @@ namespace EASE.Address.RTF
             RTF.h(doc);
             RTF.j(doc, "Arial", this.fontSize, 0, 1);
             RTF.k(doc, 0, 0);
-            if (EASEAddress.sj.CalcSpectrumDefinition == 1)
+            if (EASEAddress.Settings.CalcSpectrumDefinition == 1)
             {
                 RTF.l(doc, Strings.ee);
             }
