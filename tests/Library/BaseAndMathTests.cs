@@ -12,7 +12,7 @@ namespace EASE.Address.Tests.Library
 
     public class BaseAndMathTests
     {
-        private enum Colour { [LabelGUI("Bright red")] Red, Blue }
+        private enum Colour { [LabelGUI("Bright red")] [TextKey("colour.red")] Red, Blue }
 
         [Theory]
         [InlineData(false)]
@@ -44,6 +44,8 @@ namespace EASE.Address.Tests.Library
         {
             Assert.Equal("Bright red", LabelGUIAttribute.GetEnumValue(Colour.Red));
             Assert.Equal("Blue", LabelGUIAttribute.GetEnumValue(Colour.Blue));
+            Assert.Equal("colour.red", TextKeyAttribute.GetEnumValue(Colour.Red));
+            Assert.ThrowsAny<Exception>(() => TextKeyAttribute.GetEnumValue(Colour.Blue));
         }
 
         [Fact]
@@ -58,6 +60,13 @@ namespace EASE.Address.Tests.Library
             Assert.Equal(0.0, mag[0], 3);
             Assert.Equal(2.0, phs[0], 3);
             Assert.Equal(-1.0, mag[1], 3);
+
+            // A flat energy of 2 per bin averages to 2 over any band inside the data.
+            double[] energy = { 2, 2, 2, 2, 2, 2, 2, 2, 2, 2 };
+            Assert.Equal(2.0, ArrayMath.CalculateLogBandEnergy(energy, 10, 15, 55, ArrayMath.BandCalculationMethod.Mean, out bool last), 9);
+            Assert.False(last);
+            ArrayMath.CalculateLogBandEnergy(energy, 10, 15, 500, ArrayMath.BandCalculationMethod.Mean, out last);
+            Assert.True(last);
         }
 
         [Fact]

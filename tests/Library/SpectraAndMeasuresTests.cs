@@ -177,6 +177,56 @@ namespace EASE.Address.Tests.Library
             Assert.Equal(343.2, air.Speed, 1);
         }
 
+        [Fact]
+        public void ComplexSequenceConjugatesAndRoundTrips()
+        {
+            var prec = new Record.PrecisionDescriptor(Record.Precision.Double);
+            var seq = new ComplexSequence(ComplexSequence.NativeDataType.RealImaginary, prec, prec, 2);
+            seq.RecordFirst.SetDataDouble(new[] { 1.0, 2.0 });
+            seq.RecordSecond.SetDataDouble(new[] { 3.0, -4.0 });
+            seq.ComplexConjugate();
+            var target = new MemoryTarget();
+            seq.SaveToTarget(target);
+            target.SetAddr(0);
+            var back = new ComplexSequence(ComplexSequence.NativeDataType.RealImaginary, prec, prec, 0);
+            Assert.Equal(0, back.LoadFromSource(target));
+            back.RecordSecond.GetDataDouble(out double[] imag);
+            Assert.Equal(new[] { -3.0, 4.0 }, imag);
+        }
+
+        [Fact]
+        public void BandValuesFromAFrequencyResponseAndFromOlderSpectra()
+        {
+            // A flat magnitude of 10 over 0..20 kHz gives 20 dB in every band.
+            var flat = new double[2001];
+            for (int i = 0; i < flat.Length; i++) flat[i] = 10;
+            var tf = new TransferFunctionLs(Thirds);
+            tf.SetFRData(flat, 10, Thirds);
+            tf.GetLevel(out _, out double[] levels);
+            Assert.Equal(20.0, levels[0], 1);
+            Assert.Equal(20.0, levels[20], 1);
+
+            var old = new TransferFunctionLs(new CLogSpectrumLP(Thirds, Fill(21, 55), Fill(21, 0), 0));
+            old.GetLevel(out _, out double[] oldLevels);
+            Assert.Equal(55.0, oldLevels[7], 2);
+        }
+
+        [Fact]
+        public void StatisticStiFallsWithReverberation()
+        {
+            double[,] levels = new double[1, 21], power = new double[1, 21];
+            for (int i = 0; i < 21; i++) { levels[0, i] = 80; power[0, i] = 1e8; }
+            double Sti(double rt)
+            {
+                var alpha = new double[21];
+                for (int i = 0; i < 21; i++) alpha[i] = Measures.GetAlphaSabine(rt, 500, 400);
+                return Measures.CalculateStatisticSTI(new[] { 0.01 }, levels, power, Fill(21, rt), alpha, 500, 400, Fill(21, 0), Measures.ETypeOfSTI.Standard);
+            }
+            double dry = Sti(0.3), reverberant = Sti(3.0);
+            Assert.InRange(dry, 0, 1);
+            Assert.True(reverberant < dry);
+        }
+
         private class Near : System.Collections.Generic.IEqualityComparer<double>
         {
             public bool Equals(double a, double b) { return System.Math.Abs(a - b) < 1e-6; }
