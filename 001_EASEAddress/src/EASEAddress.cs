@@ -11,6 +11,15 @@ namespace EASE
     /// </summary>
     public static class EASEAddress
     {
+        /// <summary>The application's name, the caption of its messages.</summary>
+        public static readonly string sc = "Address";
+
+        /// <summary>The name and version that reports name as their origin.</summary>
+        public static readonly string ru = sc + " " + ProjectVersionInfo.AssemblyFileVersion;
+
+        /// <summary>1 slows the mapping down by 10 ms per column, so its passes can be watched.</summary>
+        public static int rz;
+
         /// <summary>The settings, loaded from the settings file at start.</summary>
         public static readonly Settings Settings = Settings.Load(Settings.DefaultPath);
 

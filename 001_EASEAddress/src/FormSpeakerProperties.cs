@@ -36,7 +36,7 @@ namespace EASE.Address
       InitializeComponent();
       Icon = EASEAddress.ApplicationIcon;
 
-      networkVoltage = NetworkVoltage.e;
+      networkVoltage = NetworkVoltage.Standard;
 
       UpdateTypeList();
     }

@@ -84,7 +84,7 @@ namespace EASE.Address
         {
             string name = Project.Title.Length > 0 ? Project.Title
                 : Project.FileName != null ? System.IO.Path.GetFileNameWithoutExtension(Project.FileName) : "Untitled";
-            Text = "Address - " + name + (Project.IsDirty ? " *" : "");
+            Text = EASEAddress.sc + " - " + name + (Project.IsDirty ? " *" : "");
         }
 
         /// <summary>Asks to save unsaved changes; false when the user cancels.</summary>

@@ -22,6 +22,7 @@ namespace EASE.Address.Tests.Application
             room.CeilingGrid.Enabled = true;
             room.CeilingGrid.XInterval = 1.2f;
             room.CeilingGrid.Angle = 30;
+            room.NetworkVoltage = new NetworkVoltage(100);
             var levels = new float[3, 2, EASEAddress.FrequencyViewScale.NumberOfBands];
             levels[1, 1, 4] = 77.5f;
             levels[2, 0, 0] = float.NegativeInfinity;
@@ -43,6 +44,8 @@ namespace EASE.Address.Tests.Application
             Assert.True(back.Rooms[0].CeilingGrid.Enabled);
             Assert.Equal(1.2f, back.Rooms[0].CeilingGrid.XInterval);
             Assert.Equal(30f, back.Rooms[0].CeilingGrid.Angle);
+            Assert.Equal(100.0, back.Rooms[0].NetworkVoltage.c);
+            Assert.Same(NetworkVoltage.Standard, back.Rooms[1].NetworkVoltage);
             Assert.Equal(file, back.FileName);
             var mapping = back.Rooms[0].MappingResult;
             Assert.Equal(levels, mapping.Values);

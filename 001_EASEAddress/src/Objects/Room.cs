@@ -18,6 +18,8 @@ namespace EASE.Address.Objects
 
         public CeilingGrid CeilingGrid { get; } = new CeilingGrid();
 
+        public NetworkVoltage NetworkVoltage { get; set; } = NetworkVoltage.Standard;
+
         /// <summary>The levels of the last mapping pass; null before the first.</summary>
         public MappingCalculationCompletedEventArgs MappingResult { get; set; }
 
@@ -43,6 +45,7 @@ namespace EASE.Address.Objects
                 dest.SetGeometryValue(person + ".Polygon." + i + ".Y", boundary[i].Y);
             }
             CeilingGrid.Checkpoint(ref dest, person + ".CeilingGrid");
+            dest.SetGeometryValue(person + ".NetworkVoltage", (float)NetworkVoltage.c);
             if (MappingResult != null)
                 MappingResult.Serialize(ref dest, person + ".Mapping");
         }
@@ -61,6 +64,8 @@ namespace EASE.Address.Objects
                                              source.GetGeometryValueDouble(person + ".Polygon." + i + ".Y", 0));
             }
             CeilingGrid.Restore(source, person + ".CeilingGrid");
+            float volts = source.GetGeometryValueDouble(person + ".NetworkVoltage", 0);
+            NetworkVoltage = volts > 0 ? new NetworkVoltage(volts) : NetworkVoltage.Standard;
             MappingResult = null;
             if (source.GetValue(person + ".Mapping.Values", "").Length > 0)
             {
