@@ -98,7 +98,7 @@ namespace EASE.Address.Tests.Application
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString(), "settings.txt");
             var settings = new Settings { MappingFrequency = 2000, MetricUnits = false };
             settings.Save(file);
-            File.AppendAllText(file, "MappingQuality=lots\nUnknown=1\n");
+            File.AppendAllText(file, "MappingQuality=lots\nCalcSpectrumDefinition=99999999999\nUnknown=1\n");
             Settings back = Settings.Load(file);
             Assert.Equal(2000f, back.MappingFrequency);
             Assert.False(back.MetricUnits);

@@ -67,8 +67,8 @@ namespace EASE.Address.Properties
         }
 
         /// <summary>
-        /// Reads the settings file; a missing file or line keeps the default, and a line that does
-        /// not parse is skipped.
+        /// Reads the settings file; a missing file or line keeps the default, and a value that does
+        /// not parse or fit is skipped.
         /// </summary>
         public static Settings Load(string path)
         {
@@ -84,7 +84,7 @@ namespace EASE.Address.Properties
                 {
                     p.SetValue(settings, Convert.ChangeType(line.Substring(eq + 1), p.PropertyType, CultureInfo.InvariantCulture), null);
                 }
-                catch (FormatException)
+                catch (Exception ex) when (ex is FormatException || ex is OverflowException)
                 {
                 }
             }
