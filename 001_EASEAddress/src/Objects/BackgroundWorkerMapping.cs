@@ -138,7 +138,7 @@ namespace EASE.Address.Objects
             {
                 int bandIndex = this.logSpectrumDefinition.GetBandIndex(EASEAddress.Settings.MappingFrequency);
                 BackgroundWorker bw_mapping = (BackgroundWorker) obj;
-                PointF[] vertices = this.room.be();
+                PointF[] vertices = this.room.GetBoundaryPolygon();
                 GraphicsPath path = new GraphicsPath();
                 path.AddPolygon(vertices);
                 path.CloseAllFigures();
@@ -308,27 +308,27 @@ namespace EASE.Address.Objects
             SortedList<float, int> list2 = new SortedList<float, int>();
             SortedList<float, int> list3 = new SortedList<float, int>();
             SortedList<float, int> list4 = new SortedList<float, int>();
-            for (int i = 0; i < this.room.cl_.Count; i++)
+            for (int i = 0; i < this.room.Loudspeakers.Count; i++)
             {
-                if (!this.room.cl_[i].x)
+                if (!this.room.Loudspeakers[i].x)
                 {
                     continue;
                 }
-                if (!list.ContainsKey(this.room.cl_[i].z))
+                if (!list.ContainsKey(this.room.Loudspeakers[i].z))
                 {
-                    list[this.room.cl_[i].z] = 1;
+                    list[this.room.Loudspeakers[i].z] = 1;
                 }
                 else
                 {
-                    list[this.room.cl_[i].z]++;
+                    list[this.room.Loudspeakers[i].z]++;
                 }
-                if (!list2.ContainsKey(this.room.cl_[i].aa))
+                if (!list2.ContainsKey(this.room.Loudspeakers[i].aa))
                 {
-                    list2[this.room.cl_[i].aa] = 1;
+                    list2[this.room.Loudspeakers[i].aa] = 1;
                 }
                 else
                 {
-                    list2[this.room.cl_[i].aa]++;
+                    list2[this.room.Loudspeakers[i].aa]++;
                 }
             }
             origin = PointF.Empty;

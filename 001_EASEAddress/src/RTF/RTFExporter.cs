@@ -57,7 +57,7 @@ namespace EASE.Address.RTF
 
         private void WriteRoom(int doc, int roomIndex, bool newPage)
         {
-            Room room = this.Project.bi_[roomIndex];
+            Room room = this.Project.Rooms[roomIndex];
             if (newPage)
             {
                 RTF.w(doc, RTF.zt);
@@ -152,7 +152,7 @@ namespace EASE.Address.RTF
             RTF.h(doc);
             RTF.j(doc, "Arial", this.fontSize, 0, 1);
             RTF.k(doc, 0, 0);
-            RTF.l(doc, room.ca_.d);
+            RTF.l(doc, room.NetworkVoltage.d);
             RTF.u(doc);
             RTF.v(doc);
             // A value of cx_ at or below 1 skips this row. Above 1 it is shown as a negative
@@ -201,7 +201,7 @@ namespace EASE.Address.RTF
             // The value columns share the width that remains after the label column; at first it
             // is split into thirds, and it is reassigned later for the loudspeaker table.
             int num = (RTF.aal - this.labelColumnWidth) / 3;
-            if (room.bw_.m)
+            if (room.CeilingGrid.Enabled)
             {
                 RTF.f(doc, RTF.zs);
                 RTF.r(doc, 0, 0, 0, 0, 0);
@@ -227,7 +227,7 @@ namespace EASE.Address.RTF
                 RTF.j(doc, "Arial", 10, 0, 1);
                 RTF.k(doc, 0, 0);
                 RTF.f(doc, RTF.zs);
-                RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.bw_.n), UnitHelper.LengthTag));
+                RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.CeilingGrid.XInterval), UnitHelper.LengthTag));
                 RTF.u(doc);
                 RTF.v(doc);
                 RTF.r(doc, 0, 0, 0, 0, 0);
@@ -250,7 +250,7 @@ namespace EASE.Address.RTF
                 RTF.j(doc, "Arial", 10, 0, 1);
                 RTF.k(doc, 0, 0);
                 RTF.f(doc, RTF.zs);
-                RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.bw_.o), UnitHelper.LengthTag));
+                RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.CeilingGrid.YInterval), UnitHelper.LengthTag));
                 RTF.u(doc);
                 RTF.v(doc);
                 RTF.r(doc, 0, 0, 0, 0, 0);
@@ -273,7 +273,7 @@ namespace EASE.Address.RTF
                 RTF.j(doc, "Arial", 10, 0, 1);
                 RTF.k(doc, 0, 0);
                 RTF.f(doc, RTF.zs);
-                RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.bw_.p), UnitHelper.LengthTag));
+                RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.CeilingGrid.OffsetX), UnitHelper.LengthTag));
                 RTF.u(doc);
                 RTF.v(doc);
                 RTF.r(doc, 0, 0, 0, 0, 0);
@@ -296,7 +296,7 @@ namespace EASE.Address.RTF
                 RTF.j(doc, "Arial", 10, 0, 1);
                 RTF.k(doc, 0, 0);
                 RTF.f(doc, RTF.zs);
-                RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.bw_.q), UnitHelper.LengthTag));
+                RTF.l(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.CeilingGrid.OffsetY), UnitHelper.LengthTag));
                 RTF.u(doc);
                 RTF.v(doc);
                 RTF.r(doc, 0, 0, 0, 0, 0);
@@ -319,7 +319,7 @@ namespace EASE.Address.RTF
                 RTF.j(doc, "Arial", 10, 0, 1);
                 RTF.k(doc, 0, 0);
                 RTF.f(doc, RTF.zs);
-                RTF.l(doc, string.Format("{0:F1}°", room.bw_.r));
+                RTF.l(doc, string.Format("{0:F1}°", room.CeilingGrid.Angle));
                 RTF.u(doc);
                 RTF.v(doc);
             }
@@ -430,7 +430,7 @@ namespace EASE.Address.RTF
             RTF.s(doc);
             // The header of the last column and the value in each row both depend on ca_.c > 0, so
             // these two places have to change together.
-            if (room.ca_.c > 0.0)
+            if (room.NetworkVoltage.c > 0.0)
             {
                 RTF.l(doc, Strings.ey);
             }
@@ -441,9 +441,9 @@ namespace EASE.Address.RTF
             RTF.u(doc);
             RTF.g(doc);
             RTF.v(doc);
-            for (int j = 0; j < room.cl_.Count; j++)
+            for (int j = 0; j < room.Loudspeakers.Count; j++)
             {
-                Loudspeaker loudspeaker = room.cl_[j];
+                Loudspeaker loudspeaker = room.Loudspeakers[j];
                 // Rows alternate between white and a light grey, starting with white for the first
                 // loudspeaker.
                 int num7 = (j % 2) == 0 ? 0xffffff : 0xf8f8f8;
@@ -481,7 +481,7 @@ namespace EASE.Address.RTF
                 {
                     RTF.l(doc, Strings.cx);
                 }
-                else if (room.ca_.c > 0.0)
+                else if (room.NetworkVoltage.c > 0.0)
                 {
                     RTF.l(doc, string.Format("{0}", loudspeaker.h()));
                 }
@@ -509,7 +509,7 @@ namespace EASE.Address.RTF
 
         private void SaveRoomImage(int roomIndex)
         {
-            Bitmap bitmap = this.Project.bi_[roomIndex].bj(this.imageResolution);
+            Bitmap bitmap = this.Project.Rooms[roomIndex].bj(this.imageResolution);
             string filename = this.Filename + string.Format(".Room_{0}.bmp", roomIndex);
             bitmap.Save(filename, ImageFormat.Bmp);
             this.tempFiles.Add(filename);
@@ -520,7 +520,7 @@ namespace EASE.Address.RTF
 
         private void SaveDistributionImage(int roomIndex)
         {
-            Bitmap bitmap = this.Project.bi_[roomIndex].bk(this.imageResolution);
+            Bitmap bitmap = this.Project.Rooms[roomIndex].bk(this.imageResolution);
             string filename = this.Filename + string.Format(".Distribution_{0}.bmp", roomIndex);
             bitmap.Save(filename, ImageFormat.Bmp);
             this.tempFiles.Add(filename);
@@ -731,7 +731,7 @@ namespace EASE.Address.RTF
             RTF.h(doc);
             RTF.j(doc, "Arial", this.fontSize, 0, 1);
             RTF.k(doc, 0, 0);
-            RTF.l(doc, string.Format("{0:F1}{1}", UnitHelper.TemperatureFromInternal(this.Project.bq_), UnitHelper.TemperatureUnit));
+            RTF.l(doc, string.Format("{0:F1}{1}", UnitHelper.TemperatureFromInternal(this.Project.Temperature), UnitHelper.TemperatureUnit));
             RTF.u(doc);
             RTF.v(doc);
             RTF.f(doc, RTF.zs);
@@ -750,7 +750,7 @@ namespace EASE.Address.RTF
             // If bs_ is not found in al_, IndexOf returns -1, and this is clamped to 0 so the
             // first label is shown instead of raising an index error. The same applies to br_
             // below.
-            RTF.l(doc, UnitHelper.HumidityUnits[Math.Max(0, Array.IndexOf<float>(UnitHelper.HumidityFactors, this.Project.bs_))]);
+            RTF.l(doc, UnitHelper.HumidityUnits[Math.Max(0, Array.IndexOf<float>(UnitHelper.HumidityFactors, this.Project.HumidityFactor))]);
             RTF.u(doc);
             RTF.v(doc);
             RTF.f(doc, RTF.zs);
@@ -766,7 +766,7 @@ namespace EASE.Address.RTF
             RTF.h(doc);
             RTF.j(doc, "Arial", this.fontSize, 0, 1);
             RTF.k(doc, 0, 0);
-            RTF.l(doc, UnitHelper.AirPressureUnits[Math.Max(0, Array.IndexOf<float>(UnitHelper.AirPressureFactors, this.Project.br_))]);
+            RTF.l(doc, UnitHelper.AirPressureUnits[Math.Max(0, Array.IndexOf<float>(UnitHelper.AirPressureFactors, this.Project.AirPressureFactor))]);
             RTF.u(doc);
             RTF.v(doc);
             RTF.f(doc, RTF.zs);
@@ -866,7 +866,7 @@ namespace EASE.Address.RTF
             this.WriteLoudspeakerCounts(doc, this.Project.b());
             // The overview heading and image appear only when the project has rooms, which matches
             // the condition under which SaveOverviewImage wrote the file.
-            if (this.Project.bk_ > 0)
+            if (this.Project.Rooms.Count > 0)
             {
                 RTF.l(doc, Environment.NewLine + Environment.NewLine);
                 RTF.j(doc, "Arial", 14, 0, 1);
@@ -888,7 +888,7 @@ namespace EASE.Address.RTF
         /// </summary>
         public void CreatePrintVersion()
         {
-            if (this.Project.bk_ > 0)
+            if (this.Project.Rooms.Count > 0)
             {
                 this.SaveOverviewImage();
                 if (this.cancelled)
@@ -897,7 +897,7 @@ namespace EASE.Address.RTF
                     return;
                 }
             }
-            for (int i = 0; i < this.Project.bk_; i++)
+            for (int i = 0; i < this.Project.Rooms.Count; i++)
             {
                 this.SaveRoomImage(i);
                 if (this.cancelled)
@@ -918,7 +918,7 @@ namespace EASE.Address.RTF
             this.WriteHeader(document);
             this.WriteFooter(document);
             this.WriteProjectSummary(document);
-            for (int j = 0; j < this.Project.bk_; j++)
+            for (int j = 0; j < this.Project.Rooms.Count; j++)
             {
                 if (this.cancelled)
                 {
@@ -928,7 +928,7 @@ namespace EASE.Address.RTF
                 // A page break comes before every room section whenever there is more than one
                 // room, so the first room also starts on its own page after the summary; a lone
                 // room follows the summary on the same page after a heading spacer.
-                this.WriteRoom(document, j, (j > 0) || (this.Project.bk_ > 1));
+                this.WriteRoom(document, j, (j > 0) || (this.Project.Rooms.Count > 1));
             }
             // The document is saved before the temporary images are deleted, because they are
             // referenced by their path until this point.
