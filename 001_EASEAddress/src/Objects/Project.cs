@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Drawing;
 using S3.GUI;
 
 namespace EASE.Address.Objects
@@ -109,23 +108,22 @@ namespace EASE.Address.Objects
         public void Load(string fileName)
         {
             SBProperties sbp = SBProperties.Load(fileName);
-            var fresh = new Project();
-            author = sbp.GetValue("Project.Author", fresh.author);
-            authorsCompany = sbp.GetValue("Project.AuthorsCompany", fresh.authorsCompany);
-            title = sbp.GetValue("Project.Title", fresh.title);
-            notes = sbp.GetValue("Project.Notes", fresh.notes);
-            temperature = sbp.GetGeometryValueDouble("Project.Temperature", fresh.temperature);
-            airPressureFactor = sbp.GetGeometryValueDouble("Project.AirPressureFactor", fresh.airPressureFactor);
-            humidityFactor = sbp.GetGeometryValueDouble("Project.HumidityFactor", fresh.humidityFactor);
-            Rooms.Clear();
+            ResetFields();
+            author = sbp.GetValue("Project.Author", author);
+            authorsCompany = sbp.GetValue("Project.AuthorsCompany", authorsCompany);
+            title = sbp.GetValue("Project.Title", title);
+            notes = sbp.GetValue("Project.Notes", notes);
+            temperature = sbp.GetGeometryValueDouble("Project.Temperature", temperature);
+            airPressureFactor = sbp.GetGeometryValueDouble("Project.AirPressureFactor", airPressureFactor);
+            humidityFactor = sbp.GetGeometryValueDouble("Project.HumidityFactor", humidityFactor);
             int count = sbp.GetIntegerValue("Project.Rooms", 0);
+            if (count > 0) Rooms.Clear();
             for (int i = 0; i < count; i++)
             {
                 var room = new Room();
                 room.LoadFromSBProperties(sbp, "Room" + i);
                 Rooms.Add(room);
             }
-            if (Rooms.Count == 0) Rooms.Add(new Room());
 
             FileName = fileName;
             Notify("ProjectLoaded");
@@ -145,6 +143,15 @@ namespace EASE.Address.Objects
         /// <summary>Resets to a new project.</summary>
         public void Clear()
         {
+            ResetFields();
+            FileName = null;
+            Notify("ProjectCleared");
+            MarkClean();
+        }
+
+        /// <summary>Puts back the texts, air and rooms of a new project, without notifying.</summary>
+        private void ResetFields()
+        {
             var fresh = new Project();
             author = fresh.author;
             authorsCompany = fresh.authorsCompany;
@@ -155,9 +162,6 @@ namespace EASE.Address.Objects
             humidityFactor = fresh.humidityFactor;
             Rooms.Clear();
             Rooms.AddRange(fresh.Rooms);
-            FileName = null;
-            Notify("ProjectCleared");
-            MarkClean();
         }
     }
 }
