@@ -27,6 +27,15 @@ namespace EASE.Address.Tests.Application
             levels[1, 1, 4] = 77.5f;
             levels[2, 0, 0] = float.NegativeInfinity;
             room.MappingResult = new MappingCalculationCompletedEventArgs(levels, new RectangleF(1, 2, 3, 4), 1, 0, 0);
+            room.SpeakerArrangement.OverlapType = OverlapType.NoBlanks;
+            room.SpeakerArrangement.GridType = SpeakerLayoutType.OffsetRectangle;
+            room.SpeakerArrangement.SpeakerDistance = 3.5f;
+            room.SpeakerArrangement.XOffset = 9f;
+            room.SpeakerArrangement.Angle = 15;
+            room.SpeakerArrangement.TapKey = "2W";
+            room.SpeakerArrangement.Enabled = false;
+            room.ReferenceCursors[0].SetObjectLocation(new PointF(2.5f, 1.5f), 1.7f);
+            room.AddReferenceCursor(new PointF(4, 4)).DrawRedLine = true;
             project.Rooms.Add(new Room { Name = "Second" });
             project.SetDirtyStatus();
             string file = TempFile();
@@ -51,6 +60,13 @@ namespace EASE.Address.Tests.Application
             Assert.Equal(levels, mapping.Values);
             Assert.Equal(new RectangleF(1, 2, 3, 4), mapping.MappingBounds);
             Assert.Null(back.Rooms[1].MappingResult);
+            var arrangement = back.Rooms[0].SpeakerArrangement;
+            Assert.Equal(new object[] { OverlapType.NoBlanks, SpeakerLayoutType.OffsetRectangle, 3.5f, 7f, 15f, "2W", false },
+                new object[] { arrangement.OverlapType, arrangement.GridType, arrangement.SpeakerDistance, arrangement.XOffset, arrangement.Angle, arrangement.TapKey, arrangement.Enabled });
+            var cursors = back.Rooms[0].ReferenceCursors;
+            Assert.Equal(2, cursors.Count);
+            Assert.Equal(new object[] { 2.5f, 1.5f, 1.7f, false, 4f, true }, new object[] { cursors[0].X, cursors[0].Y, cursors[0].Z, cursors[0].DrawRedLine, cursors[1].X, cursors[1].DrawRedLine });
+            Assert.Single(back.Rooms[1].ReferenceCursors);
         }
 
         [Fact]

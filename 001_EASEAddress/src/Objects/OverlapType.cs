@@ -15,6 +15,10 @@ namespace EASE.Address.Objects
         EarlyFirst,
         ReflectionFirst,
         LateFirst,
-        AutomaticCalculation
+        AutomaticCalculation,
+        Regular,
+        MinCostWithoutBlanks,
+        NoBlanks,
+        BestChoice
     }
 }

@@ -32,6 +32,9 @@ namespace EASE.Address.Objects
 
         public List<Room> Rooms { get; } = new List<Room>();
 
+        /// <summary>The room the views map and edit: the first.</summary>
+        public Room Mapping { get { return Rooms[0]; } }
+
         /// <summary>The file the project was last loaded from or saved to; null for a new one.</summary>
         public string FileName { get; private set; }
 

@@ -1,14 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
+using EASE.Base.GLL;
 
 namespace EASE.Address.Objects
 {
     /// <summary>
     /// A room of a project: a floor polygon in metres, the listener height Height1 and the ceiling
-    /// height Height2, and the ceiling grid the loudspeakers snap to.
+    /// height Height2, the ceiling grid the loudspeakers snap to, the arrangement that lays the
+    /// loudspeakers out and the reference cursors at listener positions.
     /// </summary>
     public class Room
     {
         private PointF[] boundary = { new PointF(0, 0), new PointF(10, 0), new PointF(10, 8), new PointF(0, 8) };
+
+        /// <summary>A new room has one reference cursor in the middle of its floor.</summary>
+        public Room()
+        {
+            AddReferenceCursor(Geometry2DHelper.ComputePolygonMiddle(boundary));
+        }
+
+        /// <summary>Raised by CoverageChanged with what changed, so the views recalculate.</summary>
+        public event PropertyChangedEventHandler Changed;
+
+        public List<Loudspeaker> Loudspeakers { get; } = new List<Loudspeaker>();
+
+        public List<ReferenceCursor> ReferenceCursors { get; } = new List<ReferenceCursor>();
+
+        public SpeakerArrangement SpeakerArrangement { get; } = new SpeakerArrangement();
+
+        /// <summary>The loudspeaker type the arrangement lays out; none in a new room.</summary>
+        public GLLMetadata GLLMetaData { get; set; }
+
+        /// <summary>The corners of the floor; a layout needs at least three.</summary>
+        public int DefinedSpeakers { get { return boundary.Length; } }
+
+        /// <summary>The balloon factor the BestChoice overlap keeps for the room.</summary>
+        public float BalloonFactor { get; private set; } = 1;
+
+        public void BalloonFactor_Optimize(float factor)
+        {
+            BalloonFactor = factor;
+        }
+
+        /// <summary>Equalisation in dB per band given to every loudspeaker; null for none.</summary>
+        public double[] YCurveEQ { get; set; }
+
+        /// <summary>Whether the loudspeakers are set by a gain rather than a transformer tap.</summary>
+        public bool UseThisSpeakerLocal { get; set; }
+
+        public FrequencyWeighting FrequencyWeighting
+        {
+            get { return EASEAddress.Settings.MappingAWeighted ? FrequencyWeighting.AWeighted : FrequencyWeighting.Unweighted; }
+        }
+
+        public void CoverageChanged(string what)
+        {
+            if (Changed != null) Changed(this, new PropertyChangedEventArgs(what));
+        }
+
+        public ReferenceCursor AddReferenceCursor(PointF position)
+        {
+            var cursor = new ReferenceCursor(position.X, position.Y, Height1);
+            cursor.Room = this;
+            cursor.color = ReferenceCursor.COLORS[ReferenceCursors.Count % ReferenceCursor.COLORS.Length];
+            cursor.text = (ReferenceCursors.Count + 1).ToString();
+            ReferenceCursors.Add(cursor);
+            return cursor;
+        }
+
+        /// <summary>Lays the loudspeakers out again from the arrangement.</summary>
+        public void ArrangeLoudspeakers()
+        {
+            Loudspeakers.Clear();
+            List<Loudspeaker> arranged = SpeakerArrangement.GetLoudspeakers(this);
+            if (arranged != null)
+                Loudspeakers.AddRange(arranged);
+        }
+
+        /// <summary>
+        /// The level in dB per band at a point of the listener plane (Height1): the direct sound of
+        /// at most maxRays loudspeakers, the nearest first, summed as powers.
+        /// </summary>
+        public double[] GetFrequencyResponse(float x, float y, int maxRays)
+        {
+            double[] power = new double[EASEAddress.FrequencyViewScale.NumberOfBands];
+            var point = new PointF(x, y);
+            foreach (Loudspeaker speaker in Loudspeakers.OrderBy(l => Geometry2DHelper.DistanceSquared(point, new PointF(l.X, l.Y))).Take(maxRays))
+            {
+                double[] levels = speaker.GetLevels(x, y, Height1);
+                for (int band = 0; band < power.Length; band++)
+                    power[band] += Math.Pow(10, 0.1 * levels[band]);
+            }
+            for (int band = 0; band < power.Length; band++)
+                power[band] = 10 * Math.Log10(power[band]);
+            return power;
+        }
 
         public string Name { get; set; } = "Room";
 
@@ -48,6 +137,11 @@ namespace EASE.Address.Objects
             dest.SetGeometryValue(person + ".NetworkVoltage", (float)NetworkVoltage.c);
             if (MappingResult != null)
                 MappingResult.Serialize(ref dest, person + ".Mapping");
+            SpeakerArrangement.SaveToSBProperties(ref dest, person + ".SpeakerArrangement");
+            dest.SetValue(person + ".UseThisSpeakerLocal", UseThisSpeakerLocal ? 1 : 0);
+            dest.SetValue(person + ".ReferenceCursors", ReferenceCursors.Count);
+            for (int i = 0; i < ReferenceCursors.Count; i++)
+                ReferenceCursors[i].SaveToSBProperties(ref dest, person + ".ReferenceCursor" + i);
         }
 
         public void LoadFromSBProperties(SBProperties source, string person)
@@ -72,6 +166,14 @@ namespace EASE.Address.Objects
                 MappingResult = new MappingCalculationCompletedEventArgs();
                 MappingResult.Deserialize(source, person + ".Mapping");
             }
+            SpeakerArrangement.LoadFromSBProperties(source, person + ".SpeakerArrangement");
+            UseThisSpeakerLocal = source.GetIntegerValue(person + ".UseThisSpeakerLocal", 0) == 1;
+            int cursors = source.GetIntegerValue(person + ".ReferenceCursors", 0);
+            if (cursors > 0)
+                ReferenceCursors.Clear();
+            for (int i = 0; i < cursors; i++)
+                AddReferenceCursor(PointF.Empty).LoadFromSBProperties(source, person + ".ReferenceCursor" + i);
+            ArrangeLoudspeakers();
         }
     }
 }

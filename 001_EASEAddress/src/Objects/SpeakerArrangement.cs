@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using EASE.Address.SB;
+using EASE.Base.GLL;
 
 #endregion
 

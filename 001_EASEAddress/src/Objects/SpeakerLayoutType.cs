@@ -13,6 +13,8 @@ namespace EASE.Address.Objects
     public enum SpeakerLayoutType
     {
         Horizontal,
-        Vertical
+        Vertical,
+        Rectangle,
+        OffsetRectangle
     }
 }
