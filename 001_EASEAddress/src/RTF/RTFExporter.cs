@@ -602,7 +602,7 @@ namespace EASE.Address.RTF
             RTF.j(doc, "Arial", 8, 0, 1);
             RTF.k(doc, 0, 0);
             RTF.f(doc, RTF.zr);
-            RTF.l(doc, this.Project.bl_);
+            RTF.l(doc, this.Project.Title);
             RTF.u(doc);
             RTF.v(doc);
             RTF.q(doc);
@@ -658,7 +658,7 @@ namespace EASE.Address.RTF
             RTF.h(doc);
             RTF.j(doc, "Arial", this.fontSize, 0, 1);
             RTF.k(doc, 0, 0);
-            RTF.l(doc, this.Project.bm_);
+            RTF.l(doc, this.Project.Title);
             RTF.u(doc);
             RTF.v(doc);
             RTF.f(doc, RTF.zs);
@@ -674,7 +674,7 @@ namespace EASE.Address.RTF
             RTF.h(doc);
             RTF.j(doc, "Arial", this.fontSize, 0, 1);
             RTF.k(doc, 0, 0);
-            RTF.l(doc, this.Project.bn_);
+            RTF.l(doc, this.Project.Author);
             RTF.u(doc);
             RTF.v(doc);
             RTF.f(doc, RTF.zs);
@@ -690,7 +690,7 @@ namespace EASE.Address.RTF
             RTF.h(doc);
             RTF.j(doc, "Arial", this.fontSize, 0, 1);
             RTF.k(doc, 0, 0);
-            RTF.l(doc, this.Project.bo_);
+            RTF.l(doc, this.Project.AuthorsCompany);
             RTF.u(doc);
             RTF.v(doc);
             RTF.f(doc, RTF.zs);
@@ -706,11 +706,11 @@ namespace EASE.Address.RTF
             RTF.h(doc);
             RTF.j(doc, "Arial", this.fontSize, 0, 1);
             RTF.k(doc, 0, 0);
-            // This reads the field directly rather than going through Project; when bp_ is empty,
+            // This reads the field directly rather than going through Project; when Notes is empty,
             // only the formatted line is written, with no leading blank line.
-            if (this.project.bp_ != "")
+            if (this.project.Notes != "")
             {
-                RTF.l(doc, this.Project.bp_ + Environment.NewLine + string.Format(Strings.dj, EASEAddress.ru));
+                RTF.l(doc, this.Project.Notes + Environment.NewLine + string.Format(Strings.dj, EASEAddress.ru));
             }
             else
             {
