@@ -1,9 +1,17 @@
 // Stand-in for the loudspeaker data library (namespace EASE.Base.GLL) that the application reads its
 // loudspeaker types from; that library and its data files can't be had. A box type here is described
 // as a data sheet would: on-axis sensitivity at 1 W and 1 m and the coverage angle at 2 kHz. Its
-// directivity is that of a rigid circular piston sized to give that coverage angle.
+// directivity is that of a rigid circular piston sized to give that coverage angle. The types are
+// read from a plain text file (Loudspeakers.txt beside the program), one a line:
+//   name; sensitivity dB; coverage angle deg; rated power W; transformer volts: tap watts, ...; ...
+// The members named as the application calls them are the stand-in's own layout of that data.
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
 using ALSAZO.Math;
+using EASE.Address.Objects;
 
 namespace EASE.Base.GLL
 {
@@ -50,28 +58,175 @@ namespace EASE.Base.GLL
 
 	public class GLLMetadata
 	{
-		public GLLMetadata(string name, GLLBoxtype boxType)
+		public GLLMetadata(string name, GLLBoxtype boxType, double ratedPower, List<GLLTransformer> transformers)
 		{
 			Name = name;
 			BoxType = boxType;
+			n = new GLLData(ratedPower, transformers);
 		}
 
 		public string Name { get; }
 
 		public GLLBoxtype BoxType { get; }
 
+		public GLLData n;
+
 		/// <summary>
-		/// The transformer and tap keys the type is set to on a line of this voltage; null, as the
-		/// stand-in's types carry no transformer.
+		/// The transformer and tap keys the type is set to on a line of this voltage: the
+		/// transformer rated nearest to it and its lowest tap; null without a transformer.
 		/// </summary>
-		public string[] i(EASE.Address.Objects.NetworkVoltage voltage)
+		public string[] i(NetworkVoltage voltage)
 		{
-			return null;
+			GLLTransformer transformer = n.__nff8c0dca41cfb35f2bafe21d.__n71394a12a41de5bfdcc1a7e6
+				.OrderBy(t => System.Math.Abs(t.__n54f6c2c8befae0d0c8ac7725 - voltage.c)).FirstOrDefault();
+			if (transformer == null)
+				return null;
+			TapSettingBuffer taps = transformer.__n42dc869db5c3559c5d8cc69d(voltage.c, n.__nff8c0dca41cfb35f2bafe21d.__n3750e03a0135a49769112a84[0].__nd22ac7780c3e6822dc147a2d[0].__n216a6bbd2653609466e44d1a[0].__n216a6bbd2653609466e44d1a, GLLManager.aea);
+			return taps.Count == 0 ? null : new[] { transformer.Key, taps[0].Key };
 		}
 
 		public override string ToString()
 		{
 			return Name;
+		}
+	}
+
+	/// <summary>The electrical data of a type: its input (rated power) and its transformers.</summary>
+	public class GLLData
+	{
+		public GLLData(double ratedPower, List<GLLTransformer> transformers)
+		{
+			__nff8c0dca41cfb35f2bafe21d = new GLLSystem { __n71394a12a41de5bfdcc1a7e6 = transformers };
+			__nff8c0dca41cfb35f2bafe21d.__n3750e03a0135a49769112a84.Add(new GLLInput());
+			__nff8c0dca41cfb35f2bafe21d.__n3750e03a0135a49769112a84[0].__nd22ac7780c3e6822dc147a2d.Add(new GLLInputConfiguration());
+			__nff8c0dca41cfb35f2bafe21d.__n3750e03a0135a49769112a84[0].__nd22ac7780c3e6822dc147a2d[0].__n216a6bbd2653609466e44d1a.Add(new GLLValue { __n216a6bbd2653609466e44d1a = ratedPower });
+		}
+
+		public GLLSystem __nff8c0dca41cfb35f2bafe21d;
+	}
+
+	public class GLLSystem
+	{
+		public List<GLLTransformer> __n71394a12a41de5bfdcc1a7e6 = new List<GLLTransformer>();
+		public List<GLLInput> __n3750e03a0135a49769112a84 = new List<GLLInput>();
+	}
+
+	public class GLLInput
+	{
+		public List<GLLInputConfiguration> __nd22ac7780c3e6822dc147a2d = new List<GLLInputConfiguration>();
+	}
+
+	public class GLLInputConfiguration
+	{
+		public List<GLLValue> __n216a6bbd2653609466e44d1a = new List<GLLValue>();
+	}
+
+	public class GLLValue
+	{
+		public double __n216a6bbd2653609466e44d1a;
+	}
+
+	/// <summary>
+	/// A line transformer: its rated voltage (__n54f6…), key, label (__n02b1…) and the power of each
+	/// tap at the rated voltage.
+	/// </summary>
+	public class GLLTransformer
+	{
+		public double __n54f6c2c8befae0d0c8ac7725;
+		public string Key;
+		public string __n02b12c6625d8eb937a299901;
+		public double[] TapPowers;
+
+		/// <summary>
+		/// The taps on a line of the given voltage: a tap's power scales with the square of the
+		/// line voltage over the rated one, and taps that would give more than the input's rated
+		/// power are left out.
+		/// </summary>
+		public TapSettingBuffer __n42dc869db5c3559c5d8cc69d(double lineVoltage, double ratedPower, int mode)
+		{
+			var buffer = new TapSettingBuffer();
+			double scale = System.Math.Pow(lineVoltage / __n54f6c2c8befae0d0c8ac7725, 2);
+			foreach (double tap in TapPowers)
+			{
+				if (tap * scale <= ratedPower * 1.0001)
+					buffer.Add(new TapSetting(tap.ToString("0.##", CultureInfo.InvariantCulture) + "W", tap * scale));
+			}
+			return buffer;
+		}
+	}
+
+	public class TapSetting
+	{
+		public TapSetting(string key, double power)
+		{
+			Key = key;
+			Power = power;
+			__n42dc869db5c3559c5d8cc69d = power.ToString("0.##", CultureInfo.InvariantCulture) + " W";
+		}
+
+		public string Key { get; }
+
+		/// <summary>Power in W on the line.</summary>
+		public double Power { get; }
+
+		/// <summary>The label.</summary>
+		public string __n42dc869db5c3559c5d8cc69d { get; }
+	}
+
+	public class TapSettingBuffer : List<TapSetting>
+	{
+	}
+
+	/// <summary>The catalogue of types read from the file.</summary>
+	public class GLLManager
+	{
+		/// <summary>The tap calculation mode the application hands on; the stand-in has one.</summary>
+		public static readonly int aea = 0;
+
+		/// <summary>All types.</summary>
+		public List<GLLMetadata> av_ = new List<GLLMetadata>();
+
+		/// <summary>The type chosen last, the first of the file at start.</summary>
+		public GLLMetadata aw_;
+
+		/// <summary>The types that can be driven on a line of this voltage: those with a transformer.</summary>
+		public List<GLLMetadata> d(NetworkVoltage voltage)
+		{
+			return av_.FindAll(m => m.n.__nff8c0dca41cfb35f2bafe21d.__n71394a12a41de5bfdcc1a7e6.Count > 0);
+		}
+
+		public static GLLManager Load(string fileName)
+		{
+			var manager = new GLLManager();
+			if (!File.Exists(fileName))
+				return manager;
+			foreach (string line in File.ReadAllLines(fileName))
+			{
+				if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#"))
+					continue;
+				string[] fields = line.Split(';');
+				var transformers = new List<GLLTransformer>();
+				for (int f = 4; f < fields.Length; f++)
+				{
+					string[] parts = fields[f].Split(':');
+					double volts = Number(parts[0]);
+					transformers.Add(new GLLTransformer
+					{
+						__n54f6c2c8befae0d0c8ac7725 = volts,
+						Key = parts[0].Trim() + "V",
+						__n02b12c6625d8eb937a299901 = parts[0].Trim() + " V",
+						TapPowers = parts[1].Split(',').Select(Number).ToArray()
+					});
+				}
+				manager.av_.Add(new GLLMetadata(fields[0].Trim(), new GLLBoxtype(Number(fields[1]), Number(fields[2])), Number(fields[3]), transformers));
+			}
+			manager.aw_ = manager.av_.FirstOrDefault();
+			return manager;
+		}
+
+		private static double Number(string text)
+		{
+			return double.Parse(text.Trim(), CultureInfo.InvariantCulture);
 		}
 	}
 }

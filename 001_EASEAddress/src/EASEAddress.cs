@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using ALSAZO.SignalProc;
 using EASE.Address.Properties;
+using EASE.Base.GLL;
 
 namespace EASE
 {
@@ -28,6 +29,9 @@ namespace EASE
 
         /// <summary>Raises PropertyChanged with "MetricUnits" when the unit system changes.</summary>
         public static Settings Instance { get { return Settings; } }
+
+        /// <summary>The loudspeaker types, read at start from Loudspeakers.txt beside the program.</summary>
+        public static readonly GLLManager rr = GLLManager.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Loudspeakers.txt"));
 
         /// <summary>The third-octave bands of every level calculation and chart.</summary>
         public static readonly LogSpectrumDefinition FrequencyViewScale = CLogSpectrum.GetEASE4ThirdOctaveDefinition();

@@ -27,7 +27,7 @@ namespace EASE.Address.Tests.Application
             levels[1, 1, 4] = 77.5f;
             levels[2, 0, 0] = float.NegativeInfinity;
             room.MappingResult = new MappingCalculationCompletedEventArgs(levels, new RectangleF(1, 2, 3, 4), 1, 0, 0);
-            room.SpeakerArrangement.OverlapType = OverlapType.NoBlanks;
+            room.SpeakerArrangement.OverlapType = OverlapType.BestChoice;
             room.SpeakerArrangement.GridType = SpeakerLayoutType.OffsetRectangle;
             room.SpeakerArrangement.SpeakerDistance = 3.5f;
             room.SpeakerArrangement.XOffset = 9f;
@@ -61,7 +61,7 @@ namespace EASE.Address.Tests.Application
             Assert.Equal(new RectangleF(1, 2, 3, 4), mapping.MappingBounds);
             Assert.Null(back.Rooms[1].MappingResult);
             var arrangement = back.Rooms[0].SpeakerArrangement;
-            Assert.Equal(new object[] { OverlapType.NoBlanks, SpeakerLayoutType.OffsetRectangle, 3.5f, 7f, 15f, "2W", false },
+            Assert.Equal(new object[] { OverlapType.BestChoice, SpeakerLayoutType.OffsetRectangle, 3.5f, 7f, 15f, "2W", false },
                 new object[] { arrangement.OverlapType, arrangement.GridType, arrangement.SpeakerDistance, arrangement.XOffset, arrangement.Angle, arrangement.TapKey, arrangement.Enabled });
             var cursors = back.Rooms[0].ReferenceCursors;
             Assert.Equal(2, cursors.Count);

@@ -1,38 +1,36 @@
 using System;
+using System.Drawing;
 using EASE.Base.GLL;
 
 namespace EASE.Address.Objects
 {
     /// <summary>
-    /// A ceiling loudspeaker of a room: its type, its place in metres and how it is driven, a gain
-    /// in dB on a low-impedance line or a transformer and tap on a 70 V or 100 V line.
+    /// A ceiling loudspeaker of a room: its type w, its place z, aa (x and y in metres) at the
+    /// height Height, and how it is driven: a gain y in dB on a low-impedance line, or a
+    /// transformer t and tap u on a 70 V or 100 V line. A muted one (az_) sounds nowhere.
     /// </summary>
     public class Loudspeaker
     {
         private double[] yCurveEQ;
 
+        public GLLMetadata w;
+        public float z;
+        public float aa;
+        public float Height;
+        public float y;
+        public string t = "";
+        public string u = "";
+        public bool az_;
+        /// <summary>Whether the loudspeaker stands where its arrangement laid it out.</summary>
+        public bool x = true;
+
         public Loudspeaker(GLLMetadata type, float x, float y, float z)
         {
-            Type = type;
-            X = x;
-            Y = y;
-            Z = z;
+            w = type;
+            this.z = x;
+            aa = y;
+            Height = z;
         }
-
-        public GLLMetadata Type { get; set; }
-
-        public float X { get; set; }
-
-        public float Y { get; set; }
-
-        public float Z { get; set; }
-
-        /// <summary>Gain in dB on a low-impedance line.</summary>
-        public float Gain { get; private set; }
-
-        public string TrafoKey { get; private set; } = "";
-
-        public string TapKey { get; private set; } = "";
 
         /// <summary>Sets the equalisation in dB per band of EASEAddress.FrequencyViewScale.</summary>
         public void SetYCurveEQ(double[] eq)
@@ -42,22 +40,22 @@ namespace EASE.Address.Objects
 
         public void SetGain(float gain)
         {
-            Gain = gain;
+            y = gain;
         }
 
         public void SetTapAndTrafoKey(string trafoKey, string tapKey)
         {
-            TrafoKey = trafoKey;
-            TapKey = tapKey;
+            t = trafoKey;
+            u = tapKey;
         }
 
         /// <summary>
         /// Whether the loudspeaker can be driven on this line as it is set: a low-impedance line
-        /// needs no transformer, any other line needs a transformer and tap.
+        /// needs no transformer, any other line one of the type's transformers and taps.
         /// </summary>
         public bool SetDelayAccordingToBoxType(NetworkVoltage voltage)
         {
-            return voltage.c <= 0 || (TrafoKey.Length > 0 && TapKey.Length > 0);
+            return voltage.c <= 0 || Tap(voltage) != null;
         }
 
         /// <summary>
@@ -65,26 +63,60 @@ namespace EASE.Address.Objects
         /// </summary>
         public bool SetDelayRelatedToFourSpeaker(NetworkVoltage voltage)
         {
-            string[] keys = Type.i(voltage);
+            string[] keys = w.i(voltage);
             if (keys == null)
                 return false;
             SetTapAndTrafoKey(keys[0], keys[1]);
             return true;
         }
 
-        /// <summary>
-        /// The direct sound in dB per band of EASEAddress.FrequencyViewScale at a point, in metres.
-        /// </summary>
-        public double[] GetLevels(float px, float py, float pz)
+        public PointF XYConstraints()
         {
-            double dx = px - X, dy = py - Y, dz = Z - pz;
+            return new PointF(z, aa);
+        }
+
+        /// <summary>The tap the loudspeaker is set to at this line voltage; null when none.</summary>
+        private TapSetting Tap(NetworkVoltage voltage)
+        {
+            GLLTransformer transformer = w.n.__nff8c0dca41cfb35f2bafe21d.__n71394a12a41de5bfdcc1a7e6.Find(tr => tr.Key == t);
+            if (transformer == null)
+                return null;
+            TapSettingBuffer taps = transformer.__n42dc869db5c3559c5d8cc69d(voltage.c, w.n.__nff8c0dca41cfb35f2bafe21d.__n3750e03a0135a49769112a84[0].__nd22ac7780c3e6822dc147a2d[0].__n216a6bbd2653609466e44d1a[0].__n216a6bbd2653609466e44d1a, GLLManager.aea);
+            for (int i = 0; i < taps.Count; i++)
+                if (taps[i].Key == u)
+                    return taps[i];
+            return null;
+        }
+
+        /// <summary>The power in W it is driven with: its tap on a line, 1 W raised by the gain otherwise.</summary>
+        public double Power(NetworkVoltage voltage)
+        {
+            if (voltage.c <= 0)
+                return Math.Pow(10, 0.1 * y);
+            TapSetting tap = Tap(voltage);
+            return tap == null ? 0 : tap.Power;
+        }
+
+        /// <summary>The tap and the transformer it is set to, as the report lists them.</summary>
+        public string h()
+        {
+            return string.Format("{0} ({1})", u, t);
+        }
+
+        /// <summary>
+        /// The direct sound in dB per band of EASEAddress.FrequencyViewScale at a point, in metres,
+        /// when driven with the given power.
+        /// </summary>
+        public double[] GetLevels(float px, float py, float pz, double power)
+        {
+            double dx = px - z, dy = py - aa, dz = Height - pz;
             double distance = Math.Max(Math.Sqrt(dx * dx + dy * dy + dz * dz), 0.1);
             double angle = Math.Acos(Math.Min(1, Math.Abs(dz) / distance));
             double[] levels = new double[EASEAddress.FrequencyViewScale.NumberOfBands];
             for (int band = 0; band < levels.Length; band++)
             {
-                levels[band] = Type.BoxType.GetLevel(EASEAddress.FrequencyViewScale.GetFrequency(band), angle)
-                    + Gain - 20 * Math.Log10(distance);
+                levels[band] = w.BoxType.GetLevel(EASEAddress.FrequencyViewScale.GetFrequency(band), angle)
+                    + 10 * Math.Log10(power) - 20 * Math.Log10(distance);
                 if (yCurveEQ != null)
                     levels[band] += yCurveEQ[band];
             }

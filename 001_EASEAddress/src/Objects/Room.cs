@@ -20,6 +20,8 @@ namespace EASE.Address.Objects
         public Room()
         {
             AddReferenceCursor(Geometry2DHelper.ComputePolygonMiddle(boundary));
+            SpeakerArrangement.PropertyChanged += (sender, e) => ArrangeLoudspeakers();
+            ArrangeLoudspeakers();
         }
 
         /// <summary>Raised by CoverageChanged with what changed, so the views recalculate.</summary>
@@ -31,8 +33,8 @@ namespace EASE.Address.Objects
 
         public SpeakerArrangement SpeakerArrangement { get; } = new SpeakerArrangement();
 
-        /// <summary>The loudspeaker type the arrangement lays out; none in a new room.</summary>
-        public GLLMetadata GLLMetaData { get; set; }
+        /// <summary>The loudspeaker type the arrangement lays out; in a new room the one chosen last.</summary>
+        public GLLMetadata GLLMetaData { get; set; } = EASEAddress.rr.aw_;
 
         /// <summary>The corners of the floor; a layout needs at least three.</summary>
         public int DefinedSpeakers { get { return boundary.Length; } }
@@ -54,6 +56,29 @@ namespace EASE.Address.Objects
         public FrequencyWeighting FrequencyWeighting
         {
             get { return EASEAddress.Settings.MappingAWeighted ? FrequencyWeighting.AWeighted : FrequencyWeighting.Unweighted; }
+        }
+
+        /// <summary>The floor area in square metres.</summary>
+        public float bc()
+        {
+            double area = 0;
+            for (int i = 0, j = boundary.Length - 1; i < boundary.Length; j = i++)
+                area += (double)boundary[j].X * boundary[i].Y - (double)boundary[i].X * boundary[j].Y;
+            return (float)Math.Abs(area / 2);
+        }
+
+        /// <summary>Whether a cell of the mapping grid touches the floor.</summary>
+        public bool bw(RectangleF cell)
+        {
+            PointF[] corners = { new PointF(cell.X + cell.Width / 2, cell.Y + cell.Height / 2), cell.Location,
+                new PointF(cell.Right, cell.Top), new PointF(cell.Right, cell.Bottom), new PointF(cell.Left, cell.Bottom) };
+            return corners.Any(c => Geometry2DHelper.Contains(c, boundary)) || boundary.Any(cell.Contains);
+        }
+
+        /// <summary>The level per band at a point of the listener plane, from all loudspeakers.</summary>
+        public double[] bo(float x, float y)
+        {
+            return GetFrequencyResponse(x, y, Balloon.MaxRayCount);
         }
 
         public void CoverageChanged(string what)
@@ -88,9 +113,9 @@ namespace EASE.Address.Objects
         {
             double[] power = new double[EASEAddress.FrequencyViewScale.NumberOfBands];
             var point = new PointF(x, y);
-            foreach (Loudspeaker speaker in Loudspeakers.OrderBy(l => Geometry2DHelper.DistanceSquared(point, new PointF(l.X, l.Y))).Take(maxRays))
+            foreach (Loudspeaker speaker in Loudspeakers.Where(l => !l.az_).OrderBy(l => Geometry2DHelper.DistanceSquared(point, l.XYConstraints())).Take(maxRays))
             {
-                double[] levels = speaker.GetLevels(x, y, Height1);
+                double[] levels = speaker.GetLevels(x, y, Height1, speaker.Power(NetworkVoltage));
                 for (int band = 0; band < power.Length; band++)
                     power[band] += Math.Pow(10, 0.1 * levels[band]);
             }
@@ -120,6 +145,7 @@ namespace EASE.Address.Objects
         public void SetBoundaryPolygon(PointF[] polygon)
         {
             boundary = (PointF[])polygon.Clone();
+            ArrangeLoudspeakers();
         }
 
         public void SaveToSBProperties(ref SBProperties dest, string person)
@@ -139,6 +165,7 @@ namespace EASE.Address.Objects
                 MappingResult.Serialize(ref dest, person + ".Mapping");
             SpeakerArrangement.SaveToSBProperties(ref dest, person + ".SpeakerArrangement");
             dest.SetValue(person + ".UseThisSpeakerLocal", UseThisSpeakerLocal ? 1 : 0);
+            dest.SetValue(person + ".LoudspeakerType", GLLMetaData == null ? "" : GLLMetaData.Name);
             dest.SetValue(person + ".ReferenceCursors", ReferenceCursors.Count);
             for (int i = 0; i < ReferenceCursors.Count; i++)
                 ReferenceCursors[i].SaveToSBProperties(ref dest, person + ".ReferenceCursor" + i);
@@ -168,6 +195,8 @@ namespace EASE.Address.Objects
             }
             SpeakerArrangement.LoadFromSBProperties(source, person + ".SpeakerArrangement");
             UseThisSpeakerLocal = source.GetIntegerValue(person + ".UseThisSpeakerLocal", 0) == 1;
+            string type = source.GetValue(person + ".LoudspeakerType", "");
+            GLLMetaData = EASEAddress.rr.av_.Find(m => m.Name == type) ?? GLLMetaData;
             int cursors = source.GetIntegerValue(person + ".ReferenceCursors", 0);
             if (cursors > 0)
                 ReferenceCursors.Clear();

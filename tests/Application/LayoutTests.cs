@@ -1,0 +1,85 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Threading;
+using EASE.Address.Objects;
+using Xunit;
+
+namespace EASE.Address.Tests.Application
+{
+    public class LayoutTests
+    {
+        [Fact]
+        public void NewRoomLaysOutLoudspeakersThatTheCursorHears()
+        {
+            var room = new Room();
+            Assert.Equal("Ceiling 6.5 in, wide", room.GLLMetaData.Name);
+            // 120 degrees from 1.8 m above the listeners covers a radius of 3.12 m; a regular grid
+            // doubles it, so only the middle of the 10 x 8 m floor gets a loudspeaker.
+            Assert.Equal(2 * 1.8f * (float)Math.Tan(Math.PI / 3), room.SpeakerArrangement.SpeakerDistance, 3);
+            Loudspeaker speaker = Assert.Single(room.Loudspeakers);
+            Assert.Equal(new PointF(5, 4), speaker.XYConstraints());
+            ReferenceCursor cursor = room.ReferenceCursors[0];
+            double[] levels = room.GetFrequencyResponse(cursor.X, cursor.Y, Balloon.MaxRayCount);
+            Assert.All(levels, level => Assert.Equal(90 - 20 * Math.Log10(1.8), level, 3));
+            // Off axis the piston beams at high frequencies: the top band is quieter than the lowest.
+            double[] aside = room.bo(1, 1);
+            Assert.True(aside[0] - aside[aside.Length - 1] > 3);
+            speaker.az_ = true;
+            Assert.All(room.bo(5, 4), level => Assert.Equal(double.NegativeInfinity, level));
+        }
+
+        [Fact]
+        public void OverlapAndGridRulesSetTheSpacing()
+        {
+            var room = new Room();
+            room.SetBoundaryPolygon(new[] { new PointF(0, 0), new PointF(20, 0), new PointF(20, 16), new PointF(0, 16) });
+            float headroom = 1.8f * (float)Math.Tan(Math.PI / 3);
+            room.SpeakerArrangement.GridType = SpeakerLayoutType.OffsetRectangle;
+            room.SpeakerArrangement.OverlapType = OverlapType.MinCostWithoutBlanks;
+            Assert.Equal((float)Math.Sqrt(3) * headroom, room.SpeakerArrangement.SpeakerDistance, 3);
+            room.SpeakerArrangement.OverlapType = OverlapType.NoBlanks;
+            Assert.Equal(headroom, room.SpeakerArrangement.SpeakerDistance, 3);
+            // Offset rows are sqrt(3)/2 of the spacing apart, and every loudspeaker is in the room.
+            float[] rows = room.Loudspeakers.Select(l => l.aa).Distinct().OrderBy(v => v).ToArray();
+            Assert.Equal(0.5 * Math.Sqrt(3) * headroom, rows[1] - rows[0], 3);
+            Assert.All(room.Loudspeakers, l => Assert.True(Geometry2DHelper.Contains(l.XYConstraints(), room.GetBoundaryPolygon())));
+            room.SpeakerArrangement.Enabled = false;
+            Assert.Empty(room.Loudspeakers);
+        }
+
+        [Fact]
+        public void LineVoltageNeedsATransformerTapOrFallsBackToLowImpedance()
+        {
+            var room = new Room { NetworkVoltage = new NetworkVoltage(100) };
+            room.ArrangeLoudspeakers();
+            Loudspeaker speaker = room.Loudspeakers[0];
+            Assert.Equal(new[] { "100V", "1.5W" }, new[] { speaker.t, speaker.u });
+            // A 1.5 W tap is 1.76 dB above the 1 W of the sensitivity.
+            Assert.Equal(90 - 20 * Math.Log10(1.8) + 10 * Math.Log10(1.5), room.bo(5, 4)[0], 3);
+            room.GLLMetaData = EASEAddress.rr.av_.Single(m => m.Name.StartsWith("Ceiling 4 in"));
+            room.ArrangeLoudspeakers();
+            Assert.Same(NetworkVoltage.Standard, room.NetworkVoltage);
+            Assert.NotEmpty(room.Loudspeakers);
+        }
+
+        [Fact]
+        public void MappingWorkerMapsTheLevelOverTheFloor()
+        {
+            var room = new Room();
+            var worker = new BackgroundWorkerMapping(room);
+            var done = new ManualResetEvent(false);
+            MappingCalculationCompletedEventArgs result = null;
+            worker.MappingCalculationCompleted += (s, e) => { result = e; };
+            worker.ProgressChanged += (s, e) => { if (((MappingProgressData)e.UserState).Pass == -1) done.Set(); };
+            worker.Calculate();
+            Assert.True(done.WaitOne(30000));
+            Thread.Sleep(200);
+            MappingAveragedData averaged = result.GetWeightedAveraged(MappingAveraging.Broadband, 0, false, null);
+            // The loudest point is below the loudspeaker: 21 equal bands add 13.2 dB. Points off the
+            // floor are -infinity.
+            Assert.Equal(90 - 20 * Math.Log10(1.8) + 10 * Math.Log10(21), averaged.Maximum, 2);
+            Assert.Contains(float.NegativeInfinity, averaged.Levels.Cast<float>());
+        }
+    }
+}
