@@ -44,7 +44,8 @@ namespace EASE.Address
         Grid = 5,
         ResultDisplay = 6,
         ResultFilters = 7,
-        Others = 8
+        Others = 8,
+        Graphics2D = 9
     }
 
 }

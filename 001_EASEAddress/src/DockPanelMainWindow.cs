@@ -81,9 +81,9 @@ namespace EASE.Address
         private void RoomView_Paint(object sender, PaintEventArgs e)
         {
             // The legend is drawn inside the room view's own paint, so it sits on top of the room
-            // drawing. The transform shifts the origin by (100 - width, height - 100); with the
-            // designer size of 100x100 that is no shift at all.
-            e.Graphics.TranslateTransform(100 - m_RoomView.Size.Width, m_RoomView.Size.Height - 100);
+            // drawing. The transform shifts the origin by (width - 100, height - 100), so the
+            // legend keeps its place at the bottom right of the designer size of 100x100.
+            e.Graphics.TranslateTransform(m_RoomView.Size.Width - 100, m_RoomView.Size.Height - 100);
             colorSpectrumLegend1.Draw(e.Graphics, m_RoomView.Size.Width - 16, m_RoomView.Size.Height);
         }
 

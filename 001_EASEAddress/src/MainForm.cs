@@ -21,6 +21,7 @@ namespace EASE.Address
         public readonly BackcolorToolStripStatusLabel StatusLabel = new BackcolorToolStripStatusLabel();
         public readonly Project Project = new Project();
         public readonly DockPanelProjectProperties ProjectProperties = new DockPanelProjectProperties();
+        public readonly DockPanelMainWindow RoomWindow = new DockPanelMainWindow();
 
         private readonly ToolStripMenuItem metricItem = new ToolStripMenuItem("&Metric units");
         private readonly ToolStripMenuItem imperialItem = new ToolStripMenuItem("&Imperial units");
@@ -59,6 +60,8 @@ namespace EASE.Address
             Controls.Add(MenuStrip);
             MainMenuStrip = MenuStrip;
 
+            RoomWindow.Project = Project;
+            RoomWindow.Show(DockPanel, DockState.Document);
             ProjectProperties.Project = Project;
             ProjectProperties.Show(DockPanel, DockState.DockRight);
 

@@ -18,6 +18,13 @@ namespace EASE.Address.SB
         public bool IsDefaultObject { get; set; }
 
         public bool IsMarked { get; set; }
+
+        /// <summary>Moves the object, as a drag does, and raises PositionChanged.</summary>
+        public void MoveTo(System.Drawing.PointF position)
+        {
+            SetPosition(position);
+            if (PositionChanged != null) PositionChanged(this, EventArgs.Empty);
+        }
     }
 
     /// <summary>

@@ -1,0 +1,220 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+using EASE.Address.Objects;
+using S3.CustomTypes;
+
+namespace S3.GUI
+{
+    public enum MouseEventType
+    {
+        DoubleClick
+    }
+
+    public class GoogleUserControlMouseEventArgs : EventArgs
+    {
+        public GoogleUserControlMouseEventArgs(MouseEventType type)
+        {
+            MouseEventType = type;
+        }
+
+        public MouseEventType MouseEventType { get; }
+    }
+
+    /// <summary>
+    /// The plan of the project's mapped room, fitted to the view with y pointing up: the mapped
+    /// levels in the project's colours, the floor outline, the loudspeakers and the reference
+    /// cursors, which are dragged with the mouse. It runs the room's mapping whenever asked to
+    /// recalculate, and asks for that (GraphicsChanged) when the project or the room changes.
+    /// </summary>
+    public class RoomView : Panel
+    {
+        private Project project;
+        private Room room;
+        private BackgroundWorkerMapping mapping;
+        private Matrix documentToScreen = new Matrix();
+        private ReferenceCursor dragged;
+
+        public event EventHandler<GoogleUserControlMouseEventArgs> GoogleUserControlMouseEvent;
+
+        public event EventHandler GraphicsChanged;
+
+        public RoomView()
+        {
+            DoubleBuffered = true;
+            ResizeRedraw = true;
+        }
+
+        public Panel Panel { get { return this; } }
+
+        public bool AnimationEnabled { get; set; }
+
+        public bool UseAnimation { get; set; }
+
+        /// <summary>The floor point in the middle of the view, in metres.</summary>
+        public PointF Center { get; set; }
+
+        public float DefaultHeight { get; set; }
+
+        /// <summary>The length of the scale bar, in ScaleUnit.</summary>
+        public float ScaleWidth { get; set; }
+
+        public string ScaleUnit { get; set; }
+
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Project Project
+        {
+            get { return project; }
+            set
+            {
+                if (project != null) project.PropertyChanged -= Project_PropertyChanged;
+                project = value;
+                if (project != null) project.PropertyChanged += Project_PropertyChanged;
+                TakeRoom();
+            }
+        }
+
+        private void Project_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "ProjectLoaded" || e.PropertyName == "ProjectCleared") TakeRoom();
+        }
+
+        private void TakeRoom()
+        {
+            if (mapping != null) mapping.Cancel();
+            if (room != null) room.Changed -= Room_Changed;
+            room = project == null ? null : project.Mapping;
+            mapping = null;
+            if (room != null)
+            {
+                room.Changed += Room_Changed;
+                mapping = new BackgroundWorkerMapping(room);
+                mapping.MappingCalculationCompleted += (sender, e) => { room.MappingResult = e; Invalidate(); };
+                RectangleF bounds = Bounds(room.GetBoundaryPolygon());
+                Center = new PointF(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
+                if (GraphicsChanged != null) GraphicsChanged(this, EventArgs.Empty);
+            }
+            Invalidate();
+        }
+
+        private void Room_Changed(object sender, PropertyChangedEventArgs e)
+        {
+            if (GraphicsChanged != null) GraphicsChanged(this, EventArgs.Empty);
+            Invalidate();
+        }
+
+        /// <summary>Maps the room again.</summary>
+        public void InvalidateCalculations()
+        {
+            if (mapping != null) mapping.Calculate();
+        }
+
+        private static RectangleF Bounds(PointF[] polygon)
+        {
+            using (var path = new GraphicsPath())
+            {
+                path.AddPolygon(polygon);
+                return path.GetBounds();
+            }
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            Graphics g = e.Graphics;
+            g.Clear(BackColor);
+            if (room != null)
+            {
+                PointF[] floor = room.GetBoundaryPolygon();
+                RectangleF bounds = Bounds(floor);
+                float scale = 0.9f * Math.Min(ClientSize.Width / Math.Max(bounds.Width, 0.1f), ClientSize.Height / Math.Max(bounds.Height, 0.1f));
+                documentToScreen = new Matrix(scale, 0, 0, -scale, ClientSize.Width / 2f - scale * Center.X, ClientSize.Height / 2f + scale * Center.Y);
+                GraphicsState state = g.Save();
+                g.Transform = documentToScreen;
+                PaintMapping(g, floor);
+                using (var pen = new Pen(Color.Black, 2 / scale))
+                    g.DrawPolygon(pen, floor);
+                using (var pen = new Pen(Color.DimGray, 1 / scale))
+                    foreach (Loudspeaker speaker in room.Loudspeakers)
+                    {
+                        float r = 6 / scale;
+                        g.FillEllipse(speaker.az_ ? Brushes.LightGray : Brushes.White, speaker.z - r, speaker.aa - r, 2 * r, 2 * r);
+                        g.DrawEllipse(pen, speaker.z - r, speaker.aa - r, 2 * r, 2 * r);
+                    }
+                foreach (ReferenceCursor cursor in room.ReferenceCursors)
+                    cursor.PaintMovableObject(g);
+                g.Restore(state);
+            }
+            base.OnPaint(e);
+        }
+
+        /// <summary>The levels of the last mapping, one cell per point of its finest pass.</summary>
+        private void PaintMapping(Graphics g, PointF[] floor)
+        {
+            MappingCalculationCompletedEventArgs result = room.MappingResult;
+            if (result == null || result.Values == null) return;
+            MappingAveragedData averaged = result.GetWeightedAveraged((NoiseLevels)null);
+            float cell = result.MappingBounds.Width / averaged.Levels.GetLength(0);
+            float size = cell * result.LevelInterval;
+            ColorSpectrum colors = project.GetColorSpectrum();
+            GraphicsState state = g.Save();
+            using (var clip = new GraphicsPath())
+            {
+                clip.AddPolygon(floor);
+                g.SetClip(clip);
+            }
+            using (var brush = new SolidBrush(Color.Empty))
+                for (int i = result.FirstX; i < averaged.Levels.GetLength(0); i += result.LevelInterval)
+                    for (int j = result.FirstY; j < averaged.Levels.GetLength(1); j += result.LevelInterval)
+                    {
+                        float level = averaged.Levels[i, j];
+                        if (float.IsNaN(level) || float.IsInfinity(level)) continue;
+                        brush.Color = colors.__n02b12c6625d8eb937a299901(level);
+                        g.FillRectangle(brush, result.MappingBounds.X + (i + 0.5f) * cell - size / 2, result.MappingBounds.Y + (j + 0.5f) * cell - size / 2, size, size);
+                    }
+            g.Restore(state);
+        }
+
+        private PointF ToDocument(Point location)
+        {
+            Matrix inverse = documentToScreen.Clone();
+            inverse.Invert();
+            PointF[] points = { location };
+            inverse.TransformPoints(points);
+            return points[0];
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            if (room == null) return;
+            PointF point = ToDocument(e.Location);
+            dragged = room.ReferenceCursors.Find(c => c.IsOverMovableObject(point, documentToScreen));
+            foreach (ReferenceCursor cursor in room.ReferenceCursors)
+                cursor.DragHelper.IsDefaultObject = cursor == dragged;
+            Invalidate();
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            if (dragged == null) return;
+            dragged.DragHelper.MoveTo(ToDocument(e.Location));
+            Invalidate();
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            if (dragged != null) room.CoverageChanged("ReferenceCursorPosition");
+            dragged = null;
+        }
+
+        protected override void OnMouseDoubleClick(MouseEventArgs e)
+        {
+            base.OnMouseDoubleClick(e);
+            if (GoogleUserControlMouseEvent != null) GoogleUserControlMouseEvent(this, new GoogleUserControlMouseEventArgs(MouseEventType.DoubleClick));
+        }
+    }
+}
