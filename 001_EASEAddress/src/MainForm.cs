@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms;
 using EASE.Address.Controls;
 using EASE.Address.Objects;
@@ -22,6 +23,9 @@ namespace EASE.Address
         public readonly Project Project = new Project();
         public readonly DockPanelProjectProperties ProjectProperties = new DockPanelProjectProperties();
         public readonly DockPanelMainWindow RoomWindow = new DockPanelMainWindow();
+        public readonly FrequencyView FrequencyView = new FrequencyView { Dock = DockStyle.Fill };
+        private readonly DockContent frequencyWindow = new DockContent { Text = "Frequency response", HideOnClose = true };
+        private Room watchedRoom;
 
         private readonly ToolStripMenuItem metricItem = new ToolStripMenuItem("&Metric units");
         private readonly ToolStripMenuItem imperialItem = new ToolStripMenuItem("&Imperial units");
@@ -49,6 +53,7 @@ namespace EASE.Address
             file.DropDownItems.Add("E&xit", null, (s, e) => Close());
             var view = new ToolStripMenuItem("&View");
             view.DropDownItems.Add("&Project properties", null, (s, e) => ProjectProperties.Show(DockPanel, DockState.DockRight));
+            view.DropDownItems.Add("&Frequency response", null, (s, e) => frequencyWindow.Show(DockPanel, DockState.DockBottom));
             var options = new ToolStripMenuItem("&Options");
             metricItem.Click += (s, e) => EASEAddress.Settings.MetricUnits = true;
             imperialItem.Click += (s, e) => EASEAddress.Settings.MetricUnits = false;
@@ -62,10 +67,13 @@ namespace EASE.Address
 
             RoomWindow.Project = Project;
             RoomWindow.Show(DockPanel, DockState.Document);
+            frequencyWindow.Controls.Add(FrequencyView);
+            frequencyWindow.Show(DockPanel, DockState.DockBottom);
             ProjectProperties.Project = Project;
             ProjectProperties.Show(DockPanel, DockState.DockRight);
 
             Project.PropertyChanged += (s, e) => UpdateTitle();
+            Project.PropertyChanged += (s, e) => { if (e.PropertyName == "ProjectLoaded" || e.PropertyName == "ProjectCleared") WatchRoom(); };
             EASEAddress.Instance.PropertyChanged += Settings_PropertyChanged;
             UpdateUnitItems();
             Project.Clear();
@@ -80,6 +88,21 @@ namespace EASE.Address
         {
             metricItem.Checked = EASEAddress.Settings.MetricUnits;
             imperialItem.Checked = !EASEAddress.Settings.MetricUnits;
+        }
+
+        /// <summary>Follows the mapped room: its cursors' responses are shown again when it changes.</summary>
+        private void WatchRoom()
+        {
+            if (watchedRoom != null) watchedRoom.Changed -= WatchedRoom_Changed;
+            watchedRoom = Project.Mapping;
+            watchedRoom.Changed += WatchedRoom_Changed;
+            WatchedRoom_Changed(watchedRoom, null);
+        }
+
+        private void WatchedRoom_Changed(object sender, PropertyChangedEventArgs e)
+        {
+            FrequencyView.Traces = watchedRoom.ReferenceCursors
+                .Select(c => c.FrequencyResponse = watchedRoom.GetFrequencyResponse(c.X, c.Y, Balloon.MaxRayCount)).ToList();
         }
 
         /// <summary>The title bar shows the project title (or file name) and a * while unsaved.</summary>

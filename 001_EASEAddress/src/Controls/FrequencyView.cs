@@ -298,7 +298,7 @@ namespace EASE.Address.Controls
                             noTracePainted = false;
                             // Colour follows the trace position, null entries included, and cycles
                             // when there are more traces than colours.
-                            pen.Color = ReferenceCursor.Colors[i % ReferenceCursor.Colors.Length];
+                            pen.Color = ReferenceCursor.COLORS[i % ReferenceCursor.COLORS.Length];
 
                             double[] yValues = _dataToDraw[i];
                             System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
