@@ -48,35 +48,35 @@ namespace EASE.Address
 			// 
 			// layerBars
 			// 
-			this.layerBars.__nd3bff2f46df9d97c71c9e1e2 += new S3.GUI.LayerPaintEventHandler(this.LayerBar_OnLayerPaint);
+			this.layerBars.Paint += new S3.GUI.LayerPaintEventHandler(this.LayerBar_OnLayerPaint);
 			// 
 			// layerBarsTicks
 			// 
-			this.layerBarsTicks.__nd3bff2f46df9d97c71c9e1e2 += new S3.GUI.LayerPaintEventHandler(this.LayerBarTicks_OnLayerPaint);
+			this.layerBarsTicks.Paint += new S3.GUI.LayerPaintEventHandler(this.LayerBarTicks_OnLayerPaint);
 			// 
 			// layerMarkers
 			// 
-			this.layerMarkers.__nd3bff2f46df9d97c71c9e1e2 += new S3.GUI.LayerPaintEventHandler(this.LayerMarkers_OnLayerPaint);
+			this.layerMarkers.Paint += new S3.GUI.LayerPaintEventHandler(this.LayerMarkers_OnLayerPaint);
 			// 
 			// Chart2D_DistributionGraph
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-			afAxisX.__n216a6bbd2653609466e44d1a = "SPL [dB]";
-			afAxisX.__naa52cd823b66ae2f51565341 = System.Drawing.Color.Black;
-			((S3.GUI.AxisPrototype) afAxisX).__n3750e03a0135a49769112a84 = true;
-			this.__n17ee6ac16a512c9cb63df51d = afAxisX;
-			afAxisY.__n216a6bbd2653609466e44d1a = "Distribution [%]";
-			afAxisY.__naa52cd823b66ae2f51565341 = System.Drawing.Color.Black;
-			((S3.GUI.AxisPrototype) afAxisY).__n3750e03a0135a49769112a84 = true;
-			this.__n689eb917eb0b146d1063f216 = afAxisY;
-			this.__n1f773efd55f4a7c6092e8291 = System.Drawing.Color.White;
-			this.__n0f2d42860a1380dd685b84d7 = new System.Windows.Forms.Padding(5, 10, 10, 5);
-			this.__n3d0b1af5223bbf054f5dfd58 = axis;
-			this.__n41ada064598cacdc267014e0.Add(axis);
-			this.__n41ada064598cacdc267014e0.Add(layerBars);
-			this.__n41ada064598cacdc267014e0.Add(layerBarsTicks);
-			this.__n41ada064598cacdc267014e0.Add(layerMarkers);
+			afAxisX.Caption = "SPL [dB]";
+			afAxisX.Color = System.Drawing.Color.Black;
+			((S3.GUI.AxisPrototype) afAxisX).TicksOnly = true;
+			this.FrequencyAxis = afAxisX;
+			afAxisY.Caption = "Distribution [%]";
+			afAxisY.Color = System.Drawing.Color.Black;
+			((S3.GUI.AxisPrototype) afAxisY).TicksOnly = true;
+			this.LevelAxis = afAxisY;
+			this.PlotAreaColor = System.Drawing.Color.White;
+			this.Padding = new System.Windows.Forms.Padding(5, 10, 10, 5);
+			this.TopLayer = axis;
+			this.CoordinateSystemsLayers.Add(axis);
+			this.CoordinateSystemsLayers.Add(layerBars);
+			this.CoordinateSystemsLayers.Add(layerBarsTicks);
+			this.CoordinateSystemsLayers.Add(layerMarkers);
 			this.Name = "Chart2D_DistributionGraph";
 			this.ResumeLayout(false);
 		}

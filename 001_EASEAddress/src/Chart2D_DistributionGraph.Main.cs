@@ -33,8 +33,8 @@ namespace EASE.Address
 			_markedFrequencies = new List<float>();
 			_distribution = null;
 			InitializeComponent();
-			this.__n17ee6ac16a512c9cb63df51d.__n216a6bbd2653609466e44d1a = Strings._275;
-			this.__n689eb917eb0b146d1063f216.__n216a6bbd2653609466e44d1a = Strings._266;
+			this.FrequencyAxis.Caption = Strings._275;
+			this.LevelAxis.Caption = Strings._266;
 		}
 
 		#region Properties
@@ -58,7 +58,7 @@ namespace EASE.Address
 					title = EASE.EASEAddress.Settings.MappingSNRatio
 					        	? Strings.v
 					        	: Strings.z;
-					this.__n17ee6ac16a512c9cb63df51d.__n216a6bbd2653609466e44d1a = String.Format(title, EASE.EASEAddress.Settings.MappingAWeighted ? Strings._256 : Strings._165);
+					this.FrequencyAxis.Caption = String.Format(title, EASE.EASEAddress.Settings.MappingAWeighted ? Strings._256 : Strings._165);
 					return;
 				default:
 					title = EASE.EASEAddress.Settings.MappingSNRatio
@@ -67,7 +67,7 @@ namespace EASE.Address
 					break;
 			}
 
-			this.__n17ee6ac16a512c9cb63df51d.__n216a6bbd2653609466e44d1a = String.Format(title, ((LogSpectrumResolution) EASE.EASEAddress.FrequencyViewScale).GetFrequencyISOLabel(
+			this.FrequencyAxis.Caption = String.Format(title, ((LogSpectrumResolution) EASE.EASEAddress.FrequencyViewScale).GetFrequencyISOLabel(
 			                                                                  	EASE.EASEAddress.FrequencyViewScale.GetBandIndex(
 			                                                                  		EASE.EASEAddress.Settings.MappingFrequency),
 			                                                                  	true), EASE.EASEAddress.bl(), EASE.EASEAddress.Settings.MappingAWeighted ? Strings._256 : Strings._165);
@@ -85,11 +85,11 @@ namespace EASE.Address
 					var maximum = Single.MinValue;
 					// Scans only the bins from octaveFirst to octaveLast; the maximum found sets
 					// the top of the Y axis below.
-					for (var octave = _distribution.octaveFirst; octave <= _distribution.octaveLast; octave++)
-						maximum = Math.Max(maximum, _distribution.normalized[octave]);
+					for (var octave = _distribution.iLower; octave <= _distribution.iUpper; octave++)
+						maximum = Math.Max(maximum, _distribution.Histogram[octave]);
 					this.__n42dc869db5c3559c5d8cc69d();
 					var markers = new List<ChartTick>();
-					for (var octave = _distribution.octaveFirst; octave <= _distribution.octaveLast; octave++)
+					for (var octave = _distribution.iLower; octave <= _distribution.iUpper; octave++)
 					{
 						// Tick priority rises with divisibility: every bin gets Lvl1, even bins
 						// Lvl2, multiples of 4 Lvl3 and multiples of 10 Lvl4, so the axis can thin
@@ -100,19 +100,19 @@ namespace EASE.Address
 						if (octave % 10 == 0) priority |= TickPriorities.Lvl4;
 						// Bin indices are multiplied by steping to give the axis value; with
 						// steping 2, bin 5 sits at 10.
-						var currentTick = new ChartTick(octave * _distribution.steping, string.Format("{0}", octave * _distribution.steping), priority);
+						var currentTick = new ChartTick(octave * _distribution.dBin, string.Format("{0}", octave * _distribution.dBin), priority);
 						markers.Add(currentTick);
 					}
-					this.__nbc07fdc0d074166add6118ab(markers);
+					this.SetFrequencyAxisTicks(markers);
 					// The X range reaches half a step beyond the outer bins so the first and last
 					// bars are shown at full width; with steping 2 and bins 3 to 7 the range is 5
 					// to 15.
-					this.__n17ee6ac16a512c9cb63df51d.__nd3bff2f46df9d97c71c9e1e2 = _distribution.steping * (_distribution.octaveFirst - 0.5f);
-					this.__n17ee6ac16a512c9cb63df51d.__n42dc869db5c3559c5d8cc69d = _distribution.steping * (_distribution.octaveLast + 0.5f);
-					this.__n689eb917eb0b146d1063f216.__nd3bff2f46df9d97c71c9e1e2 = 0;
+					this.FrequencyAxis.Low = _distribution.dBin * (_distribution.iLower - 0.5f);
+					this.FrequencyAxis.High = _distribution.dBin * (_distribution.iUpper + 0.5f);
+					this.LevelAxis.Low = 0;
 					// Scaling by 0.103 leaves about 3% headroom before rounding up to a multiple
 					// of ten; a maximum of 47 gives ceil(4.841) = 5, so the top is 50.
-					this.__n689eb917eb0b146d1063f216.__n42dc869db5c3559c5d8cc69d = (float) (10.0 * Math.Ceiling(0.103f * maximum));
+					this.LevelAxis.High = (float) (10.0 * Math.Ceiling(0.103f * maximum));
 					this.__n216a6bbd2653609466e44d1a();
 				}
 			}
@@ -140,27 +140,27 @@ namespace EASE.Address
 			{
 				// Nothing is drawn until data and a colour spectrum are both set, since each bar's
 				// fill colour comes from the spectrum.
-				if (_distribution == null || _distribution.normalized.Count <= 0 || _marksColorSpectrum == null) return;
+				if (_distribution == null || _distribution.Histogram.Count <= 0 || _marksColorSpectrum == null) return;
 				using (var barPen = new Pen(Color.Black))
 				{
 					using (var fillBrush = new SolidBrush(Color.White))
 					{
-						for (var octave = _distribution.octaveFirst; octave <= _distribution.octaveLast; octave++)
+						for (var octave = _distribution.iLower; octave <= _distribution.iUpper; octave++)
 						{
-							var bottomLeft = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF((octave - 0.5f) * _distribution.steping, 0));
-							var topRight = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF((octave + 0.5f) * _distribution.steping, _distribution.normalized[octave]));
-							fillBrush.Color = _marksColorSpectrum.__n02b12c6625d8eb937a299901(octave * _distribution.steping);
+							var bottomLeft = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF((octave - 0.5f) * _distribution.dBin, 0));
+							var topRight = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF((octave + 0.5f) * _distribution.dBin, _distribution.Histogram[octave]));
+							fillBrush.Color = _marksColorSpectrum.__n02b12c6625d8eb937a299901(octave * _distribution.dBin);
 							// Min and Abs give a positive width and height whichever way the axis
 							// transform flips Y.
-							e.__nd3bff2f46df9d97c71c9e1e2.FillRectangle(fillBrush, Math.Min(bottomLeft.X, topRight.X), Math.Min(bottomLeft.Y, topRight.Y), Math.Abs(bottomLeft.X - topRight.X), Math.Abs(bottomLeft.Y - topRight.Y));
-							e.__nd3bff2f46df9d97c71c9e1e2.DrawRectangle(barPen, Math.Min(bottomLeft.X, topRight.X), Math.Min(bottomLeft.Y, topRight.Y), Math.Abs(bottomLeft.X - topRight.X), Math.Abs(bottomLeft.Y - topRight.Y));
+							e.Graphics.FillRectangle(fillBrush, Math.Min(bottomLeft.X, topRight.X), Math.Min(bottomLeft.Y, topRight.Y), Math.Abs(bottomLeft.X - topRight.X), Math.Abs(bottomLeft.Y - topRight.Y));
+							e.Graphics.DrawRectangle(barPen, Math.Min(bottomLeft.X, topRight.X), Math.Min(bottomLeft.Y, topRight.Y), Math.Abs(bottomLeft.X - topRight.X), Math.Abs(bottomLeft.Y - topRight.Y));
 						}
 						// Highlight is drawn only when markerIndex falls inside the shown bins;
 						// the default Int32.MinValue never does.
-						if (markerIndex >= _distribution.octaveFirst && markerIndex <= _distribution.octaveLast)
+						if (markerIndex >= _distribution.iLower && markerIndex <= _distribution.iUpper)
 						{
-							var bottomLeft = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF((markerIndex - 0.5f) * _distribution.steping, 0));
-							var topRight = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF((markerIndex + 0.5f) * _distribution.steping, _distribution.normalized[markerIndex]));
+							var bottomLeft = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF((markerIndex - 0.5f) * _distribution.dBin, 0));
+							var topRight = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF((markerIndex + 0.5f) * _distribution.dBin, _distribution.Histogram[markerIndex]));
 							// The highlight is two outlines around the bar's sides and top: a
 							// white one 1 pixel outside the bar, then a black one 2 pixels
 							// outside, so it stands out against any fill colour.
@@ -168,16 +168,16 @@ namespace EASE.Address
 							topRight.X++;
 							topRight.Y--;
 							barPen.Color = Color.White;
-							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(barPen, bottomLeft.X, bottomLeft.Y, bottomLeft.X, topRight.Y);
-							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(barPen, bottomLeft.X, topRight.Y, topRight.X, topRight.Y);
-							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(barPen, topRight.X, topRight.Y, topRight.X, bottomLeft.Y);
+							e.Graphics.DrawLine(barPen, bottomLeft.X, bottomLeft.Y, bottomLeft.X, topRight.Y);
+							e.Graphics.DrawLine(barPen, bottomLeft.X, topRight.Y, topRight.X, topRight.Y);
+							e.Graphics.DrawLine(barPen, topRight.X, topRight.Y, topRight.X, bottomLeft.Y);
 							bottomLeft.X--;
 							topRight.X++;
 							topRight.Y--;
 							barPen.Color = Color.Black;
-							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(barPen, bottomLeft.X, bottomLeft.Y, bottomLeft.X, topRight.Y);
-							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(barPen, bottomLeft.X, topRight.Y, topRight.X, topRight.Y);
-							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(barPen, topRight.X, topRight.Y, topRight.X, bottomLeft.Y);
+							e.Graphics.DrawLine(barPen, bottomLeft.X, bottomLeft.Y, bottomLeft.X, topRight.Y);
+							e.Graphics.DrawLine(barPen, bottomLeft.X, topRight.Y, topRight.X, topRight.Y);
+							e.Graphics.DrawLine(barPen, topRight.X, topRight.Y, topRight.X, bottomLeft.Y);
 						}
 					}
 				}
@@ -193,7 +193,7 @@ namespace EASE.Address
 		/// <summary>Adjust padding, paints the labels of the markers of the octaves</summary>
 		private void LayerBarTicks_OnLayerPaint(object sender, LayerPaintEventArgs e)
 		{
-			var padding = this.__n0f2d42860a1380dd685b84d7;
+			var padding = this.Padding;
 			var count = _markedFrequencies == null ? 0 : _markedFrequencies.Count;
 			// Figure out if the labels even fit
 			if (count > 0 && _distribution != null)
@@ -203,23 +203,23 @@ namespace EASE.Address
 				Point p1;
 				int size;
 				bool fits;
-				for (var octave = _distribution.octaveFirst; octave <= _distribution.octaveLast; octave++)
+				for (var octave = _distribution.iLower; octave <= _distribution.iUpper; octave++)
 				{
 					// Matching against MarkedFrequencies uses exact float equality with octave *
 					// steping, so marked values must be produced by the same product.
-					var aaa = octave * _distribution.steping;
+					var aaa = octave * _distribution.dBin;
 					if (!_markedFrequencies.Contains(aaa)) continue;
-					var info = string.Format(@"{0:F1}", _distribution.normalized[octave]);
+					var info = string.Format(@"{0:F1}", _distribution.Histogram[octave]);
 					maximum = Math.Max(maximum, Static.__n42dc869db5c3559c5d8cc69d(info, this.Font));
 				}
 				p0 = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(0, 0));
-				p1 = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(_distribution.steping, 0));
+				p1 = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(_distribution.dBin, 0));
 				size = p1.X - p0.X;
 				// Labels are drawn upright only when one bin is wider than the widest label plus a
 				// 2-pixel margin; otherwise they are turned 90 degrees.
 				fits = size > maximum + 2;
 				// Adjust padding of component if needed
-				var bottom = this.__n0f2d42860a1380dd685b84d7.Right - this.__n0f2d42860a1380dd685b84d7.Bottom;
+				var bottom = this.Padding.Right - this.Padding.Bottom;
 				// When no marked bin is shown, maximum stays int.MinValue and the default bottom
 				// value is kept.
 				if (maximum > 0)
@@ -236,49 +236,49 @@ namespace EASE.Address
 						}
 					}
 				}
-				this.__n0f2d42860a1380dd685b84d7 = new Padding(this.__n0f2d42860a1380dd685b84d7.Left, this.__n0f2d42860a1380dd685b84d7.Bottom + bottom, this.__n0f2d42860a1380dd685b84d7.Right, this.__n0f2d42860a1380dd685b84d7.Bottom);
+				this.Padding = new Padding(this.Padding.Left, this.Padding.Bottom + bottom, this.Padding.Right, this.Padding.Bottom);
 				// Draw the labels of the marked frequencies
-				if (bottom <= this.__n0f2d42860a1380dd685b84d7.Right - this.__n0f2d42860a1380dd685b84d7.Bottom) return;
-				for (var octave = _distribution.octaveFirst; octave <= _distribution.octaveLast; octave++)
+				if (bottom <= this.Padding.Right - this.Padding.Bottom) return;
+				for (var octave = _distribution.iLower; octave <= _distribution.iUpper; octave++)
 				{
-					var midsample = octave * _distribution.steping;
+					var midsample = octave * _distribution.dBin;
 					if (!_markedFrequencies.Contains(midsample)) continue;
 					// Marked frequency that will be drawn
-					var info = string.Format(@"{0:F1}", _distribution.normalized[octave]);
-					var strSize = e.__nd3bff2f46df9d97c71c9e1e2.MeasureString(info, this.Font);
-					var pF0 = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(midsample - 0.5f * _distribution.steping, 0));
-					var pF1 = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(midsample + 0.5f * _distribution.steping, 0));
+					var info = string.Format(@"{0:F1}", _distribution.Histogram[octave]);
+					var strSize = e.Graphics.MeasureString(info, this.Font);
+					var pF0 = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(midsample - 0.5f * _distribution.dBin, 0));
+					var pF1 = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(midsample + 0.5f * _distribution.dBin, 0));
 					if (fits)
 					{
 						// Centered, with padding
 						pF0.X += 1;
 						pF1.X -= 1;
-						var rectSelection = new Rectangle(pF0.X, this.__n0f2d42860a1380dd685b84d7.Bottom - 1, pF1.X - pF0.X, (int) Math.Round(strSize.Height));
-						e.__nd3bff2f46df9d97c71c9e1e2.FillRectangle(Brushes.White, rectSelection);
-						e.__nd3bff2f46df9d97c71c9e1e2.DrawRectangle(Pens.Black, rectSelection);
-						e.__nd3bff2f46df9d97c71c9e1e2.DrawString(info, this.Font, Brushes.Black, 0.5f * (pF0.X + pF1.X), this.__n0f2d42860a1380dd685b84d7.Bottom, Static.__n31f3e944208936b5ff53cfaf);
+						var rectSelection = new Rectangle(pF0.X, this.Padding.Bottom - 1, pF1.X - pF0.X, (int) Math.Round(strSize.Height));
+						e.Graphics.FillRectangle(Brushes.White, rectSelection);
+						e.Graphics.DrawRectangle(Pens.Black, rectSelection);
+						e.Graphics.DrawString(info, this.Font, Brushes.Black, 0.5f * (pF0.X + pF1.X), this.Padding.Bottom, Static.__n31f3e944208936b5ff53cfaf);
 						continue;
 					}
 					// Located at bottom, transformed 90 degrees
-					var containerstate = e.__nd3bff2f46df9d97c71c9e1e2.BeginContainer();
-					e.__nd3bff2f46df9d97c71c9e1e2.TranslateTransform(0.5f * (pF0.X + pF1.X), this.__n0f2d42860a1380dd685b84d7.Bottom);
+					var containerstate = e.Graphics.BeginContainer();
+					e.Graphics.TranslateTransform(0.5f * (pF0.X + pF1.X), this.Padding.Bottom);
 					using (var rectBrush = new SolidBrush(Color.FromArgb(200, Color.White)))
 					{
 						// The backing box is no wider than the bin, so neighbouring rotated labels
 						// do not overlap.
 						var height = (float) Math.Min(pF1.X - pF0.X, strSize.Height);
-						e.__nd3bff2f46df9d97c71c9e1e2.FillRectangle(rectBrush, -0.5f * height, 0, height, maximum);
-						e.__nd3bff2f46df9d97c71c9e1e2.DrawRectangle(Pens.Black, -0.5f * height, 0, height, maximum);
+						e.Graphics.FillRectangle(rectBrush, -0.5f * height, 0, height, maximum);
+						e.Graphics.DrawRectangle(Pens.Black, -0.5f * height, 0, height, maximum);
 					}
-					e.__nd3bff2f46df9d97c71c9e1e2.RotateTransform(270f);
-					e.__nd3bff2f46df9d97c71c9e1e2.DrawString(info, this.Font, Brushes.Black, 0, -1, Static.__nffdd50dda2e596e1a951fe52);
-					e.__nd3bff2f46df9d97c71c9e1e2.EndContainer(containerstate);
+					e.Graphics.RotateTransform(270f);
+					e.Graphics.DrawString(info, this.Font, Brushes.Black, 0, -1, Static.__nffdd50dda2e596e1a951fe52);
+					e.Graphics.EndContainer(containerstate);
 				}
 				return;
 			}
 			// Without marked labels the padding is reset, so space added on an earlier paint does
 			// not remain.
-			this.__n0f2d42860a1380dd685b84d7 = new Padding(padding.Left, padding.Right, padding.Right, padding.Bottom);
+			this.Padding = new Padding(padding.Left, padding.Right, padding.Right, padding.Bottom);
 		}
 
 		/// <summary>Paints the marker info</summary>
@@ -295,35 +295,35 @@ namespace EASE.Address
 					float left = axisXLow.X;
 					float right = axisXHigh.X;
 					float y = axisXLow.Y - 5;
-					var clipping = e.__nd3bff2f46df9d97c71c9e1e2.Clip;
+					var clipping = e.Graphics.Clip;
 					// The clip is widened for the marker and restored afterwards so the other
 					// layers keep their clipping.
-					e.__nd3bff2f46df9d97c71c9e1e2.SetClip(e.__n5af0acca57065538ce20fc86);
+					e.Graphics.SetClip(e.TranslatedClipBounds);
 					using (var pen = new Pen(Color.Black))
 					{
 						using (var fillBrush = new SolidBrush(Color.Black))
 						{
-							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(pen, left, axisXLow.Y, left, axisXLow.Y - 10);
-							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(pen, right, axisXLow.Y, right, axisXLow.Y - 10);
-							e.__nd3bff2f46df9d97c71c9e1e2.DrawLine(pen, left, y, right, y);
+							e.Graphics.DrawLine(pen, left, axisXLow.Y, left, axisXLow.Y - 10);
+							e.Graphics.DrawLine(pen, right, axisXLow.Y, right, axisXLow.Y - 10);
+							e.Graphics.DrawLine(pen, left, y, right, y);
 							// Two small filled triangles, 6 pixels long and 6 high, turn the
 							// horizontal line into a double arrow spanning the target range.
-							e.__nd3bff2f46df9d97c71c9e1e2.FillPolygon(fillBrush, new[] {new PointF(left, y), new PointF(left + 6, y - 3), new PointF(left + 6, y + 3)});
-							e.__nd3bff2f46df9d97c71c9e1e2.FillPolygon(fillBrush, new[] {new PointF(right, y), new PointF(right - 6, y - 3), new PointF(right - 6, y + 3)});
-							var container = e.__nd3bff2f46df9d97c71c9e1e2.BeginContainer();
+							e.Graphics.FillPolygon(fillBrush, new[] {new PointF(left, y), new PointF(left + 6, y - 3), new PointF(left + 6, y + 3)});
+							e.Graphics.FillPolygon(fillBrush, new[] {new PointF(right, y), new PointF(right - 6, y - 3), new PointF(right - 6, y + 3)});
+							var container = e.Graphics.BeginContainer();
 							// total is a fraction, shown as a percentage; 0.853 becomes "85.3%".
 							var info = String.Format("{0:F1}%", 100 * _distribution.total);
 							var strSize = Static.__naa52cd823b66ae2f51565341(info, this.Font);
-							e.__nd3bff2f46df9d97c71c9e1e2.TranslateTransform(0.5f * (left + right), y + 3);
+							e.Graphics.TranslateTransform(0.5f * (left + right), y + 3);
 							using (var rectBrush = new SolidBrush(Color.FromArgb(220, Color.White)))
 							{
-								e.__nd3bff2f46df9d97c71c9e1e2.FillRectangle(rectBrush, new RectangleF(-(strSize.Width + 1) / 2, -strSize.Height, strSize.Width, strSize.Height));
+								e.Graphics.FillRectangle(rectBrush, new RectangleF(-(strSize.Width + 1) / 2, -strSize.Height, strSize.Width, strSize.Height));
 							}
-							e.__nd3bff2f46df9d97c71c9e1e2.DrawString(info, this.Font, fillBrush, 0, 0, Static.__na6e6d93557fd8f8dac766a7b);
-							e.__nd3bff2f46df9d97c71c9e1e2.EndContainer(container);
+							e.Graphics.DrawString(info, this.Font, fillBrush, 0, 0, Static.__na6e6d93557fd8f8dac766a7b);
+							e.Graphics.EndContainer(container);
 						}
 					}
-					e.__nd3bff2f46df9d97c71c9e1e2.Clip = clipping;
+					e.Graphics.Clip = clipping;
 				}
 			}
 		}

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using ALSAZO.SignalProc;
+using EASE.Address;
 using EASE.Address.Properties;
 using EASE.Base.GLL;
 
@@ -44,6 +45,12 @@ namespace EASE
 
         /// <summary>The application icon, a blank placeholder.</summary>
         public static readonly Icon ApplicationIcon = Icon.FromHandle(new Bitmap(32, 32).GetHicon());
+
+        /// <summary>The band averaging of the mapping, named as the settings hold it.</summary>
+        public static string bl()
+        {
+            return new[] { nameof(MappingAveraging.Unweighted), nameof(MappingAveraging.OneThird), nameof(MappingAveraging.OneSixth), nameof(MappingAveraging.Broadband) }[Settings.MappingAveraging];
+        }
 
         private static float[] AWeighting(LogSpectrumDefinition definition)
         {

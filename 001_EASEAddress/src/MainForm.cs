@@ -4,6 +4,8 @@ using System.Linq;
 using System.Windows.Forms;
 using EASE.Address.Controls;
 using EASE.Address.Objects;
+using S3.CustomTypes;
+using S3.GUI;
 using WeifenLuo.WinFormsUI.Docking;
 
 namespace EASE.Address
@@ -25,6 +27,8 @@ namespace EASE.Address
         public readonly DockPanelMainWindow RoomWindow = new DockPanelMainWindow();
         public readonly FrequencyView FrequencyView = new FrequencyView { Dock = DockStyle.Fill };
         private readonly DockContent frequencyWindow = new DockContent { Text = "Frequency response", HideOnClose = true };
+        public readonly Chart2D_DistributionGraph DistributionGraph = new Chart2D_DistributionGraph { Dock = DockStyle.Fill };
+        private readonly DockContent distributionWindow = new DockContent { Text = "Level distribution", HideOnClose = true };
         private Room watchedRoom;
 
         private readonly ToolStripMenuItem metricItem = new ToolStripMenuItem("&Metric units");
@@ -54,6 +58,7 @@ namespace EASE.Address
             var view = new ToolStripMenuItem("&View");
             view.DropDownItems.Add("&Project properties", null, (s, e) => ProjectProperties.Show(DockPanel, DockState.DockRight));
             view.DropDownItems.Add("&Frequency response", null, (s, e) => frequencyWindow.Show(DockPanel, DockState.DockBottom));
+            view.DropDownItems.Add("&Level distribution", null, (s, e) => distributionWindow.Show(DockPanel, DockState.DockBottom));
             var options = new ToolStripMenuItem("&Options");
             metricItem.Click += (s, e) => EASEAddress.Settings.MetricUnits = true;
             imperialItem.Click += (s, e) => EASEAddress.Settings.MetricUnits = false;
@@ -69,6 +74,9 @@ namespace EASE.Address
             RoomWindow.Show(DockPanel, DockState.Document);
             frequencyWindow.Controls.Add(FrequencyView);
             frequencyWindow.Show(DockPanel, DockState.DockBottom);
+            distributionWindow.Controls.Add(DistributionGraph);
+            distributionWindow.Show(frequencyWindow.Pane, DockAlignment.Right, 0.5);
+            RoomWindow.m_RoomView.MappingCalculationCompleted += (s, e) => UpdateDistribution();
             ProjectProperties.Project = Project;
             ProjectProperties.Show(DockPanel, DockState.DockRight);
 
@@ -103,6 +111,32 @@ namespace EASE.Address
         {
             FrequencyView.Traces = watchedRoom.ReferenceCursors
                 .Select(c => c.FrequencyResponse = watchedRoom.GetFrequencyResponse(c.X, c.Y, Balloon.MaxRayCount)).ToList();
+        }
+
+        /// <summary>
+        /// Shows how the last mapping's levels are distributed, in 1 dB bins without the outer
+        /// half percent; with a relative target, as deviations from their mean and the share
+        /// within the target.
+        /// </summary>
+        private void UpdateDistribution()
+        {
+            MappingCalculationCompletedEventArgs result = watchedRoom.MappingResult;
+            if (result == null || result.Values == null) return;
+            MappingAveragedData averaged = result.GetWeightedAveraged((NoiseLevels)null);
+            var values = new System.Collections.Generic.List<float>();
+            for (int i = averaged.d; i < averaged.g; i += averaged.f)
+                for (int j = averaged.e; j < averaged.h; j += averaged.f)
+                    values.Add(averaged.Levels[i, j]);
+            DistributionData levels = DistributionData.FromValues(1, values);
+            if (levels == null) return;
+            float target = EASEAddress.Settings.MappingRelativeTarget;
+            DistributionData shown = EASEAddress.Settings.MappingIsRelative
+                ? DistributionData.AbsoluteDeltaDistribution(1, 0.5f, levels, target)
+                : DistributionData.NewDistributionData(1, 0.5f, levels);
+            if (EASEAddress.Settings.MappingIsRelative) shown.total = DistributionData.Focus(levels, target);
+            DistributionGraph.MarksColorSpectrum = EASEAddress.Settings.MappingIsRelative ? new ColorSpectrum(-target, target) : Project.GetColorSpectrum();
+            DistributionGraph.MakeTitle();
+            DistributionGraph.Distribution = shown;
         }
 
         /// <summary>The title bar shows the project title (or file name) and a * while unsaved.</summary>

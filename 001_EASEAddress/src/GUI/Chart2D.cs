@@ -67,19 +67,41 @@ namespace S3.GUI
 
     /// <summary>
     /// What a layer paints with: the graphics, set to the axes' values (x right, y up) on a front
-    /// layer and to pixels otherwise, and the plot area in pixels.
+    /// layer and to pixels otherwise, the chart's bounds in pixels, and the conversion from the
+    /// axes' values to pixels (__nbd73…).
     /// </summary>
     public class LayerPaintEventArgs : EventArgs
     {
-        public LayerPaintEventArgs(Graphics graphics, Rectangle translatedClipBounds)
+        public LayerPaintEventArgs(Graphics graphics, Rectangle translatedClipBounds, Matrix valueToPixel)
         {
             Graphics = graphics;
             TranslatedClipBounds = translatedClipBounds;
+            __nbd7333b06d436e7cae2560e0 = new ValueToPixel(valueToPixel);
         }
 
         public Graphics Graphics { get; }
 
         public Rectangle TranslatedClipBounds { get; }
+
+        public readonly ValueToPixel __nbd7333b06d436e7cae2560e0;
+    }
+
+    public class ValueToPixel
+    {
+        private readonly Matrix matrix;
+
+        public ValueToPixel(Matrix matrix)
+        {
+            this.matrix = matrix;
+        }
+
+        /// <summary>The pixel of a point given in the axes' values.</summary>
+        public Point __nd3bff2f46df9d97c71c9e1e2(PointF value)
+        {
+            PointF[] points = { value };
+            matrix.TransformPoints(points);
+            return Point.Round(points[0]);
+        }
     }
 
     /// <summary>One layer of a chart's plot area; its owner paints it by raising Paint.</summary>
@@ -100,9 +122,39 @@ namespace S3.GUI
         }
     }
 
+    /// <summary>String formats and text measures shared by the charts.</summary>
     public static class Static
     {
         public static readonly StringFormat CenteredStringFormat = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
+
+        /// <summary>Centred below the point.</summary>
+        public static readonly StringFormat __n31f3e944208936b5ff53cfaf = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Near };
+
+        /// <summary>Ending at the point, centred across it.</summary>
+        public static readonly StringFormat __nffdd50dda2e596e1a951fe52 = new StringFormat { Alignment = StringAlignment.Far, LineAlignment = StringAlignment.Center };
+
+        /// <summary>Centred above the point.</summary>
+        public static readonly StringFormat __na6e6d93557fd8f8dac766a7b = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Far };
+
+        /// <summary>The size of a text in pixels.</summary>
+        public static SizeF __naa52cd823b66ae2f51565341(string text, Font font)
+        {
+            using (var bitmap = new Bitmap(1, 1))
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+                return graphics.MeasureString(text, font);
+        }
+
+        /// <summary>The width of a text in whole pixels.</summary>
+        public static int __n42dc869db5c3559c5d8cc69d(string text, Font font)
+        {
+            return (int)Math.Ceiling(__naa52cd823b66ae2f51565341(text, font).Width);
+        }
+
+        /// <summary>The height of a text in whole pixels.</summary>
+        public static int __n216a6bbd2653609466e44d1a(string text, Font font)
+        {
+            return (int)Math.Ceiling(__naa52cd823b66ae2f51565341(text, font).Height);
+        }
     }
 
     /// <summary>
@@ -136,6 +188,18 @@ namespace S3.GUI
         public void SetFrequencyAxisTicks(List<ChartTick> ticks)
         {
             frequencyTicks = ticks;
+            Invalidate();
+        }
+
+        /// <summary>Removes the frequency axis ticks.</summary>
+        public void __n42dc869db5c3559c5d8cc69d()
+        {
+            SetFrequencyAxisTicks(new List<ChartTick>());
+        }
+
+        /// <summary>Paints the chart again after its axes changed.</summary>
+        public void __n216a6bbd2653609466e44d1a()
+        {
             Invalidate();
         }
 
@@ -178,23 +242,25 @@ namespace S3.GUI
                 GraphicsState state = g.Save();
                 g.SetClip(area);
                 if (layer.LayerType == LayerType.FrontLayer) g.Transform = toPixel;
-                layer.OnPaint(this, new LayerPaintEventArgs(g, area));
+                layer.OnPaint(this, new LayerPaintEventArgs(g, ClientRectangle, toPixel));
                 g.Restore(state);
             }
         }
 
         private void PaintFrequencyAxis(Graphics g, Rectangle area, Matrix toPixel)
         {
-            // Labels of the highest priority level whose labels do not overlap.
+            // Labels of the first priority level, from the densest, whose labels do not overlap.
             float widest = 0;
             foreach (ChartTick tick in frequencyTicks)
                 widest = Math.Max(widest, g.MeasureString(tick.Label, Font).Width);
             TickPriorities labelled = TickPriorities.None;
-            foreach (TickPriorities level in new[] { TickPriorities.High, TickPriorities.MediumHigh, TickPriorities.Low })
+            foreach (TickPriorities level in new[] { TickPriorities.High, TickPriorities.MediumHigh, TickPriorities.Low,
+                TickPriorities.Lvl1, TickPriorities.Lvl2, TickPriorities.Lvl3, TickPriorities.Lvl4 })
             {
                 int count = frequencyTicks.FindAll(t => (t.LabelPriority & level) != 0).Count;
-                if (count > 0 && count * (widest + 4) <= area.Width) { labelled = level; break; }
+                if (count == 0) continue;
                 labelled = level;
+                if (count * (widest + 4) <= area.Width) break;
             }
             using (var pen = new Pen(FrequencyAxis.Color))
             using (var brush = new SolidBrush(FrequencyAxis.Color))

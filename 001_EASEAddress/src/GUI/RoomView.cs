@@ -41,6 +41,9 @@ namespace S3.GUI
 
         public event EventHandler GraphicsChanged;
 
+        /// <summary>Raised after each mapping pass, once the room holds its result.</summary>
+        public event MappingCalculationCompletedEventHandler MappingCalculationCompleted;
+
         public RoomView()
         {
             DoubleBuffered = true;
@@ -91,7 +94,12 @@ namespace S3.GUI
             {
                 room.Changed += Room_Changed;
                 mapping = new BackgroundWorkerMapping(room);
-                mapping.MappingCalculationCompleted += (sender, e) => { room.MappingResult = e; Invalidate(); };
+                mapping.MappingCalculationCompleted += (sender, e) =>
+                {
+                    room.MappingResult = e;
+                    Invalidate();
+                    if (MappingCalculationCompleted != null) MappingCalculationCompleted(this, e);
+                };
                 RectangleF bounds = Bounds(room.GetBoundaryPolygon());
                 Center = new PointF(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
                 if (GraphicsChanged != null) GraphicsChanged(this, EventArgs.Empty);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace EASE.Address.Objects {
   /// <summary>
@@ -55,6 +56,11 @@ namespace EASE.Address.Objects {
     /// Instance specific user data. (Can point to anything.)
     /// </summary>
     public Object                      tag ;
+    /// <summary>
+    /// The share of the values within the target range around their mean, as a fraction; null
+    /// when no target is shown.
+    /// </summary>
+    public float?                      total ;
 
     /// <summary>
     /// Constructor.
@@ -136,6 +142,32 @@ namespace EASE.Address.Objects {
     /// <param name="penalty"></param>
     /// <param name="i"></param>
     /// <returns></returns>
+    /// <summary>
+    /// The histogram of the finite values in bins of width d, each bin holding its percentage of
+    /// them; the weighed sum is their mean. Null when there is no finite value.
+    /// </summary>
+    public static DistributionData FromValues (float d, IEnumerable<float> values) {
+      List<float> finite = values.Where (v => !float.IsNaN (v) && !float.IsInfinity (v)).ToList ();
+      if (finite.Count == 0) {
+        return null;
+      }
+      DistributionData r = new DistributionData (d) {
+        dMin                   = finite.Min (),
+        dMax                   = finite.Max (),
+        dWeighedSumOfValues    = finite.Average (),
+        dDistanceScalingFactor = 1
+      };
+      r.iLower = r.iMin = (int) Math.Round (r.dMin / d);
+      r.iUpper = (int) Math.Round (r.dMax / d);
+      for (int t_idx = r.iLower ; t_idx <= r.iUpper ; ++ t_idx) {
+        r.Histogram.Add (t_idx, 0);
+      }
+      foreach (float v in finite) {
+        r.Histogram[(int) Math.Round (v / d)] += 100f / finite.Count;
+      }
+      return r;
+    }
+
     public static DistributionData NewDistributionData (float d, float penalty, DistributionData i) {
       DistributionData r = new DistributionData (d) {
         dDistanceScalingFactor = i.dDistanceScalingFactor,
