@@ -55,6 +55,8 @@ namespace EASE.Address
             file.DropDownItems.Add("Save &As...", null, (s, e) => SaveProject(null));
             file.DropDownItems.Add(new ToolStripSeparator());
             file.DropDownItems.Add("E&xit", null, (s, e) => Close());
+            var edit = new ToolStripMenuItem("&Edit");
+            edit.DropDownItems.Add("&Reference cursor position...", null, (s, e) => EditReferenceCursor());
             var view = new ToolStripMenuItem("&View");
             view.DropDownItems.Add("&Project properties", null, (s, e) => ProjectProperties.Show(DockPanel, DockState.DockRight));
             view.DropDownItems.Add("&Frequency response", null, (s, e) => frequencyWindow.Show(DockPanel, DockState.DockBottom));
@@ -63,7 +65,7 @@ namespace EASE.Address
             metricItem.Click += (s, e) => EASEAddress.Settings.MetricUnits = true;
             imperialItem.Click += (s, e) => EASEAddress.Settings.MetricUnits = false;
             options.DropDownItems.AddRange(new ToolStripItem[] { metricItem, imperialItem });
-            MenuStrip.Items.AddRange(new ToolStripItem[] { file, view, options });
+            MenuStrip.Items.AddRange(new ToolStripItem[] { file, edit, view, options });
 
             Controls.Add(DockPanel);
             Controls.Add(StatusStrip);
@@ -109,6 +111,7 @@ namespace EASE.Address
 
         private void WatchedRoom_Changed(object sender, PropertyChangedEventArgs e)
         {
+            if (e != null) Project.SetDirtyStatus();
             FrequencyView.Traces = watchedRoom.ReferenceCursors
                 .Select(c => c.FrequencyResponse = watchedRoom.GetFrequencyResponse(c.X, c.Y, Balloon.MaxRayCount)).ToList();
         }
@@ -137,6 +140,16 @@ namespace EASE.Address
             DistributionGraph.MarksColorSpectrum = EASEAddress.Settings.MappingIsRelative ? new ColorSpectrum(-target, target) : Project.GetColorSpectrum();
             DistributionGraph.MakeTitle();
             DistributionGraph.Distribution = shown;
+        }
+
+        /// <summary>Edits the position of the selected reference cursor, or of the first.</summary>
+        private void EditReferenceCursor()
+        {
+            using (var form = new FormEditRefcursorPosition { Project = Project })
+            {
+                form.Index = Math.Max(0, Project.Mapping.ReferenceCursors.FindIndex(c => c.DragHelper.IsDefaultObject));
+                form.ShowDialog(this);
+            }
         }
 
         /// <summary>The title bar shows the project title (or file name) and a * while unsaved.</summary>

@@ -74,8 +74,8 @@ namespace EASE.Address.Controls
 				// that range makes NumericUpDown throw.
 				numericUpDownX.Value = (decimal)UnitHelper.ConvertM2X(_refCursor.X);
 				numericUpDownY.Value = (decimal)UnitHelper.ConvertM2X(_refCursor.Y);
-                checkBoxSnap.Checked = _refCursor.SnapEnabledByUser;
-                Text = string.Format(Strings.EditReferenceCursorPositionTitle, _refCursor.Name);
+                checkBoxSnap.Checked = _refCursor.DrawRedLine;
+                Text = string.Format(Strings.EditReferenceCursorPositionTitle, _refCursor.text);
 			}
         }
 
@@ -89,8 +89,8 @@ namespace EASE.Address.Controls
 			float x = UnitHelper.ConvertX2M((float)numericUpDownX.Value);
 			float y = UnitHelper.ConvertX2M((float)numericUpDownY.Value);
 
-			_refCursor.SnapEnabledByUser = this.checkBoxSnap.Checked;
-			_refCursor.SetPosition(new PointF(x,y));
+			_refCursor.DrawRedLine = this.checkBoxSnap.Checked;
+			_refCursor.SetObjectLocation(new PointF(x,y));
             _project.Repaint();
             // Marks the coverage as changed so that results depending on the cursor position are
             // refreshed.

@@ -73,8 +73,10 @@ namespace S3.GUI
             set
             {
                 if (project != null) project.PropertyChanged -= Project_PropertyChanged;
+                if (project != null) project.RepaintRequested -= Project_RepaintRequested;
                 project = value;
                 if (project != null) project.PropertyChanged += Project_PropertyChanged;
+                if (project != null) project.RepaintRequested += Project_RepaintRequested;
                 TakeRoom();
             }
         }
@@ -82,6 +84,11 @@ namespace S3.GUI
         private void Project_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "ProjectLoaded" || e.PropertyName == "ProjectCleared") TakeRoom();
+        }
+
+        private void Project_RepaintRequested(object sender, EventArgs e)
+        {
+            Invalidate();
         }
 
         private void TakeRoom()
