@@ -235,7 +235,7 @@ namespace EASE.Address
                 checkBoxGain.Checked = false;
               // A different type also disables the tap choice, because tap keys depend on the
               // type.
-              if (loudspeakers[index].ac != loudspeakers[0].ac)
+              if (loudspeakers[index].w != loudspeakers[0].w)
               {
                 checkBoxType.Checked = false;
                 checkBoxTapSettings.Checked = false;
@@ -394,7 +394,7 @@ namespace EASE.Address
               changes.Add("TapSettings");
             }
 
-            speaker.e(tapSetting[0], tapSetting[1]);
+            speaker.SetTapAndTrafoKey(tapSetting[0], tapSetting[1]);
           }
         }
 

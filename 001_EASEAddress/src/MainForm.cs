@@ -57,6 +57,7 @@ namespace EASE.Address
             file.DropDownItems.Add("E&xit", null, (s, e) => Close());
             var edit = new ToolStripMenuItem("&Edit");
             edit.DropDownItems.Add("&Reference cursor position...", null, (s, e) => EditReferenceCursor());
+            edit.DropDownItems.Add("&Loudspeakers...", null, (s, e) => EditLoudspeakers());
             var view = new ToolStripMenuItem("&View");
             view.DropDownItems.Add("&Project properties", null, (s, e) => ProjectProperties.Show(DockPanel, DockState.DockRight));
             view.DropDownItems.Add("&Frequency response", null, (s, e) => frequencyWindow.Show(DockPanel, DockState.DockBottom));
@@ -149,6 +150,18 @@ namespace EASE.Address
             {
                 form.Index = Math.Max(0, Project.Mapping.ReferenceCursors.FindIndex(c => c.DragHelper.IsDefaultObject));
                 form.ShowDialog(this);
+            }
+        }
+
+        /// <summary>Edits the loudspeakers of the mapped room, all at once.</summary>
+        private void EditLoudspeakers()
+        {
+            Room room = Project.Mapping;
+            if (room.Loudspeakers.Count == 0) return;
+            using (var form = new FormSpeakerProperties { Voltage = room.NetworkVoltage, Loudspeakers = room.Loudspeakers.ToList() })
+            {
+                if (form.ShowDialog(this) == DialogResult.OK && form.Changes.Count > 0)
+                    room.CoverageChanged(string.Join(",", form.Changes));
             }
         }
 

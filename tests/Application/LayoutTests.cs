@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using EASE.Address.Objects;
 using Xunit;
 
@@ -80,6 +81,30 @@ namespace EASE.Address.Tests.Application
             // floor are -infinity.
             Assert.Equal(90 - 20 * Math.Log10(1.8) + 10 * Math.Log10(21), averaged.Maximum, 2);
             Assert.Contains(float.NegativeInfinity, averaged.Levels.Cast<float>());
+        }
+    
+        [Fact]
+        public void SpeakerDialogSetsTheTapOfEveryLoudspeaker()
+        {
+            var room = new Room { NetworkVoltage = new NetworkVoltage(100) };
+            room.SetBoundaryPolygon(new[] { new PointF(0, 0), new PointF(20, 0), new PointF(20, 8), new PointF(0, 8) });
+            double before = room.bo(10, 4)[0];
+            using (var form = new FormSpeakerProperties { Voltage = room.NetworkVoltage, Loudspeakers = room.Loudspeakers })
+            {
+                form.Show();
+                var taps = (ComboBox)form.Controls["comboBoxTapSettings"];
+                // The 70 V taps give (100/70)^2 times their power on a 100 V line; 24.5 W would
+                // overload the 20 W loudspeaker and is left out. Off-voltage taps are starred.
+                Assert.Equal(new[] { "1.5 W (100 V)", "3 W (100 V)", "6 W (100 V)", "12 W (100 V)", "* 3.06 W (70 V)", "* 6.12 W (70 V)", "* 12.24 W (70 V)" },
+                    taps.Items.Cast<object>().Select(i => i.ToString()));
+                Assert.Equal(0, taps.SelectedIndex);
+                taps.SelectedIndex = 2;
+                ((Button)form.Controls["buttonOK"]).PerformClick();
+                Assert.Equal(new[] { "TapSettings" }, form.Changes);
+            }
+            Assert.All(room.Loudspeakers, l => Assert.Equal("6W", l.u));
+            Assert.True(room.Loudspeakers.Count > 1);
+            Assert.Equal(10 * Math.Log10(6 / 1.5), room.bo(10, 4)[0] - before, 3);
         }
     }
 }

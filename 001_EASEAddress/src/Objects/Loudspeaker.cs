@@ -70,6 +70,15 @@ namespace EASE.Address.Objects
             return true;
         }
 
+        /// <summary>
+        /// Whether the loudspeaker can be driven on this line once its type changed: as it is set,
+        /// or with the transformer and tap the new type names for the line.
+        /// </summary>
+        public bool i(NetworkVoltage voltage)
+        {
+            return SetDelayAccordingToBoxType(voltage) || SetDelayRelatedToFourSpeaker(voltage);
+        }
+
         public PointF XYConstraints()
         {
             return new PointF(z, aa);
