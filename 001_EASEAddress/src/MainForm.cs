@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using EASE.Address.Controls;
 using EASE.Address.Objects;
-using S3.CustomTypes;
 using S3.GUI;
 using WeifenLuo.WinFormsUI.Docking;
 
@@ -54,6 +53,8 @@ namespace EASE.Address
             file.DropDownItems.Add("&Save", null, (s, e) => SaveProject(Project.FileName));
             file.DropDownItems.Add("Save &As...", null, (s, e) => SaveProject(null));
             file.DropDownItems.Add(new ToolStripSeparator());
+            file.DropDownItems.Add("&Export report...", null, (s, e) => ExportReport());
+            file.DropDownItems.Add(new ToolStripSeparator());
             file.DropDownItems.Add("E&xit", null, (s, e) => Close());
             var edit = new ToolStripMenuItem("&Edit");
             edit.DropDownItems.Add("&Reference cursor position...", null, (s, e) => EditReferenceCursor());
@@ -79,7 +80,7 @@ namespace EASE.Address
             frequencyWindow.Show(DockPanel, DockState.DockBottom);
             distributionWindow.Controls.Add(DistributionGraph);
             distributionWindow.Show(frequencyWindow.Pane, DockAlignment.Right, 0.5);
-            RoomWindow.m_RoomView.MappingCalculationCompleted += (s, e) => UpdateDistribution();
+            RoomWindow.m_RoomView.MappingCalculationCompleted += (s, e) => DistributionGraph.ShowMapping(e, Project.GetColorSpectrum());
             ProjectProperties.Project = Project;
             ProjectProperties.Show(DockPanel, DockState.DockRight);
 
@@ -117,30 +118,22 @@ namespace EASE.Address
                 .Select(c => c.FrequencyResponse = watchedRoom.GetFrequencyResponse(c.X, c.Y, Balloon.MaxRayCount)).ToList();
         }
 
-        /// <summary>
-        /// Shows how the last mapping's levels are distributed, in 1 dB bins without the outer
-        /// half percent; with a relative target, as deviations from their mean and the share
-        /// within the target.
-        /// </summary>
-        private void UpdateDistribution()
+        /// <summary>Writes the project's report as an RTF file.</summary>
+        private void ExportReport()
         {
-            MappingCalculationCompletedEventArgs result = watchedRoom.MappingResult;
-            if (result == null || result.Values == null) return;
-            MappingAveragedData averaged = result.GetWeightedAveraged((NoiseLevels)null);
-            var values = new System.Collections.Generic.List<float>();
-            for (int i = averaged.d; i < averaged.g; i += averaged.f)
-                for (int j = averaged.e; j < averaged.h; j += averaged.f)
-                    values.Add(averaged.Levels[i, j]);
-            DistributionData levels = DistributionData.FromValues(1, values);
-            if (levels == null) return;
-            float target = EASEAddress.Settings.MappingRelativeTarget;
-            DistributionData shown = EASEAddress.Settings.MappingIsRelative
-                ? DistributionData.AbsoluteDeltaDistribution(1, 0.5f, levels, target)
-                : DistributionData.NewDistributionData(1, 0.5f, levels);
-            if (EASEAddress.Settings.MappingIsRelative) shown.total = DistributionData.Focus(levels, target);
-            DistributionGraph.MarksColorSpectrum = EASEAddress.Settings.MappingIsRelative ? new ColorSpectrum(-target, target) : Project.GetColorSpectrum();
-            DistributionGraph.MakeTitle();
-            DistributionGraph.Distribution = shown;
+            using (var dialog = new SaveFileDialog { Filter = "Rich text (*.rtf)|*.rtf", DefaultExt = "rtf" })
+            {
+                if (dialog.ShowDialog(this) != DialogResult.OK) return;
+                try
+                {
+                    IExporter exporter = new RTF.RTFExporter { Filename = dialog.FileName, Project = Project };
+                    exporter.CreatePrintVersion();
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+            }
         }
 
         /// <summary>Edits the position of the selected reference cursor, or of the first.</summary>

@@ -126,7 +126,7 @@ namespace S3.GUI
             if (mapping != null) mapping.Calculate();
         }
 
-        private static RectangleF Bounds(PointF[] polygon)
+        public static RectangleF Bounds(PointF[] polygon)
         {
             using (var path = new GraphicsPath())
             {
@@ -137,42 +137,49 @@ namespace S3.GUI
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            Graphics g = e.Graphics;
-            g.Clear(BackColor);
+            e.Graphics.Clear(BackColor);
             if (room != null)
-            {
-                PointF[] floor = room.GetBoundaryPolygon();
-                RectangleF bounds = Bounds(floor);
-                float scale = 0.9f * Math.Min(ClientSize.Width / Math.Max(bounds.Width, 0.1f), ClientSize.Height / Math.Max(bounds.Height, 0.1f));
-                documentToScreen = new Matrix(scale, 0, 0, -scale, ClientSize.Width / 2f - scale * Center.X, ClientSize.Height / 2f + scale * Center.Y);
-                GraphicsState state = g.Save();
-                g.Transform = documentToScreen;
-                PaintMapping(g, floor);
-                using (var pen = new Pen(Color.Black, 2 / scale))
-                    g.DrawPolygon(pen, floor);
-                using (var pen = new Pen(Color.DimGray, 1 / scale))
-                    foreach (Loudspeaker speaker in room.Loudspeakers)
-                    {
-                        float r = 6 / scale;
-                        g.FillEllipse(speaker.az_ ? Brushes.LightGray : Brushes.White, speaker.z - r, speaker.aa - r, 2 * r, 2 * r);
-                        g.DrawEllipse(pen, speaker.z - r, speaker.aa - r, 2 * r, 2 * r);
-                    }
-                foreach (ReferenceCursor cursor in room.ReferenceCursors)
-                    cursor.PaintMovableObject(g);
-                g.Restore(state);
-            }
+                documentToScreen = Draw(e.Graphics, room, project.GetColorSpectrum(), ClientRectangle, Center);
             base.OnPaint(e);
         }
 
+        /// <summary>
+        /// Draws the room fitted into the area with the floor point center in its middle: the
+        /// mapped levels in the colours, the floor outline, the loudspeakers and the reference
+        /// cursors. Returns the transform from the floor to the area.
+        /// </summary>
+        public static Matrix Draw(Graphics g, Room room, ColorSpectrum colors, Rectangle area, PointF center)
+        {
+            PointF[] floor = room.GetBoundaryPolygon();
+            RectangleF bounds = Bounds(floor);
+            float scale = 0.9f * Math.Min(area.Width / Math.Max(bounds.Width, 0.1f), area.Height / Math.Max(bounds.Height, 0.1f));
+            var documentToScreen = new Matrix(scale, 0, 0, -scale, area.X + area.Width / 2f - scale * center.X, area.Y + area.Height / 2f + scale * center.Y);
+            GraphicsState state = g.Save();
+            g.Transform = documentToScreen;
+            PaintMapping(g, room, colors, floor);
+            using (var pen = new Pen(Color.Black, 2 / scale))
+                g.DrawPolygon(pen, floor);
+            using (var pen = new Pen(Color.DimGray, 1 / scale))
+                foreach (Loudspeaker speaker in room.Loudspeakers)
+                {
+                    float r = 6 / scale;
+                    g.FillEllipse(speaker.az_ ? Brushes.LightGray : Brushes.White, speaker.z - r, speaker.aa - r, 2 * r, 2 * r);
+                    g.DrawEllipse(pen, speaker.z - r, speaker.aa - r, 2 * r, 2 * r);
+                }
+            foreach (ReferenceCursor cursor in room.ReferenceCursors)
+                cursor.PaintMovableObject(g);
+            g.Restore(state);
+            return documentToScreen;
+        }
+
         /// <summary>The levels of the last mapping, one cell per point of its finest pass.</summary>
-        private void PaintMapping(Graphics g, PointF[] floor)
+        private static void PaintMapping(Graphics g, Room room, ColorSpectrum colors, PointF[] floor)
         {
             MappingCalculationCompletedEventArgs result = room.MappingResult;
             if (result == null || result.Values == null) return;
             MappingAveragedData averaged = result.GetWeightedAveraged((NoiseLevels)null);
             float cell = result.MappingBounds.Width / averaged.Levels.GetLength(0);
             float size = cell * result.LevelInterval;
-            ColorSpectrum colors = project.GetColorSpectrum();
             GraphicsState state = g.Save();
             using (var clip = new GraphicsPath())
             {

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
 using S3.GUI;
 
 namespace EASE.Address.Objects
@@ -69,10 +71,33 @@ namespace EASE.Address.Objects
         /// <summary>The colours of the mapped levels, from 60 dB (blue) to 100 dB (red).</summary>
         public ColorSpectrum GetColorSpectrum()
         {
-            return colorSpectrum;
+            return LevelColors;
         }
 
-        private readonly ColorSpectrum colorSpectrum = new ColorSpectrum(60, 100);
+        public static readonly ColorSpectrum LevelColors = new ColorSpectrum(60, 100);
+
+        /// <summary>How many loudspeakers of each type the rooms hold.</summary>
+        public List<LoudspeakerCount> b()
+        {
+            return LoudspeakerCount.Of(Rooms.SelectMany(r => r.Loudspeakers));
+        }
+
+        /// <summary>The rooms side by side, each in a cell three quarters as high as wide.</summary>
+        public Bitmap c(int resolution)
+        {
+            int cell = resolution / Math.Max(1, Rooms.Count);
+            var bitmap = new Bitmap(resolution, Math.Max(1, 3 * cell / 4));
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                g.Clear(Color.White);
+                for (int i = 0; i < Rooms.Count; i++)
+                {
+                    RectangleF bounds = RoomView.Bounds(Rooms[i].GetBoundaryPolygon());
+                    RoomView.Draw(g, Rooms[i], LevelColors, new Rectangle(i * cell, 0, cell, bitmap.Height), new PointF(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2));
+                }
+            }
+            return bitmap;
+        }
 
         public void SetDirtyStatus()
         {

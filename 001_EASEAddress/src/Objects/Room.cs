@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using EASE.Base.GLL;
+using S3.GUI;
 
 namespace EASE.Address.Objects
 {
@@ -79,6 +80,51 @@ namespace EASE.Address.Objects
         public double[] bo(float x, float y)
         {
             return GetFrequencyResponse(x, y, Balloon.MaxRayCount);
+        }
+
+        /// <summary>
+        /// The largest ratio by which the line voltage falls short at a loudspeaker, and that
+        /// loudspeaker's index; the line is taken as lossless.
+        /// </summary>
+        public double cx_ = 1;
+        public int cy_;
+
+        /// <summary>The power in W the loudspeakers are driven with, muted ones too when asked.</summary>
+        public double bm(bool withMuted)
+        {
+            return Loudspeakers.Where(l => withMuted || !l.az_).Sum(l => l.Power(NetworkVoltage));
+        }
+
+        /// <summary>How many loudspeakers of each type the room holds.</summary>
+        public List<LoudspeakerCount> cm_
+        {
+            get { return LoudspeakerCount.Of(Loudspeakers); }
+        }
+
+        /// <summary>The room's plan with its mapped levels, resolution pixels on the longer side.</summary>
+        public Bitmap bj(int resolution)
+        {
+            RectangleF bounds = RoomView.Bounds(boundary);
+            float scale = resolution / Math.Max(Math.Max(bounds.Width, bounds.Height), 0.1f);
+            var bitmap = new Bitmap(Math.Max(1, (int)(bounds.Width * scale)), Math.Max(1, (int)(bounds.Height * scale)));
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                g.Clear(Color.White);
+                RoomView.Draw(g, this, Project.LevelColors, new Rectangle(Point.Empty, bitmap.Size), new PointF(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2));
+            }
+            return bitmap;
+        }
+
+        /// <summary>The distribution of the mapped levels, resolution by a third of it.</summary>
+        public Bitmap bk(int resolution)
+        {
+            var bitmap = new Bitmap(resolution, resolution / 3);
+            using (var graph = new Chart2D_DistributionGraph { Size = bitmap.Size })
+            {
+                graph.ShowMapping(MappingResult, Project.LevelColors);
+                graph.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+            }
+            return bitmap;
         }
 
         public void CoverageChanged(string what)

@@ -1,17 +1,13 @@
-using System.Runtime.InteropServices;
-using EASE.Base;
 using System.Windows.Forms;
-using EASE.ABA.Globals;
-using EASE.Core;
-using EASE.Address.Commands;
 using System.Drawing.Printing;
 
 
 namespace EASE.Address.RTF
 {
     /// <summary>
-    /// Static P/Invoke wrapper over RCG32.dll. The int returned by RcgNewDoc is the document handle
-    /// that every other call takes first, and RcgEndDoc closes it.
+    /// Static wrapper over RCG32.dll, which the managed stand-in RCG32 replaces. The int returned
+    /// by RcgNewDoc is the document handle that every other call takes first, and RcgEndDoc
+    /// closes it.
     /// </summary>
     public static class RTF
     {
@@ -55,99 +51,83 @@ namespace EASE.Address.RTF
         /// TwipsPerCentimeter does not update this value.
         /// </summary>
         public static int PageTextWidth = 9412 ; //= 16 * 567 + 20;
+        /// <summary>Paragraph flags: centred, right-aligned, left-aligned.</summary>
+        public static int zq = 1;
+        public static int zr = 2;
+        public static int zs = 0;
+        /// <summary>Cell flags: the first cell of a vertical merge, and a cell merged into it.</summary>
+        public static int aai = 1;
+        public static int aaj = 2;
 
-        [DllImport("RCG32.dll", EntryPoint = "RcgNewDoc")]
-        public static extern int RcgNewDoc();
+        public static int RcgNewDoc() => RCG32.RcgNewDoc();
 
-        [DllImport("RCG32.dll", EntryPoint = "RcgEndDoc")]
-        public static extern int RcgEndDoc(int doc);
-
-
-        [DllImport("RCG32.dll", EntryPoint = "RcgInitSect")]
-        public static extern int RcgInitSect(int doc);
-
-
-        [DllImport("RCG32.dll", EntryPoint = "RcgSectInfo")]
-        public static extern int RcgSectInfo(int doc, int value1, int value2, int value3, int value4);
-
-        [DllImport("RCG32.dll", EntryPoint = "RcgParaStyleId")]
-        public static extern int RcgParaStyleId(int doc, int styleId);
+        public static int RcgEndDoc(int doc) => RCG32.RcgEndDoc(doc);
 
 
-        [DllImport("RCG32.dll", EntryPoint = "RcgParaFlags")]
-        public static extern int RcgParaFlags(int doc, int flags);
+        public static int RcgInitSect(int doc) => RCG32.RcgInitSect(doc);
 
 
-        [DllImport("RCG32.dll", EntryPoint = "RcgResetParaProp")]
-        public static extern int RcgResetParaProp(int doc);
+        public static int RcgSectInfo(int doc, int value1, int value2, int value3, int value4) => RCG32.RcgSectInfo(doc, value1, value2, value3, value4);
+
+        public static int RcgParaStyleId(int doc, int styleId) => RCG32.RcgParaStyleId(doc, styleId);
 
 
-        [DllImport("RCG32.dll", EntryPoint = "RcgResetTextProp")]
-        public static extern int RcgResetTextProp(int doc);
+        public static int RcgParaFlags(int doc, int flags) => RCG32.RcgParaFlags(doc, flags);
 
 
-        [DllImport("RCG32.dll", EntryPoint = "RcgBeginSectText")]
-        public static extern int RcgBeginSectText(int doc);
+        public static int RcgResetParaProp(int doc) => RCG32.RcgResetParaProp(doc);
+
+
+        public static int RcgResetTextProp(int doc) => RCG32.RcgResetTextProp(doc);
+
+
+        public static int RcgBeginSectText(int doc) => RCG32.RcgBeginSectText(doc);
 
 
         /// <summary>
         /// Strings are marshalled with the default ANSI conversion of DllImport, so characters
         /// outside the system code page may not survive.
         /// </summary>
-        [DllImport("RCG32.dll", EntryPoint = "RcgTextFont")]
-        public static extern int RcgTextFont(int doc, string fontName, int size, int flags, int charset);
+        public static int RcgTextFont(int doc, string fontName, int size, int flags, int charset) => RCG32.RcgTextFont(doc, fontName, size, flags, charset);
 
 
-        [DllImport("RCG32.dll", EntryPoint = "RcgTextColor")]
-        public static extern int RcgTextColor(int doc, int foreColor, int backColor);
+        public static int RcgTextColor(int doc, int foreColor, int backColor) => RCG32.RcgTextColor(doc, foreColor, backColor);
 
-        [DllImport("RCG32.dll", EntryPoint = "RcgInsertText")]
-        public static extern int RcgInsertText(int doc, string text);
+        public static int RcgInsertText(int doc, string text) => RCG32.RcgInsertText(doc, text);
 
 
-        [DllImport("RCG32.dll", EntryPoint = "RcgSaveFile")]
-        public static extern int RcgSaveFile(int doc, string fileName);
+        public static int RcgSaveFile(int doc, string fileName) => RCG32.RcgSaveFile(doc, fileName);
 
-        [DllImport("RCG32.dll", EntryPoint = "RcgInsertPictFile")]
-        public static extern int RcgInsertPictFile(int doc, string fileName, int width, int height, int flags);
+        public static int RcgInsertPictFile(int doc, string fileName, int width, int height, int flags) => RCG32.RcgInsertPictFile(doc, fileName, width, height, flags);
 
-        [DllImport("RCG32.dll", EntryPoint = "RcgInsertPageField")]
-        public static extern int RcgInsertPageField(int doc, int fieldType);
+        public static int RcgInsertPageField(int doc, int fieldType) => RCG32.RcgInsertPageField(doc, fieldType);
 
         /// <summary>
         /// Content inserted between RcgBeginHdrFtr and RcgEndHdrFtr goes to the header or footer,
         /// so each begin call needs a matching end call.
         /// </summary>
-        [DllImport("RCG32.dll", EntryPoint = "RcgBeginHdrFtr")]
-        public static extern int RcgBeginHdrFtr(int doc, int hdrFtrType);
+        public static int RcgBeginHdrFtr(int doc, int hdrFtrType) => RCG32.RcgBeginHdrFtr(doc, hdrFtrType);
 
 
-        [DllImport("RCG32.dll", EntryPoint = "RcgEndHdrFtr")]
-        public static extern int RcgEndHdrFtr(int doc);
+        public static int RcgEndHdrFtr(int doc) => RCG32.RcgEndHdrFtr(doc);
 
         /// <summary>
         /// A table row is opened here and closed by RcgEndTableRow, with cell text placed between
         /// RcgBeginCellText and RcgEndCellText.
         /// </summary>
-        [DllImport("RCG32.dll", EntryPoint = "RcgBeginTableRow")]
-        public static extern int RcgBeginTableRow(int doc, int value1, int value2, int value3, int value4, int value5);
+        public static int RcgBeginTableRow(int doc, int value1, int value2, int value3, int value4, int value5) => RCG32.RcgBeginTableRow(doc, value1, value2, value3, value4, value5);
 
-        [DllImport("RCG32.dll", EntryPoint = "RcgBeginCellText")]
-        public static extern int RcgBeginCellText(int doc);
+        public static int RcgBeginCellText(int doc) => RCG32.RcgBeginCellText(doc);
 
-        [DllImport("RCG32.dll", EntryPoint = "RcgNextCellInfo")]
-        public static extern int RcgNextCellInfo(int doc, int value1, int value2, int value3, int value4, int value5, int value6, int value7, int value8, int value9);
+        public static int RcgNextCellInfo(int doc, int value1, int value2, int value3, int value4, int value5, int value6, int value7, int value8, int value9) => RCG32.RcgNextCellInfo(doc, value1, value2, value3, value4, value5, value6, value7, value8, value9);
 
 
-        [DllImport("RCG32.dll", EntryPoint = "RcgEndCellText")]
-        public static extern int RcgEndCellText(int doc);
+        public static int RcgEndCellText(int doc) => RCG32.RcgEndCellText(doc);
 
-        [DllImport("RCG32.dll", EntryPoint = "RcgEndTableRow")]
-        public static extern int RcgEndTableRow(int doc);
+        public static int RcgEndTableRow(int doc) => RCG32.RcgEndTableRow(doc);
 
 
-        [DllImport("RCG32.dll", EntryPoint = "RcgInsertBreak")]
-        public static extern int RcgInsertBreak(int doc, int breakType);
+        public static int RcgInsertBreak(int doc, int breakType) => RCG32.RcgInsertBreak(doc, breakType);
 
 #endregion
 

@@ -1,0 +1,34 @@
+using EASE.Address.Objects;
+using S3.CustomTypes;
+using S3.GUI;
+
+namespace EASE.Address
+{
+	public partial class Chart2D_DistributionGraph
+	{
+		/// <summary>
+		/// Shows how the levels of a mapping are distributed, in 1 dB bins without the outer half
+		/// percent: coloured as the map when absolute, or, when the mapping is set to relative, as
+		/// deviations from their mean with the share within the target.
+		/// </summary>
+		public void ShowMapping(MappingCalculationCompletedEventArgs result, ColorSpectrum levelColors)
+		{
+			if (result == null || result.Values == null) return;
+			MappingAveragedData averaged = result.GetWeightedAveraged((NoiseLevels)null);
+			var values = new System.Collections.Generic.List<float>();
+			for (int i = averaged.d; i < averaged.g; i += averaged.f)
+				for (int j = averaged.e; j < averaged.h; j += averaged.f)
+					values.Add(averaged.Levels[i, j]);
+			DistributionData levels = DistributionData.FromValues(1, values);
+			if (levels == null) return;
+			float target = EASEAddress.Settings.MappingRelativeTarget;
+			DistributionData shown = EASEAddress.Settings.MappingIsRelative
+				? DistributionData.AbsoluteDeltaDistribution(1, 0.5f, levels, target)
+				: DistributionData.NewDistributionData(1, 0.5f, levels);
+			if (EASEAddress.Settings.MappingIsRelative) shown.total = DistributionData.Focus(levels, target);
+			MarksColorSpectrum = EASEAddress.Settings.MappingIsRelative ? new ColorSpectrum(-target, target) : levelColors;
+			MakeTitle();
+			Distribution = shown;
+		}
+	}
+}
