@@ -46,6 +46,12 @@ namespace EASE
         /// <summary>The application icon, a blank placeholder.</summary>
         public static readonly Icon ApplicationIcon = Icon.FromHandle(new Bitmap(32, 32).GetHicon());
 
+        /// <summary>
+        /// The background noise per band that signal-to-noise ratios are taken against; no noise
+        /// is entered anywhere, so it is 0 dB in every band.
+        /// </summary>
+        public static readonly S3.CustomTypes.NoiseLevels SAFETYBAG = new S3.CustomTypes.NoiseLevels();
+
         /// <summary>The band averaging of the mapping, named as the settings hold it.</summary>
         public static string bl()
         {

@@ -29,6 +29,7 @@ namespace EASE.Address
         public readonly Chart2D_DistributionGraph DistributionGraph = new Chart2D_DistributionGraph { Dock = DockStyle.Fill };
         private readonly DockContent distributionWindow = new DockContent { Text = "Level distribution", HideOnClose = true };
         private Room watchedRoom;
+        private BackgroundWorkerReferenceCursor cursorWorker;
 
         private readonly ToolStripMenuItem metricItem = new ToolStripMenuItem("&Metric units");
         private readonly ToolStripMenuItem imperialItem = new ToolStripMenuItem("&Imperial units");
@@ -102,18 +103,26 @@ namespace EASE.Address
             imperialItem.Checked = !EASEAddress.Settings.MetricUnits;
         }
 
-        /// <summary>Follows the mapped room: its cursors' responses are shown again when it changes.</summary>
+        /// <summary>
+        /// Follows the mapped room: when it changes, its cursors follow their loudspeakers and
+        /// their responses are shown again.
+        /// </summary>
         private void WatchRoom()
         {
             if (watchedRoom != null) watchedRoom.Changed -= WatchedRoom_Changed;
+            if (cursorWorker != null) cursorWorker.Abort();
             watchedRoom = Project.Mapping;
             watchedRoom.Changed += WatchedRoom_Changed;
+            cursorWorker = new BackgroundWorkerReferenceCursor(watchedRoom);
+            cursorWorker.CheckCompleted += (s, e) => RoomWindow.m_RoomView.Invalidate();
             WatchedRoom_Changed(watchedRoom, null);
         }
 
         private void WatchedRoom_Changed(object sender, PropertyChangedEventArgs e)
         {
             if (e != null) Project.SetDirtyStatus();
+            // Cursors that follow a loudspeaker move onto it before their responses are taken.
+            cursorWorker.Check();
             FrequencyView.Traces = watchedRoom.ReferenceCursors
                 .Select(c => c.FrequencyResponse = watchedRoom.GetFrequencyResponse(c.X, c.Y, Balloon.MaxRayCount)).ToList();
         }

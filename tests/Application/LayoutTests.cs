@@ -106,5 +106,27 @@ namespace EASE.Address.Tests.Application
             Assert.True(room.Loudspeakers.Count > 1);
             Assert.Equal(10 * Math.Log10(6 / 1.5), room.bo(10, 4)[0] - before, 3);
         }
+    
+        [Fact]
+        public void SnappedCursorFollowsTheNearestLoudspeakerAndGetsItsRatios()
+        {
+            var room = new Room();
+            room.SetBoundaryPolygon(new[] { new PointF(0, 0), new PointF(20, 0), new PointF(20, 16), new PointF(0, 16) });
+            room.SpeakerArrangement.OverlapType = OverlapType.NoBlanks;
+            ReferenceCursor free = room.ReferenceCursors[0];
+            free.SetObjectLocation(new PointF(1, 1));
+            ReferenceCursor snapped = room.AddReferenceCursor(new PointF(1, 1));
+            snapped.DrawRedLine = true;
+            var worker = new BackgroundWorkerReferenceCursor(room);
+            var done = new ManualResetEvent(false);
+            worker.CheckCompleted += (s, e) => done.Set();
+            worker.Check();
+            PointF nearest = room.GetLoudspeakerXYPositionsList().OrderBy(p => Geometry2DHelper.DistanceSquared(p, new PointF(1, 1))).First();
+            Assert.Equal(nearest.X, snapped.X, 2);
+            Assert.Equal(nearest.Y, snapped.Y, 2);
+            Assert.Equal(new PointF(1, 1), free.GetObjectLocation());
+            Assert.True(done.WaitOne(10000));
+            Assert.Equal(room.bo(snapped.X, snapped.Y), snapped.R);
+        }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 
 using EASE.Address.SB;
-using SPC;
 
 namespace EASE.Address.Objects {
   /// <summary>
@@ -34,14 +33,14 @@ namespace EASE.Address.Objects {
         if (rc.IsFollowingCurrent) {
           // The remembered loudspeaker counts only while the room still holds it; otherwise the
           // cursor jumps to the nearest loudspeaker position.
-          if ((null != rc.CurrentLoudspeaker) && mRoom.Loudspeakers.Contains (rc.CurrentLoudspeaker)) {
-            rc.ResetToLoudspeaker (rc.CurrentLoudspeaker.XYConstraints(), mRoom.CursorResolution);
+          if ((null != rc._closestLoudspeaker) && mRoom.Loudspeakers.Contains (rc._closestLoudspeaker)) {
+            rc.ResetToLoudspeaker (rc._closestLoudspeaker.XYConstraints(), mRoom.CursorResolution);
           } else {
             PointF[] t_points = mRoom.GetLoudspeakerXYPositionsList ();
             if (0 < t_points.Length) {
               float t_minDist = float.MaxValue;
               int   t_minLspk = -1;
-              PointF t_pos    = rc.Position ();
+              PointF t_pos    = rc.GetObjectLocation ();
               PointF t_np     = t_pos;
               // Compares squared distances, which give the same nearest point as plain distances
               // without a square root. On equal distances the first point found wins.
@@ -60,7 +59,7 @@ namespace EASE.Address.Objects {
                 // Indexes Loudspeakers with a position index, so this relies on
                 // GetLoudspeakerXYPositionsList returning one point per loudspeaker in the same
                 // order.
-                rc.CurrentLoudspeaker = mRoom.Loudspeakers[t_minLspk];
+                rc._closestLoudspeaker = mRoom.Loudspeakers[t_minLspk];
               }
             }
           }
@@ -127,7 +126,7 @@ namespace EASE.Address.Objects {
             return;
           } else {
             ReferenceCursor rc = mRoom.ReferenceCursors[t_idx];
-            if (Geometry2DHelper.Contains (rc.Position(), t_validPoints)) {
+            if (Geometry2DHelper.Contains (rc.GetObjectLocation(), t_validPoints)) {
               t_results.Add (mRoom.CalculateRatioValuesAt (rc.X, rc.Y, EASEAddress.SAFETYBAG));
             } else {
               // A null entry keeps the result list aligned with the cursor indices for cursors

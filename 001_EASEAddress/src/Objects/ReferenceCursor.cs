@@ -120,6 +120,21 @@ namespace EASE.Address.Objects
 		/// </summary>
 		public float Z { get { return fz; } }
 
+		/// <summary>Whether the cursor follows its loudspeaker: snapping to loudspeakers is on.</summary>
+		public bool IsFollowingCurrent
+		{
+			get { return _DrawRedLine; }
+		}
+
+		/// <summary>Moves the cursor onto a loudspeaker's place, rounded to the resolution in metres.</summary>
+		public void ResetToLoudspeaker(PointF position, float resolution)
+		{
+			SetObjectLocation(new PointF((float)(Math.Round(position.X / resolution) * resolution), (float)(Math.Round(position.Y / resolution) * resolution)));
+		}
+
+		/// <summary>The signal-to-noise ratio in dB per band at the cursor; null outside the room.</summary>
+		public double[] R;
+
 		private double[] _frequencyResponse = null;
 		public double[] FrequencyResponse
 		{

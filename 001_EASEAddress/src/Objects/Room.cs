@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using EASE.Base.GLL;
+using S3.CustomTypes;
 using S3.GUI;
 
 namespace EASE.Address.Objects
@@ -57,6 +58,30 @@ namespace EASE.Address.Objects
         public FrequencyWeighting FrequencyWeighting
         {
             get { return EASEAddress.Settings.MappingAWeighted ? FrequencyWeighting.AWeighted : FrequencyWeighting.Unweighted; }
+        }
+
+        /// <summary>The step in metres that reference cursors are placed on.</summary>
+        public float CursorResolution { get; set; } = 0.01f;
+
+        /// <summary>The places of the loudspeakers, one per loudspeaker in their order.</summary>
+        public PointF[] GetLoudspeakerXYPositionsList()
+        {
+            return Loudspeakers.Select(l => l.XYConstraints()).ToArray();
+        }
+
+        /// <summary>The area that reference cursors are evaluated in: the floor.</summary>
+        public PointF[] GetRulesCompliantXYPositionsList()
+        {
+            return GetBoundaryPolygon();
+        }
+
+        /// <summary>The signal-to-noise ratio in dB per band at a point of the listener plane.</summary>
+        public double[] CalculateRatioValuesAt(float x, float y, NoiseLevels noise)
+        {
+            double[] levels = GetFrequencyResponse(x, y, Balloon.MaxRayCount);
+            for (int band = 0; band < levels.Length; band++)
+                levels[band] -= noise.bd_[band];
+            return levels;
         }
 
         /// <summary>The floor area in square metres.</summary>
