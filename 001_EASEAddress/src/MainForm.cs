@@ -30,6 +30,7 @@ namespace EASE.Address
         private readonly DockContent distributionWindow = new DockContent { Text = "Level distribution", HideOnClose = true };
         private Room watchedRoom;
         private BackgroundWorkerReferenceCursor cursorWorker;
+        private readonly BackgroundWorkerCoverage coverageWorker = new BackgroundWorkerCoverage();
 
         private readonly ToolStripMenuItem metricItem = new ToolStripMenuItem("&Metric units");
         private readonly ToolStripMenuItem imperialItem = new ToolStripMenuItem("&Imperial units");
@@ -86,6 +87,7 @@ namespace EASE.Address
             ProjectProperties.Show(DockPanel, DockState.DockRight);
 
             Project.PropertyChanged += (s, e) => UpdateTitle();
+            coverageWorker.CoverageCalculated += (s, e) => StatusLabel.Text = string.Format("Coverage: {0:P0}", e.Inaudibility);
             Project.PropertyChanged += (s, e) => { if (e.PropertyName == "ProjectLoaded" || e.PropertyName == "ProjectCleared") WatchRoom(); };
             EASEAddress.Instance.PropertyChanged += Settings_PropertyChanged;
             UpdateUnitItems();
@@ -104,8 +106,9 @@ namespace EASE.Address
         }
 
         /// <summary>
-        /// Follows the mapped room: when it changes, its cursors follow their loudspeakers and
-        /// their responses are shown again.
+        /// Follows the mapped room: when it changes, its cursors follow their loudspeakers, their
+        /// responses are shown again and the share of the floor the loudspeakers cover is worked
+        /// out for the status bar.
         /// </summary>
         private void WatchRoom()
         {
@@ -123,6 +126,8 @@ namespace EASE.Address
             if (e != null) Project.SetDirtyStatus();
             // Cursors that follow a loudspeaker move onto it before their responses are taken.
             cursorWorker.Check();
+            coverageWorker.Calculate(new CoverageCalculationArgs(watchedRoom.GetBoundaryPolygon(),
+                watchedRoom.Loudspeakers.Where(l => !l.az_).ToList(), watchedRoom.Height2 - watchedRoom.Height1));
             FrequencyView.Traces = watchedRoom.ReferenceCursors
                 .Select(c => c.FrequencyResponse = watchedRoom.GetFrequencyResponse(c.X, c.Y, Balloon.MaxRayCount)).ToList();
         }

@@ -128,5 +128,20 @@ namespace EASE.Address.Tests.Application
             Assert.True(done.WaitOne(10000));
             Assert.Equal(room.bo(snapped.X, snapped.Y), snapped.R);
         }
+    
+        [Fact]
+        public void CoverageIsTheShareOfTheFloorInsideTheCoverageCircles()
+        {
+            var room = new Room();
+            var worker = new BackgroundWorkerCoverage();
+            var done = new ManualResetEvent(false);
+            float share = 0;
+            worker.CoverageCalculated += (s, e) => { share = e.Inaudibility; done.Set(); };
+            worker.Calculate(new CoverageCalculationArgs(room.GetBoundaryPolygon(), room.Loudspeakers, room.Height2 - room.Height1));
+            Assert.True(done.WaitOne(10000));
+            // One circle of radius 1.8 m * tan 60 degrees in the middle of the 10 x 8 m floor.
+            double radius = 1.8 * Math.Tan(Math.PI / 3);
+            Assert.Equal(Math.PI * radius * radius / 80, share, 2);
+        }
     }
 }

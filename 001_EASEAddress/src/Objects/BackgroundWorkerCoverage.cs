@@ -5,7 +5,6 @@ namespace EASE.Address.Objects
     using System.Drawing;
     using System.Drawing.Drawing2D;
     using System.Drawing.Imaging;
-    using S3.Global;
 
     /// <summary>
     /// Computes, off the UI thread, what share of a floor polygon the loudspeaker circles cover,

@@ -79,6 +79,12 @@ namespace EASE.Address.Objects
             return SetDelayAccordingToBoxType(voltage) || SetDelayRelatedToFourSpeaker(voltage);
         }
 
+        /// <summary>The radius covered on a plane the given distance below the loudspeaker.</summary>
+        public float n(float distance)
+        {
+            return w.BoxType.GetIRHeadroom(distance);
+        }
+
         public PointF XYConstraints()
         {
             return new PointF(z, aa);
