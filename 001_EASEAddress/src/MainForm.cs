@@ -61,6 +61,7 @@ namespace EASE.Address
             var edit = new ToolStripMenuItem("&Edit");
             edit.DropDownItems.Add("&Reference cursor position...", null, (s, e) => EditReferenceCursor());
             edit.DropDownItems.Add("&Loudspeakers...", null, (s, e) => EditLoudspeakers());
+            edit.DropDownItems.Add("Loudspeaker &layout...", null, (s, e) => EditLayout());
             var view = new ToolStripMenuItem("&View");
             view.DropDownItems.Add("&Project properties", null, (s, e) => ProjectProperties.Show(DockPanel, DockState.DockRight));
             view.DropDownItems.Add("&Frequency response", null, (s, e) => frequencyWindow.Show(DockPanel, DockState.DockBottom));
@@ -97,6 +98,13 @@ namespace EASE.Address
         private void Settings_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "MetricUnits") UpdateUnitItems();
+            if (e.PropertyName == "")
+            {
+                // The options changed: the room is mapped and its cursors' responses shown again.
+                UpdateUnitItems();
+                RoomWindow.m_RoomView.InvalidateCalculations();
+                WatchedRoom_Changed(watchedRoom, null);
+            }
         }
 
         private void UpdateUnitItems()
@@ -158,6 +166,21 @@ namespace EASE.Address
                 form.Index = Math.Max(0, Project.Mapping.ReferenceCursors.FindIndex(c => c.DragHelper.IsDefaultObject));
                 form.ShowDialog(this);
             }
+        }
+
+        /// <summary>Edits how the loudspeakers of the mapped room are laid out.</summary>
+        private void EditLayout()
+        {
+            using (var form = new Form { Text = "Loudspeaker layout", ClientSize = new System.Drawing.Size(360, 320), StartPosition = FormStartPosition.CenterParent })
+            {
+                var close = new Button { Text = "Close", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
+                form.Controls.Add(new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = Project.Mapping.SpeakerArrangement });
+                form.Controls.Add(close);
+                form.AcceptButton = form.CancelButton = close;
+                form.ShowDialog(this);
+            }
+            Project.Mapping.ArrangeLoudspeakers();
+            Project.Mapping.CoverageChanged("SpeakerArrangement");
         }
 
         /// <summary>Edits the loudspeakers of the mapped room, all at once.</summary>

@@ -42,6 +42,7 @@ namespace S3.GUI
         {
             Copy(edited, settings);
             settings.Save(Settings.DefaultPath);
+            settings.NotifyAllChanged();
         }
 
         private static void Copy(Settings from, Settings to)

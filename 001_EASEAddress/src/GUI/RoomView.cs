@@ -107,7 +107,7 @@ namespace S3.GUI
                     Invalidate();
                     if (MappingCalculationCompleted != null) MappingCalculationCompleted(this, e);
                 };
-                RectangleF bounds = Bounds(room.GetBoundaryPolygon());
+                RectangleF bounds = FloorBounds(room.GetBoundaryPolygon());
                 Center = new PointF(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
                 if (GraphicsChanged != null) GraphicsChanged(this, EventArgs.Empty);
             }
@@ -126,7 +126,7 @@ namespace S3.GUI
             if (mapping != null) mapping.Calculate();
         }
 
-        public static RectangleF Bounds(PointF[] polygon)
+        public static RectangleF FloorBounds(PointF[] polygon)
         {
             using (var path = new GraphicsPath())
             {
@@ -151,7 +151,7 @@ namespace S3.GUI
         public static Matrix Draw(Graphics g, Room room, ColorSpectrum colors, Rectangle area, PointF center)
         {
             PointF[] floor = room.GetBoundaryPolygon();
-            RectangleF bounds = Bounds(floor);
+            RectangleF bounds = FloorBounds(floor);
             float scale = 0.9f * Math.Min(area.Width / Math.Max(bounds.Width, 0.1f), area.Height / Math.Max(bounds.Height, 0.1f));
             var documentToScreen = new Matrix(scale, 0, 0, -scale, area.X + area.Width / 2f - scale * center.X, area.Y + area.Height / 2f + scale * center.Y);
             GraphicsState state = g.Save();

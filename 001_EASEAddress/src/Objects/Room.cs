@@ -129,7 +129,7 @@ namespace EASE.Address.Objects
         /// <summary>The room's plan with its mapped levels, resolution pixels on the longer side.</summary>
         public Bitmap bj(int resolution)
         {
-            RectangleF bounds = RoomView.Bounds(boundary);
+            RectangleF bounds = RoomView.FloorBounds(boundary);
             float scale = resolution / Math.Max(Math.Max(bounds.Width, bounds.Height), 0.1f);
             var bitmap = new Bitmap(Math.Max(1, (int)(bounds.Width * scale)), Math.Max(1, (int)(bounds.Height * scale)));
             using (Graphics g = Graphics.FromImage(bitmap))

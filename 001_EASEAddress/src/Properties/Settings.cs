@@ -61,6 +61,12 @@ namespace EASE.Address.Properties
         // User preferences
         public bool UseAnimation { get; set; }
 
+        /// <summary>Tells the listeners that any setting may have changed (an empty property name).</summary>
+        public void NotifyAllChanged()
+        {
+            if (PropertyChanged != null) PropertyChanged(this, new PropertyChangedEventArgs(""));
+        }
+
         public static string DefaultPath
         {
             get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Address", "settings.txt"); }
