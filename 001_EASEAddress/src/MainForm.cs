@@ -31,6 +31,7 @@ namespace EASE.Address
         private Room watchedRoom;
         private BackgroundWorkerReferenceCursor cursorWorker;
         private readonly BackgroundWorkerCoverage coverageWorker = new BackgroundWorkerCoverage();
+        private float mappingProgress;
 
         private readonly ToolStripMenuItem metricItem = new ToolStripMenuItem("&Metric units");
         private readonly ToolStripMenuItem imperialItem = new ToolStripMenuItem("&Imperial units");
@@ -83,6 +84,8 @@ namespace EASE.Address
             frequencyWindow.Show(DockPanel, DockState.DockBottom);
             distributionWindow.Controls.Add(DistributionGraph);
             distributionWindow.Show(frequencyWindow.Pane, DockAlignment.Right, 0.5);
+            RoomWindow.m_RoomView.MappingProgressChanged += RoomView_MappingProgressChanged;
+            StatusLabel.SpecialPaint += (s, e) => e.Graphics.FillRectangle(System.Drawing.Brushes.LightSkyBlue, 0, 0, mappingProgress * StatusLabel.Width, StatusLabel.Height);
             RoomWindow.m_RoomView.MappingCalculationCompleted += (s, e) => DistributionGraph.ShowMapping(e, Project.GetColorSpectrum());
             ProjectProperties.Project = Project;
             ProjectProperties.Show(DockPanel, DockState.DockRight);
@@ -138,6 +141,14 @@ namespace EASE.Address
                 watchedRoom.Loudspeakers.Where(l => !l.az_).ToList(), watchedRoom.Height2 - watchedRoom.Height1));
             FrequencyView.Traces = watchedRoom.ReferenceCursors
                 .Select(c => c.FrequencyResponse = watchedRoom.GetFrequencyResponse(c.X, c.Y, Balloon.MaxRayCount)).ToList();
+        }
+
+        /// <summary>The status bar fills behind its text as the columns of a mapping pass are done.</summary>
+        private void RoomView_MappingProgressChanged(object sender, ProgressChangedEventArgs e)
+        {
+            var progress = (MappingProgressData)e.UserState;
+            mappingProgress = progress.Pass < 0 ? 0 : (progress.Column + 1f) / progress.Columns;
+            StatusLabel.Invalidate();
         }
 
         /// <summary>Writes the project's report as an RTF file.</summary>

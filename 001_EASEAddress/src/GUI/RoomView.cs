@@ -41,6 +41,9 @@ namespace S3.GUI
 
         public event EventHandler GraphicsChanged;
 
+        /// <summary>Raised as the mapping proceeds, with MappingProgressData.</summary>
+        public event ProgressChangedEventHandler MappingProgressChanged;
+
         /// <summary>Raised after each mapping pass, once the room holds its result.</summary>
         public event MappingCalculationCompletedEventHandler MappingCalculationCompleted;
 
@@ -101,6 +104,7 @@ namespace S3.GUI
             {
                 room.Changed += Room_Changed;
                 mapping = new BackgroundWorkerMapping(room);
+                mapping.ProgressChanged += (sender, e) => { if (MappingProgressChanged != null) MappingProgressChanged(this, e); };
                 mapping.MappingCalculationCompleted += (sender, e) =>
                 {
                     room.MappingResult = e;
