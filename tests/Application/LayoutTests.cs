@@ -143,5 +143,34 @@ namespace EASE.Address.Tests.Application
             double radius = 1.8 * Math.Tan(Math.PI / 3);
             Assert.Equal(Math.PI * radius * radius / 80, share, 2);
         }
+    
+        [Fact]
+        public void CursorDialogMovesTheCursorInTheUsersUnit()
+        {
+            var project = new Project();
+            var changes = new System.Collections.Generic.List<string>();
+            project.Mapping.Changed += (s, e) => changes.Add(e.PropertyName);
+            EASEAddress.Settings.MetricUnits = false;
+            try
+            {
+                using (var form = new Controls.FormEditRefcursorPosition { Project = project })
+                {
+                    form.Index = 0;
+                    ((NumericUpDown)form.Controls["numericUpDownX"]).Value = 10;
+                    ((CheckBox)form.Controls["checkBoxSnap"]).Checked = true;
+                    form.Show();
+                    ((Button)form.Controls["buttonOK"]).PerformClick();
+                }
+            }
+            finally
+            {
+                EASEAddress.Settings.MetricUnits = true;
+            }
+            ReferenceCursor cursor = project.Mapping.ReferenceCursors[0];
+            // 10 ft is 3.048 m.
+            Assert.Equal(3.048f, cursor.X, 3);
+            Assert.True(cursor.DrawRedLine);
+            Assert.Equal(new[] { "ReferenceCursorPosition" }, changes);
+        }
     }
 }
