@@ -1,5 +1,4 @@
 using EASE.Address.Objects;
-using S3.CustomTypes;
 using S3.GUI;
 
 namespace EASE.Address
@@ -14,7 +13,7 @@ namespace EASE.Address
 		public void ShowMapping(MappingCalculationCompletedEventArgs result, ColorSpectrum levelColors)
 		{
 			if (result == null || result.Values == null) return;
-			MappingAveragedData averaged = result.GetWeightedAveraged((NoiseLevels)null);
+			MappingAveragedData averaged = result.GetWeightedAveraged(EASEAddress.SAFETYBAG);
 			var values = new System.Collections.Generic.List<float>();
 			for (int i = averaged.d; i < averaged.g; i += averaged.f)
 				for (int j = averaged.e; j < averaged.h; j += averaged.f)

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using EASE.Address.Objects;
-using S3.CustomTypes;
 
 namespace S3.GUI
 {
@@ -181,7 +180,7 @@ namespace S3.GUI
         {
             MappingCalculationCompletedEventArgs result = room.MappingResult;
             if (result == null || result.Values == null) return;
-            MappingAveragedData averaged = result.GetWeightedAveraged((NoiseLevels)null);
+            MappingAveragedData averaged = result.GetWeightedAveraged(EASE.EASEAddress.SAFETYBAG);
             float cell = result.MappingBounds.Width / averaged.Levels.GetLength(0);
             float size = cell * result.LevelInterval;
             GraphicsState state = g.Save();
