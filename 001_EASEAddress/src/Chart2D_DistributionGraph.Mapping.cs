@@ -12,14 +12,22 @@ namespace EASE.Address
 		/// </summary>
 		public void ShowMapping(MappingCalculationCompletedEventArgs result, ColorSpectrum levelColors)
 		{
-			if (result == null || result.Values == null) return;
-			MappingAveragedData averaged = result.GetWeightedAveraged(EASEAddress.SAFETYBAG);
 			var values = new System.Collections.Generic.List<float>();
-			for (int i = averaged.d; i < averaged.g; i += averaged.f)
-				for (int j = averaged.e; j < averaged.h; j += averaged.f)
-					values.Add(averaged.Levels[i, j]);
+			if (result != null && result.Values != null)
+			{
+				MappingAveragedData averaged = result.GetWeightedAveraged(EASEAddress.SAFETYBAG);
+				for (int i = averaged.d; i < averaged.g; i += averaged.f)
+					for (int j = averaged.e; j < averaged.h; j += averaged.f)
+						values.Add(averaged.Levels[i, j]);
+			}
 			DistributionData levels = DistributionData.FromValues(1, values);
-			if (levels == null) return;
+			if (levels == null)
+			{
+				// Nothing was mapped, or no loudspeaker reaches the floor: there is nothing to show.
+				Distribution = null;
+				Invalidate();
+				return;
+			}
 			float target = EASEAddress.Settings.MappingRelativeTarget;
 			DistributionData shown = EASEAddress.Settings.MappingIsRelative
 				? DistributionData.AbsoluteDeltaDistribution(1, 0.5f, levels, target)

@@ -139,8 +139,10 @@ namespace EASE.Address
             cursorWorker.Check();
             coverageWorker.Calculate(new CoverageCalculationArgs(watchedRoom.GetBoundaryPolygon(),
                 watchedRoom.Loudspeakers.Where(l => !l.az_).ToList(), watchedRoom.Height2 - watchedRoom.Height1));
+            // A cursor that no loudspeaker reaches has no response to draw.
             FrequencyView.Traces = watchedRoom.ReferenceCursors
-                .Select(c => c.FrequencyResponse = watchedRoom.GetFrequencyResponse(c.X, c.Y, Balloon.MaxRayCount)).ToList();
+                .Select(c => c.FrequencyResponse = watchedRoom.GetFrequencyResponse(c.X, c.Y, Balloon.MaxRayCount))
+                .Select(r => r.All(double.IsNegativeInfinity) ? null : r).ToList();
         }
 
         /// <summary>The status bar fills behind its text as the columns of a mapping pass are done.</summary>
