@@ -110,8 +110,7 @@ namespace S3.GUI
                     Invalidate();
                     if (MappingCalculationCompleted != null) MappingCalculationCompleted(this, e);
                 };
-                RectangleF bounds = FloorBounds(room.GetBoundaryPolygon());
-                Center = new PointF(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
+                Center = FloorCenter(room.GetBoundaryPolygon());
                 if (GraphicsChanged != null) GraphicsChanged(this, EventArgs.Empty);
             }
             Invalidate();
@@ -136,6 +135,13 @@ namespace S3.GUI
                 path.AddPolygon(polygon);
                 return path.GetBounds();
             }
+        }
+
+        /// <summary>The middle of the floor's bounds, which a fitted view is centred on.</summary>
+        public static PointF FloorCenter(PointF[] polygon)
+        {
+            RectangleF bounds = FloorBounds(polygon);
+            return new PointF(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
         }
 
         protected override void OnPaint(PaintEventArgs e)

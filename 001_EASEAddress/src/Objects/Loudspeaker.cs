@@ -127,11 +127,11 @@ namespace EASE.Address.Objects
             double dx = px - z, dy = py - aa, dz = Height - pz;
             double distance = Math.Max(Math.Sqrt(dx * dx + dy * dy + dz * dz), 0.1);
             double angle = Math.Acos(Math.Min(1, Math.Abs(dz) / distance));
+            double powerAndDistance = 10 * Math.Log10(power) - 20 * Math.Log10(distance);
             double[] levels = new double[EASEAddress.FrequencyViewScale.NumberOfBands];
             for (int band = 0; band < levels.Length; band++)
             {
-                levels[band] = w.BoxType.GetLevel(EASEAddress.FrequencyViewScale.GetFrequency(band), angle)
-                    + 10 * Math.Log10(power) - 20 * Math.Log10(distance);
+                levels[band] = w.BoxType.GetLevel(EASEAddress.FrequencyViewScale.GetFrequency(band), angle) + powerAndDistance;
                 if (yCurveEQ != null)
                     levels[band] += yCurveEQ[band];
             }

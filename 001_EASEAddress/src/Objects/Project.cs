@@ -91,10 +91,7 @@ namespace EASE.Address.Objects
             {
                 g.Clear(Color.White);
                 for (int i = 0; i < Rooms.Count; i++)
-                {
-                    RectangleF bounds = RoomView.FloorBounds(Rooms[i].GetBoundaryPolygon());
-                    RoomView.Draw(g, Rooms[i], LevelColors, new Rectangle(i * cell, 0, cell, bitmap.Height), new PointF(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2));
-                }
+                    RoomView.Draw(g, Rooms[i], LevelColors, new Rectangle(i * cell, 0, cell, bitmap.Height), RoomView.FloorCenter(Rooms[i].GetBoundaryPolygon()));
             }
             return bitmap;
         }

@@ -135,7 +135,7 @@ namespace EASE.Address.Objects
             using (Graphics g = Graphics.FromImage(bitmap))
             {
                 g.Clear(Color.White);
-                RoomView.Draw(g, this, Project.LevelColors, new Rectangle(Point.Empty, bitmap.Size), new PointF(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2));
+                RoomView.Draw(g, this, Project.LevelColors, new Rectangle(Point.Empty, bitmap.Size), RoomView.FloorCenter(boundary));
             }
             return bitmap;
         }
