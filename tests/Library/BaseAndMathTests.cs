@@ -21,6 +21,8 @@ namespace EASE.Address.Tests.Library
         {
             short[] data = new short[100];
             for (int i = 0; i < data.Length; i++) data[i] = (short)(1000 * Math.Sin(i / 7.0) - 3 * i);
+            // -32768 needs as many bits as 32767.
+            data[50] = short.MinValue;
             BitCompression.CompressShortArray(data, bDifferentiate, 16, out short[] packed);
             BitCompression.DecompressShortArray(packed, data.Length, bDifferentiate, 16, out short[] back);
             Assert.Equal(data, back);
@@ -37,6 +39,10 @@ namespace EASE.Address.Tests.Library
             Assert.True(FileSystem.ReadBytes(file, out byte[] bytes));
             Assert.Equal(new byte[] { 1, 2, 3 }, bytes);
             Assert.False(FileSystem.ReadBytes(file + ".missing", out _));
+            string sep = Path.DirectorySeparatorChar.ToString();
+            string root = sep + "a" + sep + "b";
+            Assert.Equal(root + sep + "f.txt", FileSystem.CompleteRelativePathFile("." + sep + "f.txt", root));
+            Assert.Equal(sep + "a" + sep + "f.txt", FileSystem.CompleteRelativePathFile(".." + sep + "f.txt", root));
         }
 
         [Fact]
@@ -145,6 +151,9 @@ namespace EASE.Address.Tests.Library
             Assert.Equal(Math.Sin(-7.0), sin.Sin(-7.0), 3);
             Assert.Equal(0.44005058574, Functions.BesselJ1(1.0), 6);
             Assert.Equal(0.0, Functions.BesselJ1(0.0), 9);
+            // J1 is odd on both sides of |x| = 8.
+            Assert.Equal(-0.44005058574, Functions.BesselJ1(-1.0), 6);
+            Assert.Equal(-0.04347274617, Functions.BesselJ1(-10.0), 6);
         }
         [Fact]
         public void ComplexArithmeticAndPolarForm()

@@ -30,6 +30,23 @@ namespace EASE.Address.Tests.Library
         }
 
         [Fact]
+        public void NaturalSplineIntegratesAndAveragesItsOwnCurve()
+        {
+            // The natural cubic spline through these points has second derivatives 0, 2.4, 2.4, 0,
+            // so its integral over [0, 3] is 9.5 - (2.4 + 4.8 + 2.4) / 24 = 9.1 and its end slopes 0.6 and 5.4.
+            double[] x = { 0, 1, 2, 3 }, y = { 0, 1, 4, 9 };
+            var spline = new Spline(4, ref x, ref y, 1e30, 1e30, -1e9, 1e9);
+            double[] integral = new double[2];
+            spline.GetIntegralSeries(new double[] { 0, 3 }, ref integral);
+            Assert.Equal(9.1, integral[1] - integral[0], 9);
+            double[] average = new double[2];
+            spline.GetAverageSeries(new double[] { -1, 0, 3 }, ref average);
+            Assert.Equal(-0.3, average[0], 9);
+            Assert.Equal(9.1 / 3, average[1], 9);
+            Assert.Equal(9 + 5.4, spline.GetSplineValue(4), 9);
+        }
+
+        [Fact]
         public void GaussLegendreIntegratesACubicExactly()
         {
             // Integral of x^3 - 2x + 1 over [0, 2] is 4 - 4 + 2 = 2; its average is 1.

@@ -129,6 +129,36 @@ namespace EASE.Address.Tests.Library
         }
 
         [Fact]
+        public void DensitySpectraSumOverEachBandsWidth()
+        {
+            var prec = new Record.PrecisionDescriptor(Record.Precision.Double);
+            var density = new DensitySpectrum(RealSequence.NativeDataType.Level, prec, Thirds);
+            density.SetLevel(Thirds, Fill(21, 0));
+            var sum = new SumSpectrum(RealSequence.NativeDataType.Level, prec, Thirds);
+            density.GetSumSpectrum(sum);
+            sum.GetLevel(out _, out double[] levels);
+            double width = Thirds.GetFrequencyUpper(10) - Thirds.GetFrequencyLower(10);
+            Assert.Equal(10 * System.Math.Log10(width), levels[10], 6);
+
+            var complex = new ComplexTransferFunction(Thirds);
+            complex.SetLevelPhase(Thirds, Fill(21, 0), Fill(21, 0), 0);
+            var complexSum = new SumSpectrum(RealSequence.NativeDataType.Level, prec, Thirds);
+            complex.GetSumSpectrum(complexSum);
+            complexSum.GetLevel(out _, out double[] complexLevels);
+            Assert.Equal(levels[10], complexLevels[10], 6);
+        }
+
+        [Fact]
+        public void StatisticMtfOfADirectSoundAndAReverberantTail()
+        {
+            // Direct sound at 10 ms and a tail from 15 ms with T = 1 s, equal energies: at 12.5 Hz
+            // |e^(iw 0.01) + k e^(iw 0.015) / (k - iw)| / 2 with k = 13.8 is 0.4886.
+            var levels = new double[1, 21];
+            Measures.CalculateStatisticMTF(new[] { 0.01 }, levels, 0.015, Fill(21, 1), Fill(21, 1), out double[,] mtf);
+            Assert.Equal(0.4886, mtf[3, 13], 4);
+        }
+
+        [Fact]
         public void StiOfIdealAndNoisyTransfer()
         {
             var mtf = new double[7, 14];

@@ -476,8 +476,8 @@ namespace ALSAZO.Acoustic
                     if (dIntSigNumerator > 0)
                     {
                         // Reverberation only added once, NOT for every arrival time
-                        daTemp[0, j] += dIntSigNumerator * dIntSigDenominator * (dIntSigDenominator * dCos + dw * dSin) / (dIntSigDenominator * dIntSigDenominator + dw * dw);
-                        daTemp[1, j] += dIntSigNumerator * dIntSigDenominator * (dIntSigDenominator * dSin - dw * dCos) / (dIntSigDenominator * dIntSigDenominator + dw * dw);
+                        daTemp[0, j] += dIntSigNumerator * dIntSigDenominator * (dIntSigDenominator * dCos - dw * dSin) / (dIntSigDenominator * dIntSigDenominator + dw * dw);
+                        daTemp[1, j] += dIntSigNumerator * dIntSigDenominator * (dIntSigDenominator * dSin + dw * dCos) / (dIntSigDenominator * dIntSigDenominator + dw * dw);
                     }
 
                     for (Int32 l = 0; l < daArrivalTimesInS.Length; l++)

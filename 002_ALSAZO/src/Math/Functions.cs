@@ -172,9 +172,10 @@ namespace ALSAZO.Math
         pJ1=System.Math.Sqrt(0.636619772/fAbsX)*(System.Math.Cos(xx)*
           (1+y2*(0.00183105+y2*(-3.516396496e-05+y2*(2.457520174e-06+y2*-2.40337019e-07))))-z*System.Math.Sin(xx)*
           (0.04687499995+y2*(-0.0002002690873+y2*(8.449199096e-06+y2*(-8.8228987e-07+y2*1.05787412e-07)))));
+        // J1 is odd; this form used |x|, so the sign of x is put back here.
+        if (x<0.0) pJ1 = -pJ1;
       }
-      // J1 is odd, so the sign of x is put back here.
-      return (x<0.0 ? -pJ1 : pJ1);
+      return pJ1;
     }	
 	}
 }

@@ -29,7 +29,7 @@ namespace ALSAZO.Base.Compression {
         return (int)Math.Floor(Math.Log(iVal)/dcLog2) + 2;
       // Negative values: -n needs as many bits as n-1. Example: -5 gives floor(log2(4))+2 = 4
       // bits, and the range -8..7 holds it.
-      return (int)Math.Floor(Math.Log(Math.Abs(iVal) - 1)/dcLog2) + 2;
+      return (int)Math.Floor(Math.Log(Math.Abs((int)iVal) - 1)/dcLog2) + 2;
     }
 
     public static int GetBit(short iVal, int lBitNr) {

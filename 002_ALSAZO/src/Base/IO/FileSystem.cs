@@ -168,12 +168,12 @@ namespace ALSAZO.Base.IO
                  sPathFileGiven.StartsWith( System.IO.Path.AltDirectorySeparatorChar.ToString( ) ) )
                 return sInPath + sPathFileGiven.Substring( 1, sPathFileGiven.Length - 1 ) ;
 
-            else if ( sPathFileGiven.StartsWith( ".." + System.IO.Path.DirectorySeparatorChar.ToString( ) ) ||
-                      sPathFileGiven.StartsWith( ".." + System.IO.Path.AltDirectorySeparatorChar.ToString( ) ) )
+            else if ( sPathFileGiven.StartsWith( "." + System.IO.Path.DirectorySeparatorChar.ToString( ) ) ||
+                      sPathFileGiven.StartsWith( "." + System.IO.Path.AltDirectorySeparatorChar.ToString( ) ) )
                 return sInPath +  sPathFileGiven.Substring( 2, sPathFileGiven.Length - 2 );
 
-            else if ( sPathFileGiven.StartsWith( "../" + System.IO.Path.DirectorySeparatorChar.ToString( ) ) ||
-                      sPathFileGiven.StartsWith( "../" + System.IO.Path.AltDirectorySeparatorChar.ToString( ) ) )
+            else if ( sPathFileGiven.StartsWith( ".." + System.IO.Path.DirectorySeparatorChar.ToString( ) ) ||
+                      sPathFileGiven.StartsWith( ".." + System.IO.Path.AltDirectorySeparatorChar.ToString( ) ) )
                 return FileSystem.RemoveLastDir( sInPath ) + sPathFileGiven.Substring( 3, sPathFileGiven.Length - 3 );
 
             return sInPath + sPathFileGiven ;

@@ -8,8 +8,8 @@ namespace ALSAZO.Math.Numerics
 	public class Spline
 	{
 		private double[]	_pdY2;
-		private double		_dYp1;			// Erste Ableitung am ersten Punkt
-		private double		_dYpn;			// Erste Ableitung am letzten Punkt
+		private double		_dYp1;			// Erste Ableitung am ersten Punkt (bei natuerlichem Ende die des Splines)
+		private double		_dYpn;			// Erste Ableitung am letzten Punkt (bei natuerlichem Ende die des Splines)
 		private double		_dMin,			// GV fuer Outputwerte
 							_dMax;
 
@@ -106,6 +106,13 @@ namespace ALSAZO.Math.Numerics
 			{
 				_pdY2[k] = _pdY2[k]*_pdY2[k+1]+pdU[k];
 			}
+
+			// A natural end extends the curve beyond its knots with the spline's own end slope.
+			int n = _nMyKnownPoints-1;
+			if ( _dYp1 > 9.9e29 )
+				_dYp1 = (_pdYValues[1]-_pdYValues[0])/(_pdXValues[1]-_pdXValues[0]) - (_pdXValues[1]-_pdXValues[0])*(2.0*_pdY2[0]+_pdY2[1])/6.0;
+			if ( _dYpn > 9.9e29 )
+				_dYpn = (_pdYValues[n]-_pdYValues[n-1])/(_pdXValues[n]-_pdXValues[n-1]) + (_pdXValues[n]-_pdXValues[n-1])*(_pdY2[n-1]+2.0*_pdY2[n])/6.0;
 		}
 
 

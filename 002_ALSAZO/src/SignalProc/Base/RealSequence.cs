@@ -79,5 +79,6 @@ namespace ALSAZO.SignalProc.Base
 	/// </summary>
 	public class SumSpectrum : RealSpectrum
 	{
+		public SumSpectrum ( RealSequence.NativeDataType eDataType, Record.PrecisionDescriptor cPrec, LogSpectrumDefinition cLogSpectrumDef ) : base ( eDataType, cPrec, cLogSpectrumDef ) {}
 	}
 }
