@@ -68,8 +68,8 @@ namespace EASE.Address
             view.DropDownItems.Add("&Frequency response", null, (s, e) => frequencyWindow.Show(DockPanel, DockState.DockBottom));
             view.DropDownItems.Add("&Level distribution", null, (s, e) => distributionWindow.Show(DockPanel, DockState.DockBottom));
             var options = new ToolStripMenuItem("&Options");
-            metricItem.Click += (s, e) => EASEAddress.Settings.MetricUnits = true;
-            imperialItem.Click += (s, e) => EASEAddress.Settings.MetricUnits = false;
+            metricItem.Click += (s, e) => SetUnits(true);
+            imperialItem.Click += (s, e) => SetUnits(false);
             options.DropDownItems.AddRange(new ToolStripItem[] { metricItem, imperialItem });
             MenuStrip.Items.AddRange(new ToolStripItem[] { file, edit, view, options });
 
@@ -108,6 +108,13 @@ namespace EASE.Address
                 RoomWindow.m_RoomView.InvalidateCalculations();
                 WatchedRoom_Changed(watchedRoom, null);
             }
+        }
+
+        /// <summary>Switches the unit system and writes the settings file, as the options dialog does.</summary>
+        private void SetUnits(bool metric)
+        {
+            EASEAddress.Settings.MetricUnits = metric;
+            EASEAddress.Settings.Save(Properties.Settings.DefaultPath);
         }
 
         private void UpdateUnitItems()
@@ -181,13 +188,14 @@ namespace EASE.Address
             }
         }
 
-        /// <summary>Edits how the loudspeakers of the mapped room are laid out.</summary>
+        /// <summary>Edits how the loudspeakers of the mapped room are laid out, and the ceiling grid they snap to.</summary>
         private void EditLayout()
         {
-            using (var form = new Form { Text = "Loudspeaker layout", ClientSize = new System.Drawing.Size(360, 320), StartPosition = FormStartPosition.CenterParent })
+            using (var form = new Form { Text = "Loudspeaker layout", ClientSize = new System.Drawing.Size(640, 320), StartPosition = FormStartPosition.CenterParent })
             {
                 var close = new Button { Text = "Close", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
-                form.Controls.Add(new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = Project.Mapping.SpeakerArrangement });
+                form.Controls.Add(new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = Project.Mapping.CeilingGrid });
+                form.Controls.Add(new PropertyGrid { Dock = DockStyle.Left, Width = 340, SelectedObject = Project.Mapping.SpeakerArrangement });
                 form.Controls.Add(close);
                 form.AcceptButton = form.CancelButton = close;
                 form.ShowDialog(this);
@@ -196,13 +204,18 @@ namespace EASE.Address
             Project.Mapping.CoverageChanged("SpeakerArrangement");
         }
 
-        /// <summary>Edits the loudspeakers of the mapped room, all at once.</summary>
+        /// <summary>Edits the loudspeaker selected in the room window, or all of the mapped room's.</summary>
         private void EditLoudspeakers()
         {
             Room room = Project.Mapping;
             if (room.Loudspeakers.Count == 0) return;
-            using (var form = new FormSpeakerProperties { Voltage = room.NetworkVoltage, Loudspeakers = room.Loudspeakers.ToList() })
+            using (var form = new FormSpeakerProperties { Voltage = room.NetworkVoltage })
             {
+                Loudspeaker selected = RoomWindow.m_RoomView.SelectedLoudspeaker;
+                if (room.Loudspeakers.Contains(selected))
+                    form.SelectedLoudspeaker = selected;
+                else
+                    form.Loudspeakers = room.Loudspeakers.ToList();
                 if (form.ShowDialog(this) == DialogResult.OK && form.Changes.Count > 0)
                     room.CoverageChanged(string.Join(",", form.Changes));
             }

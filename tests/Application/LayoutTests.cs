@@ -1,9 +1,12 @@
 using System;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using EASE.Address.Objects;
+using S3.GUI;
 using Xunit;
 
 namespace EASE.Address.Tests.Application
@@ -47,6 +50,24 @@ namespace EASE.Address.Tests.Application
             Assert.All(room.Loudspeakers, l => Assert.True(Geometry2DHelper.Contains(l.XYConstraints(), room.GetBoundaryPolygon())));
             room.SpeakerArrangement.Enabled = false;
             Assert.Empty(room.Loudspeakers);
+            // A layout type that makes no grid point leaves one loudspeaker in the middle.
+            room.SpeakerArrangement.Enabled = true;
+            room.SpeakerArrangement.GridType = SpeakerLayoutType.Horizontal;
+            Assert.Equal(new PointF(10, 8), Assert.Single(room.Loudspeakers).XYConstraints());
+        }
+
+        [Fact]
+        public void CeilingGridPlacesTheLoudspeakersOnItsLines()
+        {
+            var room = new Room();
+            room.SetBoundaryPolygon(new[] { new PointF(0, 0), new PointF(12, 0), new PointF(12, 9), new PointF(0, 9) });
+            room.SpeakerArrangement.OverlapType = OverlapType.NoBlanks;
+            room.CeilingGrid.XInterval = room.CeilingGrid.YInterval = 0.625f;
+            Func<float, bool> onGrid = v => Math.Abs(v / 0.625 - Math.Round(v / 0.625)) < 1e-4;
+            Assert.DoesNotContain(room.Loudspeakers, l => onGrid(l.z) && onGrid(l.aa));
+            room.CeilingGrid.Enabled = true;
+            Assert.True(room.Loudspeakers.Count > 1);
+            Assert.All(room.Loudspeakers, l => Assert.True(onGrid(l.z) && onGrid(l.aa)));
         }
 
         [Fact]
@@ -62,6 +83,9 @@ namespace EASE.Address.Tests.Application
             room.ArrangeLoudspeakers();
             Assert.Same(NetworkVoltage.Standard, room.NetworkVoltage);
             Assert.NotEmpty(room.Loudspeakers);
+            // On a low-impedance line the layout's gain reaches every loudspeaker.
+            room.SpeakerArrangement.Gain = 6;
+            Assert.All(room.Loudspeakers, l => Assert.Equal(6f, l.y));
         }
 
         [Fact]
@@ -127,6 +151,65 @@ namespace EASE.Address.Tests.Application
             Assert.Equal(new PointF(1, 1), free.GetObjectLocation());
             Assert.True(done.WaitOne(10000));
             Assert.Equal(room.bo(snapped.X, snapped.Y), snapped.R);
+
+            // A position typed in the dialog is a move: the cursor snaps to the loudspeaker nearest to it.
+            var project = new Project();
+            project.Rooms[0] = room;
+            PointF far = room.GetLoudspeakerXYPositionsList().OrderBy(p => Geometry2DHelper.DistanceSquared(p, new PointF(19, 15))).First();
+            using (var form = new Controls.FormEditRefcursorPosition { Project = project })
+            {
+                form.Index = 1;
+                ((NumericUpDown)form.Controls["numericUpDownX"]).Value = 19;
+                ((NumericUpDown)form.Controls["numericUpDownY"]).Value = 15;
+                form.Show();
+                ((Button)form.Controls["buttonOK"]).PerformClick();
+            }
+            worker.Check();
+            Assert.Equal(far.X, snapped.X, 2);
+            Assert.Equal(far.Y, snapped.Y, 2);
+        }
+
+        [Fact]
+        public void CursorLevelIsDrawnInABoxJustAboveTheMarker()
+        {
+            var room = new Room();
+            ReferenceCursor cursor = room.ReferenceCursors[0];
+            cursor.SetObjectLocation(new PointF(3, 2));
+            using (var bitmap = new Bitmap(500, 400))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            {
+                Matrix toScreen = RoomView.Draw(g, room, Project.LevelColors, new Rectangle(0, 0, 500, 400), RoomView.FloorCenter(room.GetBoundaryPolygon()));
+                PointF[] tip = { cursor.GetObjectLocation() };
+                toScreen.TransformPoints(tip);
+                // The box's lower edge is 22 pixels above the marker's point; nothing else is white there.
+                int white = Enumerable.Range(-12, 25).Count(dx => bitmap.GetPixel((int)tip[0].X + dx, (int)tip[0].Y - 24).ToArgb() == Color.White.ToArgb());
+                Assert.True(white > 15, white + " white pixels");
+            }
+        }
+
+        [Fact]
+        public void AClickOnALoudspeakerSelectsItAndOneOnTheFloorNone()
+        {
+            using (var form = new MainForm())
+            {
+                form.Show();
+                Room room = form.Project.Mapping;
+                room.SpeakerArrangement.OverlapType = OverlapType.NoBlanks;
+                RoomView view = form.RoomWindow.m_RoomView;
+                view.Refresh();
+                Loudspeaker speaker = room.Loudspeakers[0];
+                PointF[] at = { speaker.XYConstraints(), new PointF(0.5f, 0.5f) };
+                using (var bitmap = new Bitmap(view.Width, view.Height))
+                using (Graphics g = Graphics.FromImage(bitmap))
+                    RoomView.Draw(g, room, Project.LevelColors, view.ClientRectangle, view.Center).TransformPoints(at);
+                MethodInfo mouseDown = typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance);
+                mouseDown.Invoke(view, new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int)at[0].X, (int)at[0].Y, 0) });
+                Assert.Same(speaker, view.SelectedLoudspeaker);
+                mouseDown.Invoke(view, new object[] { new MouseEventArgs(MouseButtons.Left, 1, (int)at[1].X, (int)at[1].Y, 0) });
+                Assert.Null(view.SelectedLoudspeaker);
+                form.Project.Save(System.IO.Path.GetTempFileName());
+                form.Close();
+            }
         }
     
         [Fact]

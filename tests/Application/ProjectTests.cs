@@ -36,7 +36,16 @@ namespace EASE.Address.Tests.Application
             room.SpeakerArrangement.Enabled = false;
             room.ReferenceCursors[0].SetObjectLocation(new PointF(2.5f, 1.5f), 1.7f);
             room.AddReferenceCursor(new PointF(4, 4)).DrawRedLine = true;
-            project.Rooms.Add(new Room { Name = "Second" });
+            // The loudspeakers as the speaker dialog edits them.
+            var second = new Room { Name = "Second" };
+            second.SpeakerArrangement.OverlapType = OverlapType.NoBlanks;
+            Loudspeaker edited = second.Loudspeakers[1];
+            edited.w = EASEAddress.rr.av_.Find(m => m.Name.StartsWith("Ceiling 8 in"));
+            edited.SetTapAndTrafoKey("100V", "6W");
+            edited.y = 6;
+            edited.az_ = true;
+            edited.z = 2.5f;
+            project.Rooms.Add(second);
             project.SetDirtyStatus();
             string file = TempFile();
             project.Save(file);
@@ -67,6 +76,49 @@ namespace EASE.Address.Tests.Application
             Assert.Equal(2, cursors.Count);
             Assert.Equal(new object[] { 2.5f, 1.5f, 1.7f, false, 4f, true }, new object[] { cursors[0].X, cursors[0].Y, cursors[0].Z, cursors[0].DrawRedLine, cursors[1].X, cursors[1].DrawRedLine });
             Assert.Single(back.Rooms[1].ReferenceCursors);
+            Assert.Empty(back.Rooms[0].Loudspeakers);
+            Assert.Equal(second.Loudspeakers.Count, back.Rooms[1].Loudspeakers.Count);
+            Loudspeaker loaded = back.Rooms[1].Loudspeakers[1];
+            Assert.Equal(new object[] { edited.w, 2.5f, edited.aa, 6f, "100V", "6W", true },
+                new object[] { loaded.w, loaded.z, loaded.aa, loaded.y, loaded.t, loaded.u, loaded.az_ });
+        }
+
+        [Fact]
+        public void RoomOpensOnItsLineWhicheverTypeWasChosenLast()
+        {
+            var project = new Project();
+            project.Mapping.NetworkVoltage = new NetworkVoltage(100);
+            project.Mapping.SpeakerArrangement.OverlapType = OverlapType.NoBlanks;
+            string file = TempFile();
+            project.Save(file);
+            var chosen = EASEAddress.rr.aw_;
+            // A type without a transformer, as chosen last in the speaker dialog.
+            EASEAddress.rr.aw_ = EASEAddress.rr.av_.Find(m => m.Name.StartsWith("Ceiling 4 in"));
+            try
+            {
+                project.Load(file);
+            }
+            finally
+            {
+                EASEAddress.rr.aw_ = chosen;
+            }
+            Assert.Equal(100.0, project.Mapping.NetworkVoltage.c);
+            Assert.Same(chosen, project.Mapping.GLLMetaData);
+        }
+
+        [Fact]
+        public void AFileThatFailsToLoadLeavesANewProject()
+        {
+            string file = TempFile();
+            File.WriteAllText(file, "Project.Title=Bad\nProject.Rooms=1\nRoom0.Mapping.Values=2 1 1 0.5\n");
+            var project = new Project { Title = "Before" };
+            var changed = new System.Collections.Generic.List<string>();
+            project.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            Assert.Throws<IndexOutOfRangeException>(() => project.Load(file));
+            Assert.Contains("ProjectCleared", changed);
+            Assert.Equal("", project.Title);
+            Assert.Null(project.FileName);
+            Assert.NotEmpty(project.Mapping.Loudspeakers);
         }
 
         [Fact]

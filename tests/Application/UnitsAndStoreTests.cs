@@ -43,16 +43,23 @@ namespace EASE.Address.Tests.Application
                 var temperature = (TextBox)form.ProjectProperties.Controls.Find("textBoxTemperature", true)[0];
                 var label = (Label)form.ProjectProperties.Controls.Find("labelTemperature", true)[0];
                 var pressure = (ComboBox)form.ProjectProperties.Controls.Find("comboBoxAirPressure", true)[0];
+                var units = ((ToolStripMenuItem)form.MenuStrip.Items[3]).DropDownItems;
+                string kept = File.Exists(Settings.DefaultPath) ? File.ReadAllText(Settings.DefaultPath) : null;
                 try
                 {
-                    EASEAddress.Settings.MetricUnits = false;
+                    // Options > Imperial units, kept in the settings file for the next start.
+                    units[1].PerformClick();
                     Assert.Equal("77.9", temperature.Text);
                     Assert.Contains("°F", label.Text);
                     Assert.Equal("29.92 inHg", pressure.Text);
+                    Assert.False(Settings.Load(Settings.DefaultPath).MetricUnits);
+                    units[0].PerformClick();
+                    Assert.True(Settings.Load(Settings.DefaultPath).MetricUnits);
                 }
                 finally
                 {
                     EASEAddress.Settings.MetricUnits = true;
+                    if (kept == null) File.Delete(Settings.DefaultPath); else File.WriteAllText(Settings.DefaultPath, kept);
                 }
                 Assert.Equal("25.5", temperature.Text);
                 form.Project.Save(Path.GetTempFileName());

@@ -90,7 +90,7 @@ namespace EASE.Address.Controls
 			float y = UnitHelper.ConvertX2M((float)numericUpDownY.Value);
 
 			_refCursor.DrawRedLine = this.checkBoxSnap.Checked;
-			_refCursor.SetObjectLocation(new PointF(x,y));
+			_refCursor.DragHelper.MoveTo(new PointF(x,y));
             _project.Repaint();
             // Marks the coverage as changed so that results depending on the cursor position are
             // refreshed.

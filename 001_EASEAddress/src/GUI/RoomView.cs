@@ -36,6 +36,9 @@ namespace S3.GUI
         private Matrix documentToScreen = new Matrix();
         private ReferenceCursor dragged;
 
+        /// <summary>The loudspeaker last clicked on; null after a click elsewhere.</summary>
+        public Loudspeaker SelectedLoudspeaker { get; private set; }
+
         public event EventHandler<GoogleUserControlMouseEventArgs> GoogleUserControlMouseEvent;
 
         public event EventHandler GraphicsChanged;
@@ -99,6 +102,7 @@ namespace S3.GUI
             if (room != null) room.Changed -= Room_Changed;
             room = project == null ? null : project.Mapping;
             mapping = null;
+            SelectedLoudspeaker = null;
             if (room != null)
             {
                 room.Changed += Room_Changed;
@@ -149,6 +153,13 @@ namespace S3.GUI
             e.Graphics.Clear(BackColor);
             if (room != null)
                 documentToScreen = Draw(e.Graphics, room, project.GetColorSpectrum(), ClientRectangle, Center);
+            if (room != null && room.Loudspeakers.Contains(SelectedLoudspeaker))
+            {
+                PointF[] at = { SelectedLoudspeaker.XYConstraints() };
+                documentToScreen.TransformPoints(at);
+                using (var pen = new Pen(Color.Black, 2))
+                    e.Graphics.DrawEllipse(pen, at[0].X - 9, at[0].Y - 9, 18, 18);
+            }
             base.OnPaint(e);
         }
 
@@ -224,6 +235,9 @@ namespace S3.GUI
             dragged = room.ReferenceCursors.Find(c => c.IsOverMovableObject(point, documentToScreen));
             foreach (ReferenceCursor cursor in room.ReferenceCursors)
                 cursor.DragHelper.IsDefaultObject = cursor == dragged;
+            // A loudspeaker is hit within its drawn circle, 6 pixels about its place.
+            float radius = 6 / documentToScreen.Elements[0];
+            SelectedLoudspeaker = dragged != null ? null : room.Loudspeakers.Find(l => Geometry2DHelper.DistanceSquared(point, l.XYConstraints()) <= radius * radius);
             Invalidate();
         }
 

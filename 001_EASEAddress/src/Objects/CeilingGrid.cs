@@ -54,6 +54,7 @@ namespace EASE.Address.Objects {
       mbEnabled  = sbp.Is       (filter_path+".Enabled", mbEnabled);
     }
 
+    [System.ComponentModel.Browsable (false)]
     public Matrix TransformationMatrix {
       get {
         if (null == mmMatrix) {
@@ -72,6 +73,7 @@ namespace EASE.Address.Objects {
     /// Maps room points into grid space. It is cloned before Invert because Invert changes the
     /// matrix in place.
     /// </summary>
+    [System.ComponentModel.Browsable (false)]
     public Matrix RevestTransformationMatrix {
       get {
         if (null == mmInverter) {

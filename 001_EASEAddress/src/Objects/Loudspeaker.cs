@@ -85,6 +85,30 @@ namespace EASE.Address.Objects
             return w.BoxType.GetIRHeadroom(distance);
         }
 
+        public void SaveToSBProperties(ref SBProperties dest, string person)
+        {
+            dest.SetValue(person + ".Type", w.Name);
+            dest.SetGeometryValue(person + ".X", z);
+            dest.SetGeometryValue(person + ".Y", aa);
+            dest.SetGeometryValue(person + ".Gain", y);
+            dest.SetValue(person + ".TrafoKey", t);
+            dest.SetValue(person + ".TapKey", u);
+            dest.Set(person + ".Muted", az_);
+        }
+
+        /// <summary>A saved loudspeaker of the room, at its ceiling; the room's type stands in for an unknown one.</summary>
+        public static Loudspeaker LoadFromSBProperties(SBProperties source, string person, Room room)
+        {
+            string type = source.GetValue(person + ".Type", "");
+            var speaker = new Loudspeaker(EASEAddress.rr.av_.Find(m => m.Name == type) ?? room.GLLMetaData,
+                source.GetGeometryValueDouble(person + ".X", 0), source.GetGeometryValueDouble(person + ".Y", 0), room.Height2);
+            speaker.y = source.GetGeometryValueDouble(person + ".Gain", 0);
+            speaker.SetTapAndTrafoKey(source.GetValue(person + ".TrafoKey", ""), source.GetValue(person + ".TapKey", ""));
+            speaker.az_ = source.Is(person + ".Muted", false);
+            speaker.SetYCurveEQ(room.YCurveEQ);
+            return speaker;
+        }
+
         public PointF XYConstraints()
         {
             return new PointF(z, aa);

@@ -128,7 +128,7 @@ namespace EASE.Address.Objects
 
         /// <summary>
         /// Replaces the whole project by the file's content; a key missing from the file keeps
-        /// the default of a new project.
+        /// the default of a new project. A file that fails to load leaves a new project.
         /// </summary>
         public void Load(string fileName)
         {
@@ -143,11 +143,20 @@ namespace EASE.Address.Objects
             humidityFactor = sbp.GetGeometryValueDouble("Project.HumidityFactor", humidityFactor);
             int count = sbp.GetIntegerValue("Project.Rooms", 0);
             if (count > 0) Rooms.Clear();
-            for (int i = 0; i < count; i++)
+            try
             {
-                var room = new Room();
-                room.LoadFromSBProperties(sbp, "Room" + i);
-                Rooms.Add(room);
+                for (int i = 0; i < count; i++)
+                {
+                    var room = new Room();
+                    room.LoadFromSBProperties(sbp, "Room" + i);
+                    Rooms.Add(room);
+                }
+            }
+            catch
+            {
+                // A file that fails to load leaves a new project, not one without rooms.
+                Clear();
+                throw;
             }
 
             FileName = fileName;

@@ -197,8 +197,15 @@ namespace EASE.Address.Objects
 			using (SolidBrush brush = new SolidBrush(Color.White))
 			using (Pen pen = new Pen(Color.Black, fixSize))
 			using (Font fontLabel = new Font("Tahoma", 9 * fixSize))
+			using (Font fontBox = new Font("Tahoma", 9))
 			{
 				
+				// The marker's point on the device, where its label boxes are drawn.
+				Matrix toDevice = graphics.Transform;
+				PointF[] at = { new PointF(px, py) };
+				toDevice.TransformPoints(at);
+				toDevice.Invert();
+
 				// The container restores the transform and smoothing mode at EndContainer.
 				GraphicsContainer container = graphics.BeginContainer();
 				{
@@ -245,6 +252,10 @@ namespace EASE.Address.Objects
 						}
 					}
 
+					// Undoes the transform the container started from: the label boxes are drawn in
+					// device pixels.
+					graphics.Transform = toDevice;
+
 					// draw text
 					if (movableObject.IsDefaultObject)
 					{
@@ -257,18 +268,18 @@ namespace EASE.Address.Objects
 							positionText += System.Environment.NewLine + levelNumericalText;
 						}
 						
-						SizeF s = graphics.MeasureString(positionText, fontLabel);
+						SizeF s = graphics.MeasureString(positionText, fontBox);
 
 						GraphicsContainer container2 = graphics.BeginContainer();
 						graphics.SmoothingMode = SmoothingMode.HighQuality;
 						// Lifts the box by 22 pixels plus half its height, so it clears the
 						// 20-pixel-tall symbol.
-						graphics.TranslateTransform(0, -22 * fixSize - s.Height / 2f);
+						graphics.TranslateTransform(at[0].X, at[0].Y - 22 - s.Height / 2f);
 
 						graphics.FillRectangle(Brushes.White, -s.Width / 2f, -s.Height / 2f, s.Width, s.Height);
-						graphics.DrawRectangle(pen, -s.Width / 2f, -s.Height / 2f, s.Width, s.Height);
+						graphics.DrawRectangle(Pens.Black, -s.Width / 2f, -s.Height / 2f, s.Width, s.Height);
 
-						graphics.DrawString(positionText, fontLabel, Brushes.Black, 0, 0,StringFormat.GenericTypographic);
+						graphics.DrawString(positionText, fontBox, Brushes.Black, -s.Width / 2f, -s.Height / 2f, StringFormat.GenericTypographic);
 
 						graphics.EndContainer(container2);
 					}
@@ -276,19 +287,19 @@ namespace EASE.Address.Objects
 					{
 						if (levelNumericalText.Length > 0)
 						{
-							SizeF s = graphics.MeasureString(levelNumericalText, fontLabel);
+							SizeF s = graphics.MeasureString(levelNumericalText, fontBox);
 							// One extra pixel each way keeps the border off the text.
-							s.Height += fixSize;
-							s.Width += fixSize;
+							s.Height += 1;
+							s.Width += 1;
 
 							GraphicsContainer container2 = graphics.BeginContainer();
 							graphics.SmoothingMode = SmoothingMode.HighQuality;
-							graphics.TranslateTransform(0, -22 * fixSize - s.Height / 2f);
+							graphics.TranslateTransform(at[0].X, at[0].Y - 22 - s.Height / 2f);
 
 							graphics.FillRectangle(Brushes.White, -s.Width / 2f, -s.Height / 2f, s.Width, s.Height);
-							graphics.DrawRectangle(pen, -s.Width / 2f, -s.Height / 2f, s.Width, s.Height);
+							graphics.DrawRectangle(Pens.Black, -s.Width / 2f, -s.Height / 2f, s.Width, s.Height);
 
-							graphics.DrawString(levelNumericalText, fontLabel, Brushes.Black, 0, 0,StringFormat.GenericTypographic);
+							graphics.DrawString(levelNumericalText, fontBox, Brushes.Black, -s.Width / 2f, -s.Height / 2f, StringFormat.GenericTypographic);
 							graphics.EndContainer(container2);
 						}
 					}

@@ -23,6 +23,7 @@ namespace EASE.Address.Objects
         {
             AddReferenceCursor(Geometry2DHelper.ComputePolygonMiddle(boundary));
             SpeakerArrangement.PropertyChanged += (sender, e) => ArrangeLoudspeakers();
+            CeilingGrid.GridChanged += (sender, e) => ArrangeLoudspeakers();
             ArrangeLoudspeakers();
         }
 
@@ -52,8 +53,8 @@ namespace EASE.Address.Objects
         /// <summary>Equalisation in dB per band given to every loudspeaker; null for none.</summary>
         public double[] YCurveEQ { get; set; }
 
-        /// <summary>Whether the loudspeakers are set by a gain rather than a transformer tap.</summary>
-        public bool UseThisSpeakerLocal { get; set; }
+        /// <summary>Whether the loudspeakers are set by a gain rather than a transformer tap: on a low-impedance line.</summary>
+        public bool UseThisSpeakerLocal { get { return NetworkVoltage.c <= 0; } }
 
         public FrequencyWeighting FrequencyWeighting
         {
@@ -235,8 +236,10 @@ namespace EASE.Address.Objects
             if (MappingResult != null)
                 MappingResult.Serialize(ref dest, person + ".Mapping");
             SpeakerArrangement.SaveToSBProperties(ref dest, person + ".SpeakerArrangement");
-            dest.SetValue(person + ".UseThisSpeakerLocal", UseThisSpeakerLocal ? 1 : 0);
             dest.SetValue(person + ".LoudspeakerType", GLLMetaData == null ? "" : GLLMetaData.Name);
+            dest.SetValue(person + ".Loudspeakers", Loudspeakers.Count);
+            for (int i = 0; i < Loudspeakers.Count; i++)
+                Loudspeakers[i].SaveToSBProperties(ref dest, person + ".Loudspeaker" + i);
             dest.SetValue(person + ".ReferenceCursors", ReferenceCursors.Count);
             for (int i = 0; i < ReferenceCursors.Count; i++)
                 ReferenceCursors[i].SaveToSBProperties(ref dest, person + ".ReferenceCursor" + i);
@@ -264,16 +267,22 @@ namespace EASE.Address.Objects
                 MappingResult = new MappingCalculationCompletedEventArgs();
                 MappingResult.Deserialize(source, person + ".Mapping");
             }
-            SpeakerArrangement.LoadFromSBProperties(source, person + ".SpeakerArrangement");
-            UseThisSpeakerLocal = source.GetIntegerValue(person + ".UseThisSpeakerLocal", 0) == 1;
+            // The type is read first: the arrangement lays the loudspeakers out as it loads.
             string type = source.GetValue(person + ".LoudspeakerType", "");
             GLLMetaData = EASEAddress.rr.av_.Find(m => m.Name == type) ?? GLLMetaData;
+            SpeakerArrangement.LoadFromSBProperties(source, person + ".SpeakerArrangement");
             int cursors = source.GetIntegerValue(person + ".ReferenceCursors", 0);
             if (cursors > 0)
                 ReferenceCursors.Clear();
             for (int i = 0; i < cursors; i++)
                 AddReferenceCursor(PointF.Empty).LoadFromSBProperties(source, person + ".ReferenceCursor" + i);
             ArrangeLoudspeakers();
+            // The loudspeakers as they were saved, edits included, replace the new layout.
+            int speakers = source.GetIntegerValue(person + ".Loudspeakers", -1);
+            if (speakers >= 0)
+                Loudspeakers.Clear();
+            for (int i = 0; i < speakers; i++)
+                Loudspeakers.Add(Loudspeaker.LoadFromSBProperties(source, person + ".Loudspeaker" + i, this));
         }
     }
 }

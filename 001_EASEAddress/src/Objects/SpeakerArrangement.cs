@@ -380,7 +380,8 @@ namespace EASE.Address.Objects
 						}
 				}
 				PointF[] arrPoints = points.ToArray();
-				tf.TransformPoints(arrPoints);
+				if (arrPoints.Length > 0)
+					tf.TransformPoints(arrPoints);
 
 				for (int iLoc = 0; iLoc < arrPoints.Length; ++iLoc)
 				{
@@ -405,6 +406,11 @@ namespace EASE.Address.Objects
 
 			for (int i = 0; i < loudspeakers.Count; ++i)
 			{
+				// Where the room's ceiling grid is on, each loudspeaker goes to its grid position.
+				PointF gridPosition = room.CeilingGrid.GridCenterPosition(loudspeakers[i].XYConstraints());
+				loudspeakers[i].z = gridPosition.X;
+				loudspeakers[i].aa = gridPosition.Y;
+
 				if (room.YCurveEQ != null)
 					loudspeakers[i].SetYCurveEQ(room.YCurveEQ);
 
