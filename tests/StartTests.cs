@@ -15,6 +15,10 @@ namespace EASE.Address.Tests
                 Assert.Contains(form.DockPanel, form.Controls.Cast<System.Windows.Forms.Control>());
                 Assert.IsType<PlainTheme>(form.DockPanel.Theme);
                 Assert.IsType<BackcolorToolStripStatusLabel>(form.StatusStrip.Items[0]);
+                // Without a project the room window shows no room and no legend.
+                form.RoomWindow.Project = null;
+                Assert.Null(form.RoomWindow.m_RoomView.Project);
+                Assert.Null(form.RoomWindow.ColorSpectrum);
             }
         }
 

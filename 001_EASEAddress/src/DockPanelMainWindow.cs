@@ -63,9 +63,8 @@ namespace EASE.Address
                 // needlessly.
                 if (m_Project == value) return;
                 m_Project = value;
-                // Throws if the project is set to null after a non-null one, because
-                // GetColorSpectrum is called before the room view is updated.
-                ColorSpectrum = m_Project.GetColorSpectrum();
+                // A null project clears the legend and the room view.
+                ColorSpectrum = m_Project?.GetColorSpectrum();
                 m_RoomView.Project = value;
             }
         }
@@ -92,10 +91,12 @@ namespace EASE.Address
             switch (e.MouseEventType)
             {
                 case MouseEventType.DoubleClick:
-                    var formOptionsForm = new FormOptions(EASEAddress.Settings);
-                    // Settings are saved only when the dialog returns OK; cancelling leaves them
-                    // unchanged.
-                    if (formOptionsForm.ShowDialog(this, FormOptionCategories.Graphics2D) == DialogResult.OK) formOptionsForm.SaveSettings();
+                    using (var formOptionsForm = new FormOptions(EASEAddress.Settings))
+                    {
+                        // Settings are saved only when the dialog returns OK; cancelling leaves them
+                        // unchanged.
+                        if (formOptionsForm.ShowDialog(this, FormOptionCategories.Graphics2D) == DialogResult.OK) formOptionsForm.SaveSettings();
+                    }
                     break;
             }
         }

@@ -20,6 +20,11 @@ namespace EASE.Address
 		/// and does not overwrite what the user is typing.
 		/// </summary>
 		bool bTextChangeCausedByProject;
+		/// <summary>
+		/// Set while UpdateFields shows the project, so the combos' handlers do not write the shown
+		/// selection back into the project.
+		/// </summary>
+		bool bFieldsUpdating;
 		
 		#endregion
 		public DockPanelProjectProperties()
@@ -99,6 +104,7 @@ namespace EASE.Address
 			{
 				if( project != value )
 				{
+					if (project != null) project.PropertyChanged -= new PropertyChangedEventHandler(project_PropertyChanged);
 					project = value;  
 					project.PropertyChanged+=new PropertyChangedEventHandler(project_PropertyChanged);  
 					UpdateFields();
@@ -127,9 +133,12 @@ namespace EASE.Address
             this.textBoxTemperature.Text = string.Format("{0:F1}", UnitHelper.TemperatureFromInternal(project.Temperature));
 
             // A factor missing from the table gives IndexOf -1, and Math.Max turns that into 0, so
-            // the first unit is shown instead of throwing on SelectedIndex = -1.
+            // the first unit is shown instead of throwing on SelectedIndex = -1; the project keeps
+            // its factor until the user picks another.
+            this.bFieldsUpdating = true;
             this.comboBoxAirPressure.SelectedIndex = Math.Max(0,Array.IndexOf<float>(UnitHelper.AirPressureFactors, project.AirPressureFactor));
             this.comboBoxHumidity.SelectedIndex = Math.Max(0, Array.IndexOf<float>(UnitHelper.HumidityFactors, project.HumidityFactor));
+            this.bFieldsUpdating = false;
 		}
 		public void UpdateProjectFromFields()
 		{
@@ -249,6 +258,7 @@ namespace EASE.Address
         {
             // The flag wraps the write so the project's notification does not reload the fields
             // while a selection is changing.
+            if (this.bFieldsUpdating) return;
             this.bTextChangeCausedByProject = true;
             this.project.AirPressureFactor = UnitHelper.AirPressureFactors[this.comboBoxAirPressure.SelectedIndex];
             this.project.SetDirtyStatus();
@@ -257,6 +267,7 @@ namespace EASE.Address
 
         private void comboBoxHumidity_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (this.bFieldsUpdating) return;
             this.bTextChangeCausedByProject = true;
             this.project.HumidityFactor = UnitHelper.HumidityFactors[this.comboBoxHumidity.SelectedIndex];
             this.project.SetDirtyStatus();

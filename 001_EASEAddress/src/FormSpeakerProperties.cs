@@ -5,6 +5,7 @@ using ALSAZO.Base;
 using S3.GUI;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace EASE.Address
@@ -46,9 +47,8 @@ namespace EASE.Address
       // With a positive network voltage only the types offered for that voltage are listed;
       // otherwise the full list is used.
       List<GLLMetadata> types = networkVoltage.c > 0.0 ? EASEAddress.rr.d(Voltage) : EASEAddress.rr.av_;
-      // The list is only rebuilt when the count differs, so a different list of the same length
-      // keeps the old items.
-      if (comboBoxType.Items.Count == types.Count)
+      // The list is only rebuilt when it differs, so the same list keeps its selection.
+      if (comboBoxType.Items.Cast<GLLMetadata>().SequenceEqual(types))
         return;
 
       comboBoxType.Items.Clear();

@@ -135,7 +135,12 @@ namespace EASE.Address
             watchedRoom = Project.Mapping;
             watchedRoom.Changed += WatchedRoom_Changed;
             cursorWorker = new BackgroundWorkerReferenceCursor(watchedRoom);
-            cursorWorker.CheckCompleted += (s, e) => RoomWindow.m_RoomView.Invalidate();
+            cursorWorker.CheckCompleted += (s, e) =>
+            {
+                RoomWindow.m_RoomView.Invalidate();
+                Exception error = ((AsyncCompletedEventArgs)e).Error;
+                if (error != null) MessageBox.Show(this, error.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            };
             WatchedRoom_Changed(watchedRoom, null);
         }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using EASE.Address.Controls;
 using EASE.Address.Objects;
 using Xunit;
@@ -22,6 +23,9 @@ namespace EASE.Address.Tests.Application
             DistributionData delta = DistributionData.AbsoluteDeltaDistribution(1, 20, data, 3);
             Assert.Equal(100f / 3, delta.Histogram[-3], 3);
             Assert.Equal(100f / 6, delta.dAboveBinBarrier, 3);
+            // A penalty above the whole weight trims from both ends without counting a bin twice.
+            DistributionData trimmed = DistributionData.NewDistributionData(1, 200, data);
+            Assert.Equal(100f, trimmed.dBelowBinBarrier + trimmed.Histogram.Values.Sum() + trimmed.dAboveBinBarrier, 3);
             Assert.Null(DistributionData.FromValues(1, new[] { float.NegativeInfinity }));
         }
 

@@ -13,6 +13,28 @@ namespace EASE.Address.Tests.Application
 {
     public class LayoutTests
     {
+        /// <summary>
+        /// Runs the workers' completions on this thread, as the application's message loop does:
+        /// a completion waits until the loop runs.
+        /// </summary>
+        private static void OnMessageLoop(Action test)
+        {
+            SynchronizationContext previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            try { test(); }
+            finally { SynchronizationContext.SetSynchronizationContext(previous); }
+        }
+
+        private static void PumpUntil(Func<bool> done, double seconds = 10)
+        {
+            DateTime until = DateTime.Now.AddSeconds(seconds);
+            while (!done() && DateTime.Now < until)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
         [Fact]
         public void NewRoomLaysOutLoudspeakersThatTheCursorHears()
         {
@@ -54,6 +76,12 @@ namespace EASE.Address.Tests.Application
             room.SpeakerArrangement.Enabled = true;
             room.SpeakerArrangement.GridType = SpeakerLayoutType.Horizontal;
             Assert.Equal(new PointF(10, 8), Assert.Single(room.Loudspeakers).XYConstraints());
+            // Turned by 90 degrees in a long room, the offset rows still run its whole length.
+            room.SpeakerArrangement.GridType = SpeakerLayoutType.OffsetRectangle;
+            room.SetBoundaryPolygon(new[] { new PointF(0, 0), new PointF(40, 0), new PointF(40, 4), new PointF(0, 4) });
+            room.SpeakerArrangement.Angle = 90;
+            room.ArrangeLoudspeakers();
+            Assert.True(room.Loudspeakers.Max(l => l.z) - room.Loudspeakers.Min(l => l.z) > 40 - 2 * headroom);
         }
 
         [Fact]
@@ -105,6 +133,18 @@ namespace EASE.Address.Tests.Application
             // floor are -infinity.
             Assert.Equal(90 - 20 * Math.Log10(1.8) + 10 * Math.Log10(21), averaged.Maximum, 2);
             Assert.Contains(float.NegativeInfinity, averaged.Levels.Cast<float>());
+
+            // A run asked for again while busy restarts once; when it fails as well, the worker stops.
+            room.Loudspeakers.Add(new Loudspeaker(null, 5, 4, 3));
+            OnMessageLoop(() =>
+            {
+                bool stopped = false;
+                worker.ProgressChanged += (s, e) => stopped |= ((MappingProgressData)e.UserState).Pass == -1;
+                worker.Calculate();
+                worker.Calculate();
+                PumpUntil(() => stopped && !worker.IsBusy);
+                Assert.True(stopped && !worker.IsBusy);
+            });
         }
     
         [Fact]
@@ -151,6 +191,29 @@ namespace EASE.Address.Tests.Application
             Assert.Equal(new PointF(1, 1), free.GetObjectLocation());
             Assert.True(done.WaitOne(10000));
             Assert.Equal(room.bo(snapped.X, snapped.Y), snapped.R);
+
+            OnMessageLoop(() =>
+            {
+                var checks = new System.Collections.Generic.List<Exception>();
+                var late = new BackgroundWorkerReferenceCursor(room);
+                late.CheckCompleted += (s, e) => checks.Add(((System.ComponentModel.AsyncCompletedEventArgs)e).Error);
+                // A cursor moved after the run has finished but before its results are applied
+                // gets the ratios of where it is now.
+                late.Check();
+                Thread.Sleep(1000);
+                free.SetObjectLocation(new PointF(2, 3));
+                late.Check();
+                PumpUntil(() => checks.Count > 0);
+                Assert.Equal(new Exception[] { null }, checks);
+                Assert.Equal(room.bo(2, 3), free.R);
+                // A run that fails hands on its error once and is not repeated.
+                room.Loudspeakers.Add(new Loudspeaker(null, 2, 3, 3));
+                late.Check();
+                PumpUntil(() => checks.Count > 1, 2);
+                room.Loudspeakers.RemoveAt(room.Loudspeakers.Count - 1);
+                Assert.Equal(2, checks.Count);
+                Assert.IsType<NullReferenceException>(checks[1]);
+            });
 
             // A position typed in the dialog is a move: the cursor snaps to the loudspeaker nearest to it.
             var project = new Project();
@@ -225,6 +288,21 @@ namespace EASE.Address.Tests.Application
             // One circle of radius 1.8 m * tan 60 degrees in the middle of the 10 x 8 m floor.
             double radius = 1.8 * Math.Tan(Math.PI / 3);
             Assert.Equal(Math.PI * radius * radius / 80, share, 2);
+
+            // A request made after the run has finished but before its result is handed on
+            // replaces that result.
+            OnMessageLoop(() =>
+            {
+                var shares = new System.Collections.Generic.List<float>();
+                var late = new BackgroundWorkerCoverage();
+                late.CoverageCalculated += (s, e) => shares.Add(e.Inaudibility);
+                late.Calculate(new CoverageCalculationArgs(room.GetBoundaryPolygon(), room.Loudspeakers, room.Height2 - room.Height1));
+                Thread.Sleep(1000);
+                late.Calculate(new CoverageCalculationArgs(room.GetBoundaryPolygon(), new System.Collections.Generic.List<Loudspeaker>(), room.Height2 - room.Height1));
+                PumpUntil(() => shares.Count > 0);
+                PumpUntil(() => false, 0.5);
+                Assert.Equal(new[] { 0f }, shares);
+            });
         }
     
         [Fact]

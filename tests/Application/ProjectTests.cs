@@ -182,6 +182,13 @@ namespace EASE.Address.Tests.Application
                 ComboBox humidity = Find<ComboBox>(panel, "comboBoxHumidity");
                 humidity.SelectedIndex = 4;
                 Assert.Equal(UnitHelper.HumidityFactors[4], form.Project.HumidityFactor);
+                // A project whose humidity is not in the list is shown with the first entry and
+                // keeps its own; showing it does not mark it changed.
+                var other = new Project { HumidityFactor = 0.42f };
+                panel.Project = other;
+                Assert.Equal(0, humidity.SelectedIndex);
+                Assert.Equal(0.42f, other.HumidityFactor);
+                Assert.False(other.IsDirty);
 
                 form.Project.Save(TempFile());
                 form.Close();

@@ -126,6 +126,18 @@ namespace EASE.Address.Tests.Library
             c.SetLevelPhase(Thirds, Fill(21, 0), Fill(21, 0), 0);
             c.AddGain(6);
             Assert.Equal(6.0, c.GetLevelAtLogFreq(Thirds.GetLogFreqFromBand(2)), 6);
+
+            // Summed as real and imaginary parts onto a target grid that is not the destination's.
+            LogSpectrumDefinition target = CLogSpectrum.GetStandardDefinition(CLogSpectrum.ELogResolution.EThirds);
+            var octaves = new LogSpectrumDefinition(125, 1, 7);
+            var d = new ComplexTransferFunction(octaves);
+            d.SetMagPhase(octaves, Fill(7, 1), Fill(7, 0), 0);
+            var sum = new ComplexTransferFunction(Thirds);
+            ComplexSpectrum.CombineSpectraAddMul(new ComplexSpectrum[] { d, d }, (ComplexSpectrum[,])null, null, ComplexSequence.NativeDataType.RealImaginary, target, sum);
+            sum.GetMagPhase(out LogSpectrumDefinition grid, out double[] summed, out _, out _);
+            Assert.Equal(target, grid);
+            Assert.Equal(31, summed.Length);
+            Assert.Equal(2.0, summed[17], 6);
         }
 
         [Fact]

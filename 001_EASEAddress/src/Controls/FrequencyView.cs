@@ -288,6 +288,7 @@ namespace EASE.Address.Controls
                 // Undoes the horizontal world scaling, so the pen is one device unit wide instead
                 // of one band wide.
                 float scale = 1 / matrix.Elements[0];
+                matrix.Dispose();
 
                 using (Pen pen = new Pen(Color.Red, scale))
                 {
@@ -348,6 +349,7 @@ namespace EASE.Address.Controls
 
 
                             e.Graphics.DrawPath(pen, path);
+                            path.Dispose();
                         }
                     }
                 }

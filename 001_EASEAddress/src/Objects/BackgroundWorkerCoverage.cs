@@ -14,6 +14,7 @@ namespace EASE.Address.Objects
     {
         private BackgroundWorker worker;
         private CoverageCalculationArgs pendingArgs;
+        private bool restartRequested;
 
         public event CoverageCalculatedEventHandler CoverageCalculated;
 
@@ -37,6 +38,7 @@ namespace EASE.Address.Objects
                 }
                 // The restart happens in Worker_RunWorkerCompleted, because RunWorkerAsync throws
                 // while the worker is still busy.
+                this.restartRequested = true;
                 this.worker.CancelAsync();
             }
             else{
@@ -116,14 +118,19 @@ namespace EASE.Address.Objects
                 // counted.
                 e.Result = new CoverageCalculatedEventArgs(((float) num4) / ((float) num3));
             }
+            graphics.Dispose();
+            image.Dispose();
+            objectReference.Dispose();
         }
 
         private void Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // A cancel always comes from Calculate asking for a new run, so it restarts with the
-            // pending arguments instead of reporting.
-            if (e.Cancelled)
+            // pending arguments instead of reporting; so does a run that had passed its check
+            // when the new run was asked for.
+            if (e.Cancelled || this.restartRequested)
             {
+                this.restartRequested = false;
                 this.worker.RunWorkerAsync(this.pendingArgs);
             }
             else

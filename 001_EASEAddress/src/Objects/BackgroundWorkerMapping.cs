@@ -143,6 +143,7 @@ namespace EASE.Address.Objects
                 path.AddPolygon(vertices);
                 path.CloseAllFigures();
                 RectangleF bounds = path.GetBounds();
+                path.Dispose();
                 if (this.bw_mapping.CancellationPending)
                 {
                     e.Cancel = true;
@@ -411,10 +412,13 @@ namespace EASE.Address.Objects
 
         private void RunWorkerCompleted_OnCompleted(object obj, RunWorkerCompletedEventArgs e)
         {
-            if (e.Cancelled)
+            // A restart asked for while busy runs once, also when the run had passed its last
+            // check; its result is stale and not reported.
+            if (e.Cancelled || this.restartRequested)
             {
                 if (this.restartRequested)
                 {
+                    this.restartRequested = false;
                     this.bw_mapping.RunWorkerAsync();
                 }
                 else

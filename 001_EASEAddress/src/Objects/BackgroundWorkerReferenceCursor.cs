@@ -89,14 +89,18 @@ namespace EASE.Address.Objects {
     }
 
     private void bw_RunWorkerCompleted (object sender, RunWorkerCompletedEventArgs e) {
-      if (e.Cancelled) {
+      // A check asked for while busy runs once more, also when the run had passed its last
+      // cancellation check: its results come from the old positions.
+      if (e.Cancelled || mbCheckOnCompletion) {
         if (mbCheckOnCompletion) {
+          mbCheckOnCompletion = false;
           mBackgroundWorker.RunWorkerAsync ();
         }
         return;
       }
 
-      List<double[]> t_results = e.Result as List<double[]>;
+      // A failed run applies nothing and hands its error on with CheckCompleted.
+      List<double[]> t_results = e.Error == null ? e.Result as List<double[]> : null;
       if (null != t_results) {
         // If the number of cursors changed during the run, the results cannot be matched by index,
         // so the run is repeated and no completion event is raised.
@@ -111,7 +115,7 @@ namespace EASE.Address.Objects {
       }
 
       if (null != CheckCompleted) {
-        CheckCompleted (this, new System.EventArgs ());
+        CheckCompleted (this, new AsyncCompletedEventArgs (e.Error, false, null));
       }
     }
 
@@ -137,8 +141,8 @@ namespace EASE.Address.Objects {
         }
         e.Result = t_results;
       } catch {
-        mbCheckOnCompletion = true;
-        e.Cancel = true;
+        // The error reaches bw_RunWorkerCompleted as e.Error; the run is not repeated for it.
+        throw;
       }
     }
 

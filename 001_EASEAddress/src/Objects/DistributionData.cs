@@ -134,15 +134,6 @@ namespace EASE.Address.Objects {
     }
 
     /// <summary>
-    /// Create and condense a distribution with a different step size.
-    /// NB: While the resulting distribution will have the same values accumulated, it may well
-    /// be that the resolution of the distribution is lowered by this method.
-    /// </summary>
-    /// <param name="d"></param>
-    /// <param name="penalty"></param>
-    /// <param name="i"></param>
-    /// <returns></returns>
-    /// <summary>
     /// The histogram of the finite values in bins of width d, each bin holding its percentage of
     /// them; the weighed sum is their mean. Null when there is no finite value.
     /// </summary>
@@ -168,6 +159,15 @@ namespace EASE.Address.Objects {
       return r;
     }
 
+    /// <summary>
+    /// Create and condense a distribution with a different step size.
+    /// NB: While the resulting distribution will have the same values accumulated, it may well
+    /// be that the resolution of the distribution is lowered by this method.
+    /// </summary>
+    /// <param name="d"></param>
+    /// <param name="penalty"></param>
+    /// <param name="i"></param>
+    /// <returns></returns>
     public static DistributionData NewDistributionData (float d, float penalty, DistributionData i) {
       DistributionData r = new DistributionData (d) {
         dDistanceScalingFactor = i.dDistanceScalingFactor,
@@ -206,8 +206,9 @@ namespace EASE.Address.Objects {
         iNewBoundLower = t_idx + 1;
       }
       t_tbd = 0;
-      // Stops above iLower and at lim_max, so trimming from the top never removes the lowest bin.
-      for (int t_idx = iUpper; t_idx > Math.Max (iLower, lim_max); t_idx--) {
+      // Stops above the new lower bound and at lim_max, so trimming from the top never reaches
+      // the bins already trimmed from the bottom, and one bin remains.
+      for (int t_idx = iUpper; t_idx > Math.Max (iNewBoundLower, lim_max); t_idx--) {
         t_tbd += Histogram[t_idx];
         if (t_tbd > tbd) {
           break;

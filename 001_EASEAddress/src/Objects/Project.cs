@@ -165,8 +165,7 @@ namespace EASE.Address.Objects
         }
 
         /// <summary>
-        /// Clears the dirty mark after a load or reset was announced: views that refresh on the
-        /// announcement write the loaded values back and would otherwise mark it dirty.
+        /// Clears the dirty mark after a load or reset was announced.
         /// </summary>
         private void MarkClean()
         {

@@ -223,7 +223,7 @@ namespace EASE.Address.Objects
 					graphics.FillEllipse(brush, -3 * fixSize, -3 * fixSize, 6 * fixSize, 6 * fixSize);
 
 					// reset transformation to draw text
-					graphics.MultiplyTransform(new Matrix(1, 0, 0, -1, 0, 0));
+					using (Matrix flip = new Matrix(1, 0, 0, -1, 0, 0)) graphics.MultiplyTransform(flip);
 					// Label colour contrasts with the body fill.
 					brush.Color = paintWhite ? Color.Black : Color.White;
 					graphics.DrawString(text, fontLabel, brush, 0 * fixSize, -11 * fixSize, StringFormat.GenericTypographic);
@@ -255,6 +255,7 @@ namespace EASE.Address.Objects
 					// Undoes the transform the container started from: the label boxes are drawn in
 					// device pixels.
 					graphics.Transform = toDevice;
+					toDevice.Dispose();
 
 					// draw text
 					if (movableObject.IsDefaultObject)
@@ -324,6 +325,7 @@ namespace EASE.Address.Objects
 			Matrix matrix = new Matrix();
 			matrix.Translate(px, py);
 			matrix.TransformPoints(pts);
+			matrix.Dispose();
 
 			return Geometry2DHelper.Contains(point, pts);
 		}

@@ -300,6 +300,7 @@ namespace EASE.Address.Objects
 				gp.AddPolygon(boundPolygon);
 				gp.CloseFigure();
 				RectangleF rBoundBox = gp.GetBounds();
+				gp.Dispose();
 
 				// For a concave room the middle can fall outside the bounds, so the box centre is
 				// used instead.
@@ -329,10 +330,12 @@ namespace EASE.Address.Objects
 					new PointF(rBoundBox.Left, rBoundBox.Bottom)
 				};
 				invTf.TransformPoints(pointArray);
+				invTf.Dispose();
 				gp = new GraphicsPath();
 				gp.AddPolygon(pointArray);
 				gp.CloseFigure();
 				RectangleF rGridBox = gp.GetBounds();
+				gp.Dispose();
 
 				stepsRight = (int)System.Math.Floor(rGridBox.Width / _SpeakerDistance);
 				stepsUp = (int)System.Math.Floor(rGridBox.Height / _SpeakerDistance);
@@ -362,7 +365,7 @@ namespace EASE.Address.Objects
 							// Rows are √3/2 apart and odd rows are shifted by half the spacing,
 							// forming equilateral triangles. With spacing 4, rows are 3.464 apart.
 							double distanceVertical = 0.5f * Math.Sqrt(3) * _SpeakerDistance;
-							stepsUp = (int)Math.Floor(rBoundBox.Height / distanceVertical);
+							stepsUp = (int)Math.Floor(rGridBox.Height / distanceVertical);
 
 							for (int iy = stepsUp; iy >= -stepsUp; --iy)
 							{
@@ -382,6 +385,7 @@ namespace EASE.Address.Objects
 				PointF[] arrPoints = points.ToArray();
 				if (arrPoints.Length > 0)
 					tf.TransformPoints(arrPoints);
+				tf.Dispose();
 
 				for (int iLoc = 0; iLoc < arrPoints.Length; ++iLoc)
 				{

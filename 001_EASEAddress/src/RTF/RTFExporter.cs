@@ -37,10 +37,12 @@ namespace EASE.Address.RTF
 
         /// <summary>
         /// Failures are swallowed, so cleanup never throws. If one deletion fails, the rest of the
-        /// files are not attempted and the list is kept.
+        /// files are not attempted and the list is kept. The room bitmaps are released first.
         /// </summary>
         private void DeleteTempFiles()
         {
+            this.roomBitmaps.ForEach(b => b.Dispose());
+            this.roomBitmaps.Clear();
             try
             {
                 for (int i = 0; i < this.tempFiles.Count; i++)
@@ -505,6 +507,7 @@ namespace EASE.Address.RTF
             bitmap.Save(this.Filename + ".Overview.bmp", ImageFormat.Bmp);
             this.tempFiles.Add(this.Filename + ".Overview.bmp");
             this.overviewSize = new Size(bitmap.Width, bitmap.Height);
+            bitmap.Dispose();
         }
 
         private void SaveRoomImage(int roomIndex)
@@ -524,6 +527,7 @@ namespace EASE.Address.RTF
             string filename = this.Filename + string.Format(".Distribution_{0}.bmp", roomIndex);
             bitmap.Save(filename, ImageFormat.Bmp);
             this.tempFiles.Add(filename);
+            bitmap.Dispose();
         }
 
         private void WriteLoudspeakerCounts(int doc, List<LoudspeakerCount> counts)
@@ -922,6 +926,7 @@ namespace EASE.Address.RTF
             {
                 if (this.cancelled)
                 {
+                    RTF.RcgEndDoc(document);
                     this.DeleteTempFiles();
                     return;
                 }

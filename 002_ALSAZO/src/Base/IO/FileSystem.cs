@@ -304,13 +304,15 @@ namespace ALSAZO.Base.IO
                 FileStream fs ;
 
                 fs = File.Open( sPathFile, FileMode.Open, FileAccess.Read, FileShare.Read );
-                len = fs.Length;
+                using ( fs ) {
+                    len = fs.Length;
 
-                laBytes = new byte[ len ] ;
+                    laBytes = new byte[ len ] ;
 
-                // The length is cast to int for the single Read call.
-                fs.Read( laBytes, 0, (int)len ) ;
-                fs.Close( ) ;
+                    // The length is cast to int for the single Read call.
+                    fs.Read( laBytes, 0, (int)len ) ;
+                    fs.Close( ) ;
+                }
             } catch {
                 return false ;
             }
@@ -320,15 +322,17 @@ namespace ALSAZO.Base.IO
 
         /// <summary>
         /// FileMode.Create overwrites an existing file. Exceptions are not caught and reach the
-        /// caller.
+        /// caller; the file is closed first.
         /// </summary>
         public static bool SaveBytes( string sPathFile, byte[ ] laBytes )
         {
             FileStream fs;
 
             fs = File.Open( sPathFile, FileMode.Create );
-            fs.Write( laBytes, 0, laBytes.Length ) ;
-            fs.Close( );
+            using ( fs ) {
+                fs.Write( laBytes, 0, laBytes.Length ) ;
+                fs.Close( );
+            }
 
             return true ;
         }

@@ -505,7 +505,7 @@ namespace ALSAZO.Math.Numerics
 			for (int i = 0; i < 23; i++)
 			{
 				pd1[i] = i;
-				pd2[i] = i * rand.Next();
+				pd2[i] = (double)i * rand.Next();
 			}
 
 			double[]			daSpline	= new double[100];
@@ -517,7 +517,7 @@ namespace ALSAZO.Math.Numerics
 
 			Spline				seriesline	= new Spline(23, ref pd1, ref pd2, 0.0, 0.0, 0.0, 1E30);
 
-			seriesline.GetSeries(ref daSpline, 0.0, 0.3, 100);
+			seriesline.GetSeries(ref daSeries, 0.0, 0.3, 100);
 
 		}
 	}

@@ -1425,8 +1425,8 @@ namespace ALSAZO.SignalProc.Base
 				caSpectra[i] = caSpectraToCombine[i];
 				if (!cLogSpecDefTarget.Equals(caSpectraToCombine[i].Definition)) 
 				{
-					caSpectra[i] = cDestSpectrum.CopyDeep();
-					caSpectraToCombine[i].GetResampledResponse(ResampleMethod.PowerAveragePhaseConst, caSpectra[i]); 
+					caSpectra[i] = caSpectraToCombine[i].CopyDeep();
+					caSpectra[i].Resample(cLogSpecDefTarget);
 				}
 				daSpectraDelays[i] = caSpectra[i].Delay;
 
@@ -1437,10 +1437,10 @@ namespace ALSAZO.SignalProc.Base
 						caMultBeforeAddSpectra[i, j] = caMulBeforeAddSpectra[i,j];
 						if (!cLogSpecDefTarget.Equals(caMulBeforeAddSpectra[i, j].Definition)) 
 						{
-							caMultBeforeAddSpectra[i, j] = cDestSpectrum.CopyDeep();
-							// The resampled result goes into the copy held in
-							// caMultBeforeAddSpectra. The caller's multiplier is not changed.
-							caMulBeforeAddSpectra[i, j].GetResampledResponse(ResampleMethod.PowerAveragePhaseConst, caMultBeforeAddSpectra[i, j]); 
+							caMultBeforeAddSpectra[i, j] = caMulBeforeAddSpectra[i, j].CopyDeep();
+							// The copy held in caMultBeforeAddSpectra is resampled onto the target.
+							// The caller's multiplier is not changed.
+							caMultBeforeAddSpectra[i, j].Resample(cLogSpecDefTarget);
 						}
 						// The delay of a term is the delay of the spectrum plus the delays of all
 						// the spectra it is multiplied with, because multiplying spectra adds

@@ -135,8 +135,8 @@ namespace ALSAZO.SignalProc.Base
 		/// <param name="cLogSpectrumDef">Log-Bandendefinition</param>
 		public void SetFRData(double[] daMag, double dFreqRes, LogSpectrumDefinition cLogSpectrumDef)
 		{
-			// Magnitude quadrieren
-			double[] daVals = daMag;
+			// Magnitude quadrieren (in einer Kopie, das Array des Aufrufers bleibt unveraendert)
+			double[] daVals = (double[])daMag.Clone();
 			int nStart = 0;
 			int nCount = daMag.Length;
 			ArrayMath.Square(daVals, nStart, nCount);
@@ -155,7 +155,7 @@ namespace ALSAZO.SignalProc.Base
 				{
 					dMin = cLogSpectrumDef.GetFrequencyLower(i);
 					dMax = cLogSpectrumDef.GetFrequencyUpper(i);
-					dValue = ArrayMath.CalculateLogBandEnergy(daMag, dFreqRes, dMin, dMax, ArrayMath.BandCalculationMethod.Mean, out bOutofRange);
+					dValue = ArrayMath.CalculateLogBandEnergy(daVals, dFreqRes, dMin, dMax, ArrayMath.BandCalculationMethod.Mean, out bOutofRange);
 				}
 
 				// Summe zu Levelwert wandeln

@@ -466,7 +466,8 @@ namespace ALSAZO.SignalProc.Base
 
 		private void RefreshMinMax()
 		{
-			if(_newMinMax == false)
+			// An empty record has no extremes; its min and max keep their last values, zero at first.
+			if(_newMinMax == false || Count == 0)
 				return;
 			switch(_precDescriptor.Precision)
 			{
