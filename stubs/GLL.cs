@@ -62,26 +62,26 @@ namespace EASE.Base.GLL
 		{
 			Name = name;
 			BoxType = boxType;
-			n = new GLLData(ratedPower, transformers);
+			Data = new GLLData(ratedPower, transformers);
 		}
 
 		public string Name { get; }
 
 		public GLLBoxtype BoxType { get; }
 
-		public GLLData n;
+		public GLLData Data;
 
 		/// <summary>
 		/// The transformer and tap keys the type is set to on a line of this voltage: the
 		/// transformer rated nearest to it and its lowest tap; null without a transformer.
 		/// </summary>
-		public string[] i(NetworkVoltage voltage)
+		public string[] GetTrafoAndTapKeys(NetworkVoltage voltage)
 		{
-			GLLTransformer transformer = n.__nff8c0dca41cfb35f2bafe21d.__n71394a12a41de5bfdcc1a7e6
-				.OrderBy(t => System.Math.Abs(t.__n54f6c2c8befae0d0c8ac7725 - voltage.c)).FirstOrDefault();
+			GLLTransformer transformer = Data.SystemData.Transformers
+				.OrderBy(t => System.Math.Abs(t.RatedVoltage - voltage.Volts)).FirstOrDefault();
 			if (transformer == null)
 				return null;
-			TapSettingBuffer taps = transformer.__n42dc869db5c3559c5d8cc69d(voltage.c, n.__nff8c0dca41cfb35f2bafe21d.__n3750e03a0135a49769112a84[0].__nd22ac7780c3e6822dc147a2d[0].__n216a6bbd2653609466e44d1a[0].__n216a6bbd2653609466e44d1a, GLLManager.aea);
+			TapSettingBuffer taps = transformer.GetTaps(voltage.Volts, Data.SystemData.Inputs[0].Configurations[0].Values[0].Value, GLLManager.DefaultTapMode);
 			return taps.Count == 0 ? null : new[] { transformer.Key, taps[0].Key };
 		}
 
@@ -96,45 +96,45 @@ namespace EASE.Base.GLL
 	{
 		public GLLData(double ratedPower, List<GLLTransformer> transformers)
 		{
-			__nff8c0dca41cfb35f2bafe21d = new GLLSystem { __n71394a12a41de5bfdcc1a7e6 = transformers };
-			__nff8c0dca41cfb35f2bafe21d.__n3750e03a0135a49769112a84.Add(new GLLInput());
-			__nff8c0dca41cfb35f2bafe21d.__n3750e03a0135a49769112a84[0].__nd22ac7780c3e6822dc147a2d.Add(new GLLInputConfiguration());
-			__nff8c0dca41cfb35f2bafe21d.__n3750e03a0135a49769112a84[0].__nd22ac7780c3e6822dc147a2d[0].__n216a6bbd2653609466e44d1a.Add(new GLLValue { __n216a6bbd2653609466e44d1a = ratedPower });
+			SystemData = new GLLSystem { Transformers = transformers };
+			SystemData.Inputs.Add(new GLLInput());
+			SystemData.Inputs[0].Configurations.Add(new GLLInputConfiguration());
+			SystemData.Inputs[0].Configurations[0].Values.Add(new GLLValue { Value = ratedPower });
 		}
 
-		public GLLSystem __nff8c0dca41cfb35f2bafe21d;
+		public GLLSystem SystemData;
 	}
 
 	public class GLLSystem
 	{
-		public List<GLLTransformer> __n71394a12a41de5bfdcc1a7e6 = new List<GLLTransformer>();
-		public List<GLLInput> __n3750e03a0135a49769112a84 = new List<GLLInput>();
+		public List<GLLTransformer> Transformers = new List<GLLTransformer>();
+		public List<GLLInput> Inputs = new List<GLLInput>();
 	}
 
 	public class GLLInput
 	{
-		public List<GLLInputConfiguration> __nd22ac7780c3e6822dc147a2d = new List<GLLInputConfiguration>();
+		public List<GLLInputConfiguration> Configurations = new List<GLLInputConfiguration>();
 	}
 
 	public class GLLInputConfiguration
 	{
-		public List<GLLValue> __n216a6bbd2653609466e44d1a = new List<GLLValue>();
+		public List<GLLValue> Values = new List<GLLValue>();
 	}
 
 	public class GLLValue
 	{
-		public double __n216a6bbd2653609466e44d1a;
+		public double Value;
 	}
 
 	/// <summary>
-	/// A line transformer: its rated voltage (__n54f6…), key, label (__n02b1…) and the power of each
+	/// A line transformer: its rated voltage, key, label and the power of each
 	/// tap at the rated voltage.
 	/// </summary>
 	public class GLLTransformer
 	{
-		public double __n54f6c2c8befae0d0c8ac7725;
+		public double RatedVoltage;
 		public string Key;
-		public string __n02b12c6625d8eb937a299901;
+		public string Label;
 		public double[] TapPowers;
 
 		/// <summary>
@@ -142,10 +142,10 @@ namespace EASE.Base.GLL
 		/// line voltage over the rated one, and taps that would give more than the input's rated
 		/// power are left out.
 		/// </summary>
-		public TapSettingBuffer __n42dc869db5c3559c5d8cc69d(double lineVoltage, double ratedPower, int mode)
+		public TapSettingBuffer GetTaps(double lineVoltage, double ratedPower, int mode)
 		{
 			var buffer = new TapSettingBuffer();
-			double scale = System.Math.Pow(lineVoltage / __n54f6c2c8befae0d0c8ac7725, 2);
+			double scale = System.Math.Pow(lineVoltage / RatedVoltage, 2);
 			foreach (double tap in TapPowers)
 			{
 				if (tap * scale <= ratedPower * 1.0001)
@@ -161,7 +161,7 @@ namespace EASE.Base.GLL
 		{
 			Key = key;
 			Power = power;
-			__n42dc869db5c3559c5d8cc69d = power.ToString("0.##", CultureInfo.InvariantCulture) + " W";
+			Label = power.ToString("0.##", CultureInfo.InvariantCulture) + " W";
 		}
 
 		public string Key { get; }
@@ -170,7 +170,7 @@ namespace EASE.Base.GLL
 		public double Power { get; }
 
 		/// <summary>The label.</summary>
-		public string __n42dc869db5c3559c5d8cc69d { get; }
+		public string Label { get; }
 	}
 
 	public class TapSettingBuffer : List<TapSetting>
@@ -181,18 +181,18 @@ namespace EASE.Base.GLL
 	public class GLLManager
 	{
 		/// <summary>The tap calculation mode the application hands on; the stand-in has one.</summary>
-		public static readonly int aea = 0;
+		public static readonly int DefaultTapMode = 0;
 
 		/// <summary>All types.</summary>
-		public List<GLLMetadata> av_ = new List<GLLMetadata>();
+		public List<GLLMetadata> All = new List<GLLMetadata>();
 
 		/// <summary>The type chosen last, the first of the file at start.</summary>
-		public GLLMetadata aw_;
+		public GLLMetadata LastChosen;
 
 		/// <summary>The types that can be driven on a line of this voltage: those with a transformer.</summary>
-		public List<GLLMetadata> d(NetworkVoltage voltage)
+		public List<GLLMetadata> ForVoltage(NetworkVoltage voltage)
 		{
-			return av_.FindAll(m => m.n.__nff8c0dca41cfb35f2bafe21d.__n71394a12a41de5bfdcc1a7e6.Count > 0);
+			return All.FindAll(m => m.Data.SystemData.Transformers.Count > 0);
 		}
 
 		public static GLLManager Load(string fileName)
@@ -212,15 +212,15 @@ namespace EASE.Base.GLL
 					double volts = Number(parts[0]);
 					transformers.Add(new GLLTransformer
 					{
-						__n54f6c2c8befae0d0c8ac7725 = volts,
+						RatedVoltage = volts,
 						Key = parts[0].Trim() + "V",
-						__n02b12c6625d8eb937a299901 = parts[0].Trim() + " V",
+						Label = parts[0].Trim() + " V",
 						TapPowers = parts[1].Split(',').Select(Number).ToArray()
 					});
 				}
-				manager.av_.Add(new GLLMetadata(fields[0].Trim(), new GLLBoxtype(Number(fields[1]), Number(fields[2])), Number(fields[3]), transformers));
+				manager.All.Add(new GLLMetadata(fields[0].Trim(), new GLLBoxtype(Number(fields[1]), Number(fields[2])), Number(fields[3]), transformers));
 			}
-			manager.aw_ = manager.av_.FirstOrDefault();
+			manager.LastChosen = manager.All.FirstOrDefault();
 			return manager;
 		}
 

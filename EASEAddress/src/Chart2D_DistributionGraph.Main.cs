@@ -70,7 +70,7 @@ namespace EASE.Address
 			this.FrequencyAxis.Caption = String.Format(title, ((LogSpectrumResolution) EASE.EASEAddress.FrequencyViewScale).GetFrequencyISOLabel(
 			                                                                  	EASE.EASEAddress.FrequencyViewScale.GetBandIndex(
 			                                                                  		EASE.EASEAddress.Settings.MappingFrequency),
-			                                                                  	true), EASE.EASEAddress.bl(), EASE.EASEAddress.Settings.MappingAWeighted ? Strings._256 : Strings._165);
+			                                                                  	true), EASE.EASEAddress.MappingAveragingName(), EASE.EASEAddress.Settings.MappingAWeighted ? Strings._256 : Strings._165);
 		}
 
 		/// <summary>Gets or sets the distribution data</summary>
@@ -87,7 +87,7 @@ namespace EASE.Address
 					// the top of the Y axis below.
 					for (var octave = _distribution.iLower; octave <= _distribution.iUpper; octave++)
 						maximum = Math.Max(maximum, _distribution.Histogram[octave]);
-					this.__n42dc869db5c3559c5d8cc69d();
+					this.ClearFrequencyAxisTicks();
 					var markers = new List<ChartTick>();
 					for (var octave = _distribution.iLower; octave <= _distribution.iUpper; octave++)
 					{
@@ -113,7 +113,7 @@ namespace EASE.Address
 					// Scaling by 0.103 leaves about 3% headroom before rounding up to a multiple
 					// of ten; a maximum of 47 gives ceil(4.841) = 5, so the top is 50.
 					this.LevelAxis.High = (float) (10.0 * Math.Ceiling(0.103f * maximum));
-					this.__n216a6bbd2653609466e44d1a();
+					this.RefreshAxes();
 				}
 			}
 		}
@@ -147,9 +147,9 @@ namespace EASE.Address
 					{
 						for (var octave = _distribution.iLower; octave <= _distribution.iUpper; octave++)
 						{
-							var bottomLeft = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF((octave - 0.5f) * _distribution.dBin, 0));
-							var topRight = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF((octave + 0.5f) * _distribution.dBin, _distribution.Histogram[octave]));
-							fillBrush.Color = _marksColorSpectrum.__n02b12c6625d8eb937a299901(octave * _distribution.dBin);
+							var bottomLeft = e.ValueToPixel.Convert(new PointF((octave - 0.5f) * _distribution.dBin, 0));
+							var topRight = e.ValueToPixel.Convert(new PointF((octave + 0.5f) * _distribution.dBin, _distribution.Histogram[octave]));
+							fillBrush.Color = _marksColorSpectrum.GetColor(octave * _distribution.dBin);
 							// Min and Abs give a positive width and height whichever way the axis
 							// transform flips Y.
 							e.Graphics.FillRectangle(fillBrush, Math.Min(bottomLeft.X, topRight.X), Math.Min(bottomLeft.Y, topRight.Y), Math.Abs(bottomLeft.X - topRight.X), Math.Abs(bottomLeft.Y - topRight.Y));
@@ -159,8 +159,8 @@ namespace EASE.Address
 						// the default Int32.MinValue never does.
 						if (markerIndex >= _distribution.iLower && markerIndex <= _distribution.iUpper)
 						{
-							var bottomLeft = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF((markerIndex - 0.5f) * _distribution.dBin, 0));
-							var topRight = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF((markerIndex + 0.5f) * _distribution.dBin, _distribution.Histogram[markerIndex]));
+							var bottomLeft = e.ValueToPixel.Convert(new PointF((markerIndex - 0.5f) * _distribution.dBin, 0));
+							var topRight = e.ValueToPixel.Convert(new PointF((markerIndex + 0.5f) * _distribution.dBin, _distribution.Histogram[markerIndex]));
 							// The highlight is two outlines around the bar's sides and top: a
 							// white one 1 pixel outside the bar, then a black one 2 pixels
 							// outside, so it stands out against any fill colour.
@@ -210,10 +210,10 @@ namespace EASE.Address
 					var aaa = octave * _distribution.dBin;
 					if (!_markedFrequencies.Contains(aaa)) continue;
 					var info = string.Format(@"{0:F1}", _distribution.Histogram[octave]);
-					maximum = Math.Max(maximum, Static.__n42dc869db5c3559c5d8cc69d(info, this.Font));
+					maximum = Math.Max(maximum, Static.TextWidth(info, this.Font));
 				}
-				p0 = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(0, 0));
-				p1 = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(_distribution.dBin, 0));
+				p0 = e.ValueToPixel.Convert(new PointF(0, 0));
+				p1 = e.ValueToPixel.Convert(new PointF(_distribution.dBin, 0));
 				size = p1.X - p0.X;
 				// Labels are drawn upright only when one bin is wider than the widest label plus a
 				// 2-pixel margin; otherwise they are turned 90 degrees.
@@ -226,11 +226,11 @@ namespace EASE.Address
 				{
 					if (fits)
 					{
-						bottom = Static.__n216a6bbd2653609466e44d1a("X", this.Font) + 2;
+						bottom = Static.TextHeight("X", this.Font) + 2;
 					}
 					else
 					{
-						if (Static.__n216a6bbd2653609466e44d1a("X", this.Font) < size - 2)
+						if (Static.TextHeight("X", this.Font) < size - 2)
 						{
 							bottom = maximum + 2;
 						}
@@ -246,8 +246,8 @@ namespace EASE.Address
 					// Marked frequency that will be drawn
 					var info = string.Format(@"{0:F1}", _distribution.Histogram[octave]);
 					var strSize = e.Graphics.MeasureString(info, this.Font);
-					var pF0 = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(midsample - 0.5f * _distribution.dBin, 0));
-					var pF1 = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(midsample + 0.5f * _distribution.dBin, 0));
+					var pF0 = e.ValueToPixel.Convert(new PointF(midsample - 0.5f * _distribution.dBin, 0));
+					var pF1 = e.ValueToPixel.Convert(new PointF(midsample + 0.5f * _distribution.dBin, 0));
 					if (fits)
 					{
 						// Centered, with padding
@@ -256,7 +256,7 @@ namespace EASE.Address
 						var rectSelection = new Rectangle(pF0.X, this.Padding.Bottom - 1, pF1.X - pF0.X, (int) Math.Round(strSize.Height));
 						e.Graphics.FillRectangle(Brushes.White, rectSelection);
 						e.Graphics.DrawRectangle(Pens.Black, rectSelection);
-						e.Graphics.DrawString(info, this.Font, Brushes.Black, 0.5f * (pF0.X + pF1.X), this.Padding.Bottom, Static.__n31f3e944208936b5ff53cfaf);
+						e.Graphics.DrawString(info, this.Font, Brushes.Black, 0.5f * (pF0.X + pF1.X), this.Padding.Bottom, Static.TopCenterStringFormat);
 						continue;
 					}
 					// Located at bottom, transformed 90 degrees
@@ -271,7 +271,7 @@ namespace EASE.Address
 						e.Graphics.DrawRectangle(Pens.Black, -0.5f * height, 0, height, maximum);
 					}
 					e.Graphics.RotateTransform(270f);
-					e.Graphics.DrawString(info, this.Font, Brushes.Black, 0, -1, Static.__nffdd50dda2e596e1a951fe52);
+					e.Graphics.DrawString(info, this.Font, Brushes.Black, 0, -1, Static.MiddleRightStringFormat);
 					e.Graphics.EndContainer(containerstate);
 				}
 				return;
@@ -290,8 +290,8 @@ namespace EASE.Address
 				{
 					// The target range is symmetric around 0 on the X axis, from
 					// -MappingRelativeTarget to +MappingRelativeTarget.
-					PointF axisXLow = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(-EASE.EASEAddress.Settings.MappingRelativeTarget, 0));
-					PointF axisXHigh = e.__nbd7333b06d436e7cae2560e0.__nd3bff2f46df9d97c71c9e1e2(new PointF(EASE.EASEAddress.Settings.MappingRelativeTarget, 0));
+					PointF axisXLow = e.ValueToPixel.Convert(new PointF(-EASE.EASEAddress.Settings.MappingRelativeTarget, 0));
+					PointF axisXHigh = e.ValueToPixel.Convert(new PointF(EASE.EASEAddress.Settings.MappingRelativeTarget, 0));
 					float left = axisXLow.X;
 					float right = axisXHigh.X;
 					float y = axisXLow.Y - 5;
@@ -313,13 +313,13 @@ namespace EASE.Address
 							var container = e.Graphics.BeginContainer();
 							// total is a fraction, shown as a percentage; 0.853 becomes "85.3%".
 							var info = String.Format("{0:F1}%", 100 * _distribution.total);
-							var strSize = Static.__naa52cd823b66ae2f51565341(info, this.Font);
+							var strSize = Static.MeasureText(info, this.Font);
 							e.Graphics.TranslateTransform(0.5f * (left + right), y + 3);
 							using (var rectBrush = new SolidBrush(Color.FromArgb(220, Color.White)))
 							{
 								e.Graphics.FillRectangle(rectBrush, new RectangleF(-(strSize.Width + 1) / 2, -strSize.Height, strSize.Width, strSize.Height));
 							}
-							e.Graphics.DrawString(info, this.Font, fillBrush, 0, 0, Static.__na6e6d93557fd8f8dac766a7b);
+							e.Graphics.DrawString(info, this.Font, fillBrush, 0, 0, Static.BottomCenterStringFormat);
 							e.Graphics.EndContainer(container);
 						}
 					}

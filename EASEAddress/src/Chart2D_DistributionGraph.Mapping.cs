@@ -16,8 +16,8 @@ namespace EASE.Address
 			if (result != null && result.Values != null)
 			{
 				MappingAveragedData averaged = result.GetWeightedAveraged(EASEAddress.SAFETYBAG);
-				for (int i = averaged.d; i < averaged.g; i += averaged.f)
-					for (int j = averaged.e; j < averaged.h; j += averaged.f)
+				for (int i = averaged.FirstX; i < averaged.SizeX; i += averaged.Step)
+					for (int j = averaged.FirstY; j < averaged.SizeY; j += averaged.Step)
 						values.Add(averaged.Levels[i, j]);
 			}
 			DistributionData levels = DistributionData.FromValues(1, values);

@@ -14,13 +14,13 @@ namespace EASE
     public static class EASEAddress
     {
         /// <summary>The application's name, the caption of its messages.</summary>
-        public static readonly string sc = "Address";
+        public static readonly string ApplicationName = "Address";
 
         /// <summary>The name and version that reports name as their origin.</summary>
-        public static readonly string ru = sc + " " + ProjectVersionInfo.AssemblyFileVersion;
+        public static readonly string NameAndVersion = ApplicationName + " " + ProjectVersionInfo.AssemblyFileVersion;
 
         /// <summary>1 slows the mapping down by 10 ms per column, so its passes can be watched.</summary>
-        public static int rz;
+        public static int SlowMapping;
 
         /// <summary>The settings, loaded from the settings file at start.</summary>
         public static readonly Settings Settings = Settings.Load(Settings.DefaultPath);
@@ -32,7 +32,7 @@ namespace EASE
         public static Settings Instance { get { return Settings; } }
 
         /// <summary>The loudspeaker types, read at start from Loudspeakers.txt beside the program.</summary>
-        public static readonly GLLManager rr = GLLManager.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Loudspeakers.txt"));
+        public static readonly GLLManager LoudspeakerTypes = GLLManager.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Loudspeakers.txt"));
 
         /// <summary>The third-octave bands of every level calculation and chart.</summary>
         public static readonly LogSpectrumDefinition FrequencyViewScale = CLogSpectrum.GetEASE4ThirdOctaveDefinition();
@@ -41,7 +41,7 @@ namespace EASE
         /// The A-weighting in dB of each band of FrequencyViewScale, by the IEC 61672 formula for
         /// the band's centre frequency.
         /// </summary>
-        public static readonly float[] ea = AWeighting(FrequencyViewScale);
+        public static readonly float[] AWeighting = AWeightingOf(FrequencyViewScale);
 
         /// <summary>The application icon, a blank placeholder.</summary>
         public static readonly Icon ApplicationIcon = Icon.FromHandle(new Bitmap(32, 32).GetHicon());
@@ -53,12 +53,12 @@ namespace EASE
         public static readonly S3.CustomTypes.NoiseLevels SAFETYBAG = new S3.CustomTypes.NoiseLevels();
 
         /// <summary>The band averaging of the mapping, named as the settings hold it.</summary>
-        public static string bl()
+        public static string MappingAveragingName()
         {
             return new[] { nameof(MappingAveraging.Unweighted), nameof(MappingAveraging.OneThird), nameof(MappingAveraging.OneSixth), nameof(MappingAveraging.Broadband) }[Settings.MappingAveraging];
         }
 
-        private static float[] AWeighting(LogSpectrumDefinition definition)
+        private static float[] AWeightingOf(LogSpectrumDefinition definition)
         {
             var weights = new float[definition.NumberOfBands];
             for (int i = 0; i < weights.Length; i++)

@@ -3,11 +3,11 @@ using System.Drawing;
 namespace EASE.Address
 {
     /// <summary>
-    /// The application's images. The splash image e is a blank placeholder, 510 x 370.
+    /// The application's images. The splash image is a blank placeholder, 510 x 370.
     /// </summary>
     internal static class EASEAddressResources
     {
-        internal static Bitmap e
+        internal static Bitmap SplashImage
         {
             get
             {

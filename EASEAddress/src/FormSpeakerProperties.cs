@@ -46,7 +46,7 @@ namespace EASE.Address
     {
       // With a positive network voltage only the types offered for that voltage are listed;
       // otherwise the full list is used.
-      List<GLLMetadata> types = networkVoltage.c > 0.0 ? EASEAddress.rr.d(Voltage) : EASEAddress.rr.av_;
+      List<GLLMetadata> types = networkVoltage.Volts > 0.0 ? EASEAddress.LoudspeakerTypes.ForVoltage(Voltage) : EASEAddress.LoudspeakerTypes.All;
       // The list is only rebuilt when it differs, so the same list keeps its selection.
       if (comboBoxType.Items.Cast<GLLMetadata>().SequenceEqual(types))
         return;
@@ -68,21 +68,21 @@ namespace EASE.Address
       // With no type selected the tap list stays empty.
       if (comboBoxType.SelectedItem is GLLMetadata gll)
       {
-        string[] current = gll.i(Voltage);
-        for (int transformerIndex = 0; transformerIndex < gll.n.__nff8c0dca41cfb35f2bafe21d.__n71394a12a41de5bfdcc1a7e6.Count; transformerIndex++)
+        string[] current = gll.GetTrafoAndTapKeys(Voltage);
+        for (int transformerIndex = 0; transformerIndex < gll.Data.SystemData.Transformers.Count; transformerIndex++)
         {
           // Transformers whose rated voltage is within 1% of the network voltage get no marker;
           // others are prefixed "* ". For example, 100 against 100 gives a ratio of 1.0 and no
           // marker, while 70 against 100 gives 0.7 and a marker.
-          string prefix = Math.Abs(gll.n.__nff8c0dca41cfb35f2bafe21d.__n71394a12a41de5bfdcc1a7e6[transformerIndex].__n54f6c2c8befae0d0c8ac7725 / networkVoltage.c - 1.0) < 0.01 ? "" : "* ";
-          string transformerKey = gll.n.__nff8c0dca41cfb35f2bafe21d.__n71394a12a41de5bfdcc1a7e6[transformerIndex].Key;
-          TapSettingBuffer tapSettings = gll.n.__nff8c0dca41cfb35f2bafe21d.__n71394a12a41de5bfdcc1a7e6[transformerIndex].__n42dc869db5c3559c5d8cc69d(networkVoltage.c, gll.n.__nff8c0dca41cfb35f2bafe21d.__n3750e03a0135a49769112a84[0].__nd22ac7780c3e6822dc147a2d[0].__n216a6bbd2653609466e44d1a[0].__n216a6bbd2653609466e44d1a, GLLManager.aea);
+          string prefix = Math.Abs(gll.Data.SystemData.Transformers[transformerIndex].RatedVoltage / networkVoltage.Volts - 1.0) < 0.01 ? "" : "* ";
+          string transformerKey = gll.Data.SystemData.Transformers[transformerIndex].Key;
+          TapSettingBuffer tapSettings = gll.Data.SystemData.Transformers[transformerIndex].GetTaps(networkVoltage.Volts, gll.Data.SystemData.Inputs[0].Configurations[0].Values[0].Value, GLLManager.DefaultTapMode);
           for (int tapIndex = 0; tapIndex < tapSettings.Count; tapIndex++)
           {
             string tapKey = tapSettings[tapIndex].Key;
             // Each entry stores the transformer key and the tap key as a pair, which the OK
             // handler reads back as a two-element string array.
-            LabeledObject item = new LabeledObject(string.Format(prefix + "{0} ({1})", tapSettings[tapIndex].__n42dc869db5c3559c5d8cc69d, gll.n.__nff8c0dca41cfb35f2bafe21d.__n71394a12a41de5bfdcc1a7e6[transformerIndex].__n02b12c6625d8eb937a299901), new string[] { transformerKey, tapKey });
+            LabeledObject item = new LabeledObject(string.Format(prefix + "{0} ({1})", tapSettings[tapIndex].Label, gll.Data.SystemData.Transformers[transformerIndex].Label), new string[] { transformerKey, tapKey });
             comboBoxTapSettings.Items.Add(item);
             // The entry matching the current setting is preselected; if none matches, nothing is
             // selected.
@@ -174,25 +174,25 @@ namespace EASE.Address
 
           // The controls show the first speaker's values. Assigning a value outside a control's
           // range (±1000 for X and Y, ±90 for gain) throws.
-          numericUpDownGain.Value = (decimal)loudspeakers[0].y;
-          numericUpDownX.Value = (decimal)UnitHelper.ConvertM2X(loudspeakers[0].z);
-          numericUpDownY.Value = (decimal)UnitHelper.ConvertM2X(loudspeakers[0].aa);
-          comboBoxType.SelectedItem = loudspeakers[0].w;
-          if (networkVoltage.c > 0.0)
+          numericUpDownGain.Value = (decimal)loudspeakers[0].Gain;
+          numericUpDownX.Value = (decimal)UnitHelper.ConvertM2X(loudspeakers[0].X);
+          numericUpDownY.Value = (decimal)UnitHelper.ConvertM2X(loudspeakers[0].Y);
+          comboBoxType.SelectedItem = loudspeakers[0].Type;
+          if (networkVoltage.Volts > 0.0)
           {
-            double inputValue = loudspeakers[0].w.n.__nff8c0dca41cfb35f2bafe21d.__n3750e03a0135a49769112a84[0].__nd22ac7780c3e6822dc147a2d[0].__n216a6bbd2653609466e44d1a[0].__n216a6bbd2653609466e44d1a;
+            double inputValue = loudspeakers[0].Type.Data.SystemData.Inputs[0].Configurations[0].Values[0].Value;
             comboBoxTapSettings.Items.Clear();
-            for (int transformerIndex = 0; transformerIndex < loudspeakers[0].w.n.__nff8c0dca41cfb35f2bafe21d.__n71394a12a41de5bfdcc1a7e6.Count; transformerIndex++)
+            for (int transformerIndex = 0; transformerIndex < loudspeakers[0].Type.Data.SystemData.Transformers.Count; transformerIndex++)
             {
-              string prefix = Math.Abs(loudspeakers[0].w.n.__nff8c0dca41cfb35f2bafe21d.__n71394a12a41de5bfdcc1a7e6[transformerIndex].__n54f6c2c8befae0d0c8ac7725 / networkVoltage.c - 1.0) < 0.01 ? "" : "* ";
-              string transformerKey = loudspeakers[0].w.n.__nff8c0dca41cfb35f2bafe21d.__n71394a12a41de5bfdcc1a7e6[transformerIndex].Key;
-              TapSettingBuffer tapSettings = loudspeakers[0].w.n.__nff8c0dca41cfb35f2bafe21d.__n71394a12a41de5bfdcc1a7e6[transformerIndex].__n42dc869db5c3559c5d8cc69d(networkVoltage.c, inputValue, GLLManager.aea);
+              string prefix = Math.Abs(loudspeakers[0].Type.Data.SystemData.Transformers[transformerIndex].RatedVoltage / networkVoltage.Volts - 1.0) < 0.01 ? "" : "* ";
+              string transformerKey = loudspeakers[0].Type.Data.SystemData.Transformers[transformerIndex].Key;
+              TapSettingBuffer tapSettings = loudspeakers[0].Type.Data.SystemData.Transformers[transformerIndex].GetTaps(networkVoltage.Volts, inputValue, GLLManager.DefaultTapMode);
               for (int tapIndex = 0; tapIndex < tapSettings.Count; tapIndex++)
               {
                 string tapKey = tapSettings[tapIndex].Key;
-                LabeledObject item = new LabeledObject(string.Format(prefix + "{0} ({1})", tapSettings[tapIndex].__n42dc869db5c3559c5d8cc69d, loudspeakers[0].w.n.__nff8c0dca41cfb35f2bafe21d.__n71394a12a41de5bfdcc1a7e6[transformerIndex].__n02b12c6625d8eb937a299901), new string[] { transformerKey, tapKey });
+                LabeledObject item = new LabeledObject(string.Format(prefix + "{0} ({1})", tapSettings[tapIndex].Label, loudspeakers[0].Type.Data.SystemData.Transformers[transformerIndex].Label), new string[] { transformerKey, tapKey });
                 comboBoxTapSettings.Items.Add(item);
-                if (loudspeakers[0].t == transformerKey && loudspeakers[0].u == tapKey)
+                if (loudspeakers[0].TrafoKey == transformerKey && loudspeakers[0].TapKey == tapKey)
                   comboBoxTapSettings.SelectedItem = item;
               }
             }
@@ -200,7 +200,7 @@ namespace EASE.Address
 
           bool hasVoltage, single;
           int mutedCount;
-          if (networkVoltage.c > 0.0)
+          if (networkVoltage.Volts > 0.0)
           {
             hasVoltage = true;
           }
@@ -218,7 +218,7 @@ namespace EASE.Address
           labelGain.Visible = !hasVoltage;
           numericUpDownGain.Visible = !hasVoltage;
           single = true;
-          mutedCount = loudspeakers[0].az_ ? 1 : 0;
+          mutedCount = loudspeakers[0].Muted ? 1 : 0;
           if (loudspeakers.Count > 1)
           {
             labelHeader.Text = string.Format(Strings.ae, loudspeakers.Count);
@@ -227,24 +227,24 @@ namespace EASE.Address
               // Neighbouring speakers are compared after rounding to the controls' precision (2
               // decimals for position, 1 for gain), so differences too small to display still
               // count as equal.
-              if (Math.Round(loudspeakers[index - 1].z, 2) != Math.Round(loudspeakers[index].z, 2))
+              if (Math.Round(loudspeakers[index - 1].X, 2) != Math.Round(loudspeakers[index].X, 2))
                 checkBoxX.Checked = false;
-              if (Math.Round(loudspeakers[index - 1].aa, 2) != Math.Round(loudspeakers[index].aa, 2))
+              if (Math.Round(loudspeakers[index - 1].Y, 2) != Math.Round(loudspeakers[index].Y, 2))
                 checkBoxY.Checked = false;
-              if (Math.Round(loudspeakers[index - 1].y, 1) != Math.Round(loudspeakers[index].y, 1))
+              if (Math.Round(loudspeakers[index - 1].Gain, 1) != Math.Round(loudspeakers[index].Gain, 1))
                 checkBoxGain.Checked = false;
               // A different type also disables the tap choice, because tap keys depend on the
               // type.
-              if (loudspeakers[index].w != loudspeakers[0].w)
+              if (loudspeakers[index].Type != loudspeakers[0].Type)
               {
                 checkBoxType.Checked = false;
                 checkBoxTapSettings.Checked = false;
                 checkBoxTapSettings.Enabled = false;
               }
 
-              if (loudspeakers[index].u != loudspeakers[0].u || loudspeakers[index].t != loudspeakers[0].t)
+              if (loudspeakers[index].TapKey != loudspeakers[0].TapKey || loudspeakers[index].TrafoKey != loudspeakers[0].TrafoKey)
                 checkBoxTapSettings.Checked = false;
-              if (loudspeakers[index].az_)
+              if (loudspeakers[index].Muted)
                 mutedCount += 1;
             }
 
@@ -334,20 +334,20 @@ namespace EASE.Address
         Loudspeaker speaker = loudspeakers[index];
         if (checkBoxType.Checked)
         {
-          if (!speaker.w.Equals(comboBoxType.SelectedItem))
+          if (!speaker.Type.Equals(comboBoxType.SelectedItem))
           {
             if (!changes.Contains("SpeakerGLL"))
             {
               changes.Add("SpeakerGLL");
             }
 
-            GLLMetadata previousType = speaker.w;
-            speaker.w = (GLLMetadata)comboBoxType.SelectedItem;
+            GLLMetadata previousType = speaker.Type;
+            speaker.Type = (GLLMetadata)comboBoxType.SelectedItem;
             // The new type is undone if the speaker rejects it for the current voltage.
-            if (!speaker.i(Voltage))
+            if (!speaker.CanBeDriven(Voltage))
             {
-              speaker.w = previousType;
-              MessageBox.Show(this, Strings.bf, EASEAddress.sc, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+              speaker.Type = previousType;
+              MessageBox.Show(this, Strings.bf, EASEAddress.ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
               comboBoxType.SelectedItem = previousType;
               return;
             }
@@ -359,9 +359,9 @@ namespace EASE.Address
         if (checkBoxMute.CheckState != CheckState.Indeterminate)
         {
           bool muted = checkBoxMute.CheckState == CheckState.Checked;
-          if (muted != loudspeakers[index].az_)
+          if (muted != loudspeakers[index].Muted)
           {
-            loudspeakers[index].az_ = muted;
+            loudspeakers[index].Muted = muted;
             if (!changes.Contains("SpeakerGain"))
             {
               changes.Add("SpeakerGain");
@@ -373,21 +373,21 @@ namespace EASE.Address
         if (numericUpDownGain.Visible && checkBoxGain.Checked)
         {
           float gain = (float)numericUpDownGain.Value;
-          if (speaker.y != gain)
+          if (speaker.Gain != gain)
           {
             if (!changes.Contains("SpeakerGain"))
             {
               changes.Add("SpeakerGain");
             }
 
-            speaker.y = gain;
+            speaker.Gain = gain;
           }
         }
 
         if (comboBoxTapSettings.Visible && checkBoxTapSettings.Checked && comboBoxTapSettings.SelectedItem != null)
         {
-          string[] tapSetting = (string[])((LabeledObject)comboBoxTapSettings.SelectedItem).d;
-          if (speaker.t != tapSetting[0] || speaker.u != tapSetting[1])
+          string[] tapSetting = (string[])((LabeledObject)comboBoxTapSettings.SelectedItem).Value;
+          if (speaker.TrafoKey != tapSetting[0] || speaker.TapKey != tapSetting[1])
           {
             if (!changes.Contains("TapSettings"))
             {
@@ -403,35 +403,35 @@ namespace EASE.Address
           // The entered value is converted back with UnitHelper.ConvertX2M before comparing, so speakers
           // whose values are already equal count as unchanged.
           float x = UnitHelper.ConvertX2M((float)numericUpDownX.Value);
-          if (speaker.z != x)
+          if (speaker.X != x)
           {
             if (!changes.Contains("SpeakerPosition"))
             {
               changes.Add("SpeakerPosition");
             }
 
-            speaker.z = x;
+            speaker.X = x;
           }
         }
 
         if (checkBoxY.Checked)
         {
           float y = UnitHelper.ConvertX2M((float)numericUpDownY.Value);
-          if (speaker.aa != y)
+          if (speaker.Y != y)
           {
             if (!changes.Contains("SpeakerPosition"))
             {
               changes.Add("SpeakerPosition");
             }
 
-            speaker.aa = y;
+            speaker.Y = y;
           }
         }
       }
 
-      // The chosen type is also stored globally in EASEAddress.rr.aw_.
+      // The chosen type is also stored globally in EASEAddress.LoudspeakerTypes.LastChosen.
       if (checkBoxType.Checked)
-        EASEAddress.rr.aw_ = (GLLMetadata)comboBoxType.SelectedItem;
+        EASEAddress.LoudspeakerTypes.LastChosen = (GLLMetadata)comboBoxType.SelectedItem;
       DialogResult = DialogResult.OK;
     }
 

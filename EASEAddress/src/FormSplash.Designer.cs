@@ -24,7 +24,7 @@ namespace EASE.Address
       // 
       // pictureBox1
       // 
-      this.pictureBox1.Image = EASEAddressResources.e;
+      this.pictureBox1.Image = EASEAddressResources.SplashImage;
       this.pictureBox1.Location = new System.Drawing.Point(0, 0);
       this.pictureBox1.Name = "pictureBox1";
       this.pictureBox1.Size = new System.Drawing.Size(510, 370);

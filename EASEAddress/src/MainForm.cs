@@ -150,7 +150,7 @@ namespace EASE.Address
             // Cursors that follow a loudspeaker move onto it before their responses are taken.
             cursorWorker.Check();
             coverageWorker.Calculate(new CoverageCalculationArgs(watchedRoom.GetBoundaryPolygon(),
-                watchedRoom.Loudspeakers.Where(l => !l.az_).ToList(), watchedRoom.Height2 - watchedRoom.Height1));
+                watchedRoom.Loudspeakers.Where(l => !l.Muted).ToList(), watchedRoom.Height2 - watchedRoom.Height1));
             // A cursor that no loudspeaker reaches has no response to draw.
             FrequencyView.Traces = watchedRoom.ReferenceCursors
                 .Select(c => c.FrequencyResponse = watchedRoom.GetFrequencyResponse(c.X, c.Y, Balloon.MaxRayCount))
@@ -231,7 +231,7 @@ namespace EASE.Address
         {
             string name = Project.Title.Length > 0 ? Project.Title
                 : Project.FileName != null ? System.IO.Path.GetFileNameWithoutExtension(Project.FileName) : "Untitled";
-            Text = EASEAddress.sc + " - " + name + (Project.IsDirty ? " *" : "");
+            Text = EASEAddress.ApplicationName + " - " + name + (Project.IsDirty ? " *" : "");
         }
 
         /// <summary>Asks to save unsaved changes; false when the user cancels.</summary>

@@ -64,7 +64,7 @@ namespace EASE.Address
         /// A float[,,] as text: the three lengths, then every value in index order, separated by
         /// blanks ("2 1 1 0.5 -Infinity"). NaN and infinities are kept.
         /// </summary>
-        public static string w(float[,,] data)
+        public static string FormatArray(float[,,] data)
         {
             if (data == null) return "";
             var text = new StringBuilder();
@@ -74,7 +74,7 @@ namespace EASE.Address
             return text.ToString();
         }
 
-        public static float[,,] x(string text)
+        public static float[,,] ParseArray(string text)
         {
             string[] parts = text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             var data = new float[int.Parse(parts[0], CultureInfo.InvariantCulture), int.Parse(parts[1], CultureInfo.InvariantCulture), int.Parse(parts[2], CultureInfo.InvariantCulture)];

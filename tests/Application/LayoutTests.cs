@@ -49,10 +49,10 @@ namespace EASE.Address.Tests.Application
             double[] levels = room.GetFrequencyResponse(cursor.X, cursor.Y, Balloon.MaxRayCount);
             Assert.All(levels, level => Assert.Equal(90 - 20 * Math.Log10(1.8), level, 3));
             // Off axis the piston beams at high frequencies: the top band is quieter than the lowest.
-            double[] aside = room.bo(1, 1);
+            double[] aside = room.GetLevelsAt(1, 1);
             Assert.True(aside[0] - aside[aside.Length - 1] > 3);
-            speaker.az_ = true;
-            Assert.All(room.bo(5, 4), level => Assert.Equal(double.NegativeInfinity, level));
+            speaker.Muted = true;
+            Assert.All(room.GetLevelsAt(5, 4), level => Assert.Equal(double.NegativeInfinity, level));
         }
 
         [Fact]
@@ -67,7 +67,7 @@ namespace EASE.Address.Tests.Application
             room.SpeakerArrangement.OverlapType = OverlapType.NoBlanks;
             Assert.Equal(headroom, room.SpeakerArrangement.SpeakerDistance, 3);
             // Offset rows are sqrt(3)/2 of the spacing apart, and every loudspeaker is in the room.
-            float[] rows = room.Loudspeakers.Select(l => l.aa).Distinct().OrderBy(v => v).ToArray();
+            float[] rows = room.Loudspeakers.Select(l => l.Y).Distinct().OrderBy(v => v).ToArray();
             Assert.Equal(0.5 * Math.Sqrt(3) * headroom, rows[1] - rows[0], 3);
             Assert.All(room.Loudspeakers, l => Assert.True(Geometry2DHelper.Contains(l.XYConstraints(), room.GetBoundaryPolygon())));
             room.SpeakerArrangement.Enabled = false;
@@ -81,7 +81,7 @@ namespace EASE.Address.Tests.Application
             room.SetBoundaryPolygon(new[] { new PointF(0, 0), new PointF(40, 0), new PointF(40, 4), new PointF(0, 4) });
             room.SpeakerArrangement.Angle = 90;
             room.ArrangeLoudspeakers();
-            Assert.True(room.Loudspeakers.Max(l => l.z) - room.Loudspeakers.Min(l => l.z) > 40 - 2 * headroom);
+            Assert.True(room.Loudspeakers.Max(l => l.X) - room.Loudspeakers.Min(l => l.X) > 40 - 2 * headroom);
         }
 
         [Fact]
@@ -92,10 +92,10 @@ namespace EASE.Address.Tests.Application
             room.SpeakerArrangement.OverlapType = OverlapType.NoBlanks;
             room.CeilingGrid.XInterval = room.CeilingGrid.YInterval = 0.625f;
             Func<float, bool> onGrid = v => Math.Abs(v / 0.625 - Math.Round(v / 0.625)) < 1e-4;
-            Assert.DoesNotContain(room.Loudspeakers, l => onGrid(l.z) && onGrid(l.aa));
+            Assert.DoesNotContain(room.Loudspeakers, l => onGrid(l.X) && onGrid(l.Y));
             room.CeilingGrid.Enabled = true;
             Assert.True(room.Loudspeakers.Count > 1);
-            Assert.All(room.Loudspeakers, l => Assert.True(onGrid(l.z) && onGrid(l.aa)));
+            Assert.All(room.Loudspeakers, l => Assert.True(onGrid(l.X) && onGrid(l.Y)));
         }
 
         [Fact]
@@ -104,16 +104,16 @@ namespace EASE.Address.Tests.Application
             var room = new Room { NetworkVoltage = new NetworkVoltage(100) };
             room.ArrangeLoudspeakers();
             Loudspeaker speaker = room.Loudspeakers[0];
-            Assert.Equal(new[] { "100V", "1.5W" }, new[] { speaker.t, speaker.u });
+            Assert.Equal(new[] { "100V", "1.5W" }, new[] { speaker.TrafoKey, speaker.TapKey });
             // A 1.5 W tap is 1.76 dB above the 1 W of the sensitivity.
-            Assert.Equal(90 - 20 * Math.Log10(1.8) + 10 * Math.Log10(1.5), room.bo(5, 4)[0], 3);
-            room.GLLMetaData = EASEAddress.rr.av_.Single(m => m.Name.StartsWith("Ceiling 4 in"));
+            Assert.Equal(90 - 20 * Math.Log10(1.8) + 10 * Math.Log10(1.5), room.GetLevelsAt(5, 4)[0], 3);
+            room.GLLMetaData = EASEAddress.LoudspeakerTypes.All.Single(m => m.Name.StartsWith("Ceiling 4 in"));
             room.ArrangeLoudspeakers();
             Assert.Same(NetworkVoltage.Standard, room.NetworkVoltage);
             Assert.NotEmpty(room.Loudspeakers);
             // On a low-impedance line the layout's gain reaches every loudspeaker.
             room.SpeakerArrangement.Gain = 6;
-            Assert.All(room.Loudspeakers, l => Assert.Equal(6f, l.y));
+            Assert.All(room.Loudspeakers, l => Assert.Equal(6f, l.Gain));
         }
 
         [Fact]
@@ -152,7 +152,7 @@ namespace EASE.Address.Tests.Application
         {
             var room = new Room { NetworkVoltage = new NetworkVoltage(100) };
             room.SetBoundaryPolygon(new[] { new PointF(0, 0), new PointF(20, 0), new PointF(20, 8), new PointF(0, 8) });
-            double before = room.bo(10, 4)[0];
+            double before = room.GetLevelsAt(10, 4)[0];
             using (var form = new FormSpeakerProperties { Voltage = room.NetworkVoltage, Loudspeakers = room.Loudspeakers })
             {
                 form.Show();
@@ -166,9 +166,9 @@ namespace EASE.Address.Tests.Application
                 ((Button)form.Controls["buttonOK"]).PerformClick();
                 Assert.Equal(new[] { "TapSettings" }, form.Changes);
             }
-            Assert.All(room.Loudspeakers, l => Assert.Equal("6W", l.u));
+            Assert.All(room.Loudspeakers, l => Assert.Equal("6W", l.TapKey));
             Assert.True(room.Loudspeakers.Count > 1);
-            Assert.Equal(10 * Math.Log10(6 / 1.5), room.bo(10, 4)[0] - before, 3);
+            Assert.Equal(10 * Math.Log10(6 / 1.5), room.GetLevelsAt(10, 4)[0] - before, 3);
         }
     
         [Fact]
@@ -190,7 +190,7 @@ namespace EASE.Address.Tests.Application
             Assert.Equal(nearest.Y, snapped.Y, 2);
             Assert.Equal(new PointF(1, 1), free.GetObjectLocation());
             Assert.True(done.WaitOne(10000));
-            Assert.Equal(room.bo(snapped.X, snapped.Y), snapped.R);
+            Assert.Equal(room.GetLevelsAt(snapped.X, snapped.Y), snapped.R);
 
             OnMessageLoop(() =>
             {
@@ -205,7 +205,7 @@ namespace EASE.Address.Tests.Application
                 late.Check();
                 PumpUntil(() => checks.Count > 0);
                 Assert.Equal(new Exception[] { null }, checks);
-                Assert.Equal(room.bo(2, 3), free.R);
+                Assert.Equal(room.GetLevelsAt(2, 3), free.R);
                 // A run that fails hands on its error once and is not repeated.
                 room.Loudspeakers.Add(new Loudspeaker(null, 2, 3, 3));
                 late.Check();

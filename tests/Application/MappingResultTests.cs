@@ -33,10 +33,10 @@ namespace EASE.Address.Tests.Application
         public void AWeightingAndNoiseShiftTheAverage()
         {
             var noise = new NoiseLevels();
-            noise.bd_[10] = 40;
+            noise.Levels[10] = 40;
             MappingAveragedData data = TwoPoints().GetWeightedAveraged(MappingAveraging.Unweighted, 10, true, noise);
-            Assert.Equal(60 + EASEAddress.ea[10] - 40, data.Levels[0, 0], 3);
-            Assert.Equal(60 + EASEAddress.ea[2], TwoPoints().GetWeightedAveraged(MappingAveraging.Unweighted, 2, true, null).Levels[0, 0], 3);
+            Assert.Equal(60 + EASEAddress.AWeighting[10] - 40, data.Levels[0, 0], 3);
+            Assert.Equal(60 + EASEAddress.AWeighting[2], TwoPoints().GetWeightedAveraged(MappingAveraging.Unweighted, 2, true, null).Levels[0, 0], 3);
         }
     }
 }

@@ -40,11 +40,11 @@ namespace EASE.Address.Tests.Application
             var second = new Room { Name = "Second" };
             second.SpeakerArrangement.OverlapType = OverlapType.NoBlanks;
             Loudspeaker edited = second.Loudspeakers[1];
-            edited.w = EASEAddress.rr.av_.Find(m => m.Name.StartsWith("Ceiling 8 in"));
+            edited.Type = EASEAddress.LoudspeakerTypes.All.Find(m => m.Name.StartsWith("Ceiling 8 in"));
             edited.SetTapAndTrafoKey("100V", "6W");
-            edited.y = 6;
-            edited.az_ = true;
-            edited.z = 2.5f;
+            edited.Gain = 6;
+            edited.Muted = true;
+            edited.X = 2.5f;
             project.Rooms.Add(second);
             project.SetDirtyStatus();
             string file = TempFile();
@@ -62,7 +62,7 @@ namespace EASE.Address.Tests.Application
             Assert.True(back.Rooms[0].CeilingGrid.Enabled);
             Assert.Equal(1.2f, back.Rooms[0].CeilingGrid.XInterval);
             Assert.Equal(30f, back.Rooms[0].CeilingGrid.Angle);
-            Assert.Equal(100.0, back.Rooms[0].NetworkVoltage.c);
+            Assert.Equal(100.0, back.Rooms[0].NetworkVoltage.Volts);
             Assert.Same(NetworkVoltage.Standard, back.Rooms[1].NetworkVoltage);
             Assert.Equal(file, back.FileName);
             var mapping = back.Rooms[0].MappingResult;
@@ -79,8 +79,8 @@ namespace EASE.Address.Tests.Application
             Assert.Empty(back.Rooms[0].Loudspeakers);
             Assert.Equal(second.Loudspeakers.Count, back.Rooms[1].Loudspeakers.Count);
             Loudspeaker loaded = back.Rooms[1].Loudspeakers[1];
-            Assert.Equal(new object[] { edited.w, 2.5f, edited.aa, 6f, "100V", "6W", true },
-                new object[] { loaded.w, loaded.z, loaded.aa, loaded.y, loaded.t, loaded.u, loaded.az_ });
+            Assert.Equal(new object[] { edited.Type, 2.5f, edited.Y, 6f, "100V", "6W", true },
+                new object[] { loaded.Type, loaded.X, loaded.Y, loaded.Gain, loaded.TrafoKey, loaded.TapKey, loaded.Muted });
         }
 
         [Fact]
@@ -91,18 +91,18 @@ namespace EASE.Address.Tests.Application
             project.Mapping.SpeakerArrangement.OverlapType = OverlapType.NoBlanks;
             string file = TempFile();
             project.Save(file);
-            var chosen = EASEAddress.rr.aw_;
+            var chosen = EASEAddress.LoudspeakerTypes.LastChosen;
             // A type without a transformer, as chosen last in the speaker dialog.
-            EASEAddress.rr.aw_ = EASEAddress.rr.av_.Find(m => m.Name.StartsWith("Ceiling 4 in"));
+            EASEAddress.LoudspeakerTypes.LastChosen = EASEAddress.LoudspeakerTypes.All.Find(m => m.Name.StartsWith("Ceiling 4 in"));
             try
             {
                 project.Load(file);
             }
             finally
             {
-                EASEAddress.rr.aw_ = chosen;
+                EASEAddress.LoudspeakerTypes.LastChosen = chosen;
             }
-            Assert.Equal(100.0, project.Mapping.NetworkVoltage.c);
+            Assert.Equal(100.0, project.Mapping.NetworkVoltage.Volts);
             Assert.Same(chosen, project.Mapping.GLLMetaData);
         }
 

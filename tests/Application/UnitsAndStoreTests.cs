@@ -93,10 +93,10 @@ namespace EASE.Address.Tests.Application
             grid[0, 1, 1] = 81.25f;
             grid[1, 2, 0] = float.NaN;
             grid[1, 0, 1] = float.NegativeInfinity;
-            float[,,] back = SBProperties.x(SBProperties.w(grid));
+            float[,,] back = SBProperties.ParseArray(SBProperties.FormatArray(grid));
             Assert.Equal(new[] { 2, 3, 2 }, new[] { back.GetLength(0), back.GetLength(1), back.GetLength(2) });
             Assert.Equal(grid, back);
-            Assert.Equal("", SBProperties.w(null));
+            Assert.Equal("", SBProperties.FormatArray(null));
         }
 
         [Fact]
@@ -117,10 +117,10 @@ namespace EASE.Address.Tests.Application
         public void AWeightingPerBand()
         {
             int k1000 = EASEAddress.FrequencyViewScale.GetBandIndex(1000);
-            Assert.Equal(0.0, EASEAddress.ea[k1000], 1);
+            Assert.Equal(0.0, EASEAddress.AWeighting[k1000], 1);
             // The lowest band lies at 99.2 Hz, where the A-weighting is about -19.3 dB (-19.1 at 100 Hz).
-            Assert.InRange(EASEAddress.ea[0], -19.4, -19.1);
-            Assert.Equal(EASEAddress.FrequencyViewScale.NumberOfBands, EASEAddress.ea.Length);
+            Assert.InRange(EASEAddress.AWeighting[0], -19.4, -19.1);
+            Assert.Equal(EASEAddress.FrequencyViewScale.NumberOfBands, EASEAddress.AWeighting.Length);
         }
     }
 }

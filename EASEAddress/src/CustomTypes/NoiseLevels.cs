@@ -5,6 +5,6 @@ namespace S3.CustomTypes
     /// </summary>
     public class NoiseLevels
     {
-        public readonly float[] bd_ = new float[EASE.EASEAddress.FrequencyViewScale.NumberOfBands];
+        public readonly float[] Levels = new float[EASE.EASEAddress.FrequencyViewScale.NumberOfBands];
     }
 }

@@ -68,7 +68,7 @@ namespace S3.GUI
     /// <summary>
     /// What a layer paints with: the graphics, set to the axes' values (x right, y up) on a front
     /// layer and to pixels otherwise, the chart's bounds in pixels, and the conversion from the
-    /// axes' values to pixels (__nbd73…).
+    /// axes' values to pixels.
     /// </summary>
     public class LayerPaintEventArgs : EventArgs
     {
@@ -76,14 +76,14 @@ namespace S3.GUI
         {
             Graphics = graphics;
             TranslatedClipBounds = translatedClipBounds;
-            __nbd7333b06d436e7cae2560e0 = new ValueToPixel(valueToPixel);
+            ValueToPixel = new ValueToPixel(valueToPixel);
         }
 
         public Graphics Graphics { get; }
 
         public Rectangle TranslatedClipBounds { get; }
 
-        public readonly ValueToPixel __nbd7333b06d436e7cae2560e0;
+        public readonly ValueToPixel ValueToPixel;
     }
 
     public class ValueToPixel
@@ -96,7 +96,7 @@ namespace S3.GUI
         }
 
         /// <summary>The pixel of a point given in the axes' values.</summary>
-        public Point __nd3bff2f46df9d97c71c9e1e2(PointF value)
+        public Point Convert(PointF value)
         {
             PointF[] points = { value };
             matrix.TransformPoints(points);
@@ -128,16 +128,16 @@ namespace S3.GUI
         public static readonly StringFormat CenteredStringFormat = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
 
         /// <summary>Centred below the point.</summary>
-        public static readonly StringFormat __n31f3e944208936b5ff53cfaf = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Near };
+        public static readonly StringFormat TopCenterStringFormat = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Near };
 
         /// <summary>Ending at the point, centred across it.</summary>
-        public static readonly StringFormat __nffdd50dda2e596e1a951fe52 = new StringFormat { Alignment = StringAlignment.Far, LineAlignment = StringAlignment.Center };
+        public static readonly StringFormat MiddleRightStringFormat = new StringFormat { Alignment = StringAlignment.Far, LineAlignment = StringAlignment.Center };
 
         /// <summary>Centred above the point.</summary>
-        public static readonly StringFormat __na6e6d93557fd8f8dac766a7b = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Far };
+        public static readonly StringFormat BottomCenterStringFormat = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Far };
 
         /// <summary>The size of a text in pixels.</summary>
-        public static SizeF __naa52cd823b66ae2f51565341(string text, Font font)
+        public static SizeF MeasureText(string text, Font font)
         {
             using (var bitmap = new Bitmap(1, 1))
             using (Graphics graphics = Graphics.FromImage(bitmap))
@@ -145,15 +145,15 @@ namespace S3.GUI
         }
 
         /// <summary>The width of a text in whole pixels.</summary>
-        public static int __n42dc869db5c3559c5d8cc69d(string text, Font font)
+        public static int TextWidth(string text, Font font)
         {
-            return (int)Math.Ceiling(__naa52cd823b66ae2f51565341(text, font).Width);
+            return (int)Math.Ceiling(MeasureText(text, font).Width);
         }
 
         /// <summary>The height of a text in whole pixels.</summary>
-        public static int __n216a6bbd2653609466e44d1a(string text, Font font)
+        public static int TextHeight(string text, Font font)
         {
-            return (int)Math.Ceiling(__naa52cd823b66ae2f51565341(text, font).Height);
+            return (int)Math.Ceiling(MeasureText(text, font).Height);
         }
     }
 
@@ -192,13 +192,13 @@ namespace S3.GUI
         }
 
         /// <summary>Removes the frequency axis ticks.</summary>
-        public void __n42dc869db5c3559c5d8cc69d()
+        public void ClearFrequencyAxisTicks()
         {
             SetFrequencyAxisTicks(new List<ChartTick>());
         }
 
         /// <summary>Paints the chart again after its axes changed.</summary>
-        public void __n216a6bbd2653609466e44d1a()
+        public void RefreshAxes()
         {
             Invalidate();
         }

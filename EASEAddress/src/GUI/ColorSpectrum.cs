@@ -19,7 +19,7 @@ namespace S3.GUI
         }
 
         /// <summary>The colour of a value.</summary>
-        public Color __n02b12c6625d8eb937a299901(float value)
+        public Color GetColor(float value)
         {
             float t = High > Low ? Math.Max(0, Math.Min(1, (value - Low) / (High - Low))) : 0;
             // Hue runs from 240 degrees (blue) down to 0 (red).

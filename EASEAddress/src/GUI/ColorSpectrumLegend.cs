@@ -30,7 +30,7 @@ namespace S3.GUI
             using (var pen = new Pen(Color.Empty))
                 for (int y = 0; y < bar.Height; y++)
                 {
-                    pen.Color = ColorSpectrum.__n02b12c6625d8eb937a299901(ColorSpectrum.High - (ColorSpectrum.High - ColorSpectrum.Low) * y / bar.Height);
+                    pen.Color = ColorSpectrum.GetColor(ColorSpectrum.High - (ColorSpectrum.High - ColorSpectrum.Low) * y / bar.Height);
                     graphics.DrawLine(pen, bar.Left, bar.Top + y, bar.Right, bar.Top + y);
                 }
             graphics.DrawRectangle(Pens.Black, bar);

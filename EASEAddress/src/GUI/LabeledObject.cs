@@ -6,12 +6,12 @@ namespace S3.GUI
         private readonly string label;
 
         /// <summary>The object.</summary>
-        public readonly object d;
+        public readonly object Value;
 
         public LabeledObject(string label, object value)
         {
             this.label = label;
-            d = value;
+            Value = value;
         }
 
         public override string ToString()

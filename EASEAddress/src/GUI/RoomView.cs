@@ -183,8 +183,8 @@ namespace S3.GUI
                 foreach (Loudspeaker speaker in room.Loudspeakers)
                 {
                     float r = 6 / scale;
-                    g.FillEllipse(speaker.az_ ? Brushes.LightGray : Brushes.White, speaker.z - r, speaker.aa - r, 2 * r, 2 * r);
-                    g.DrawEllipse(pen, speaker.z - r, speaker.aa - r, 2 * r, 2 * r);
+                    g.FillEllipse(speaker.Muted ? Brushes.LightGray : Brushes.White, speaker.X - r, speaker.Y - r, 2 * r, 2 * r);
+                    g.DrawEllipse(pen, speaker.X - r, speaker.Y - r, 2 * r, 2 * r);
                 }
             foreach (ReferenceCursor cursor in room.ReferenceCursors)
                 cursor.PaintMovableObject(g);
@@ -212,7 +212,7 @@ namespace S3.GUI
                     {
                         float level = averaged.Levels[i, j];
                         if (float.IsNaN(level) || float.IsInfinity(level)) continue;
-                        brush.Color = colors.__n02b12c6625d8eb937a299901(level);
+                        brush.Color = colors.GetColor(level);
                         g.FillRectangle(brush, result.MappingBounds.X + (i + 0.5f) * cell - size / 2, result.MappingBounds.Y + (j + 0.5f) * cell - size / 2, size, size);
                     }
             g.Restore(state);

@@ -96,10 +96,10 @@ namespace EASE.Address.Objects
                 graphics.SetClip(objectReference);
                 for (int j = 0; j < list.Count; j++)
                 {
-                    float radius = list[j].n(num);
-                    // The circles are drawn in the same transformed space as the polygon, so z, aa
+                    float radius = list[j].CoverageRadius(num);
+                    // The circles are drawn in the same transformed space as the polygon, so X, Y
                     // and the radius must share the polygon's pixel units.
-                    graphics.FillEllipse(Brushes.Black, (list[j].z - radius), (list[j].aa - radius), (2f * radius), (2f * radius));
+                    graphics.FillEllipse(Brushes.Black, (list[j].X - radius), (list[j].Y - radius), (2f * radius), (2f * radius));
                 }
                 int num4 = 0;
                 bitmapdata = image.LockBits(new Rectangle(0, 0, length, length), ImageLockMode.ReadOnly, PixelFormat.Format32bppRgb);

@@ -113,9 +113,9 @@ namespace EASE.Address.Objects
                     break;
             }
 
-            // Base step is the rounded tenth of the square root of bc(), at least 1; e.g. bc() =
+            // Base step is the rounded tenth of the square root of GetFloorArea(), at least 1; e.g. GetFloorArea() =
             // 400 gives 2, so Medium gives steps 2, 1, 0.5, 0.25.
-            float num2 = (float) Math.Max(1.0, Math.Round((double) (0.1 * Math.Sqrt((double) this.room.bc()))));
+            float num2 = (float) Math.Max(1.0, Math.Round((double) (0.1 * Math.Sqrt((double) this.room.GetFloorArea()))));
             return (numArray[level] * num2);
         }
 
@@ -234,7 +234,7 @@ namespace EASE.Address.Objects
                             e.Cancel = true;
                             return;
                         }
-                        if (EASEAddress.rz == 1)
+                        if (EASEAddress.SlowMapping == 1)
                         {
                             // Throttles this mode to give other threads time.
                             Thread.Sleep(10);
@@ -251,9 +251,9 @@ namespace EASE.Address.Objects
                             rect.Y = num23 - ((0.51f * num5) * num19);
                             // Points whose cell misses the area get negative infinity in every
                             // band instead of being computed.
-                            if (this.room.bw(rect))
+                            if (this.room.CellTouchesFloor(rect))
                             {
-                                levels = this.room.bo(f, num23);
+                                levels = this.room.GetLevelsAt(f, num23);
                             }
                             else
                             {
@@ -311,25 +311,25 @@ namespace EASE.Address.Objects
             SortedList<float, int> list4 = new SortedList<float, int>();
             for (int i = 0; i < this.room.Loudspeakers.Count; i++)
             {
-                if (!this.room.Loudspeakers[i].x)
+                if (!this.room.Loudspeakers[i].IsArranged)
                 {
                     continue;
                 }
-                if (!list.ContainsKey(this.room.Loudspeakers[i].z))
+                if (!list.ContainsKey(this.room.Loudspeakers[i].X))
                 {
-                    list[this.room.Loudspeakers[i].z] = 1;
+                    list[this.room.Loudspeakers[i].X] = 1;
                 }
                 else
                 {
-                    list[this.room.Loudspeakers[i].z]++;
+                    list[this.room.Loudspeakers[i].X]++;
                 }
-                if (!list2.ContainsKey(this.room.Loudspeakers[i].aa))
+                if (!list2.ContainsKey(this.room.Loudspeakers[i].Y))
                 {
-                    list2[this.room.Loudspeakers[i].aa] = 1;
+                    list2[this.room.Loudspeakers[i].Y] = 1;
                 }
                 else
                 {
-                    list2[this.room.Loudspeakers[i].aa]++;
+                    list2[this.room.Loudspeakers[i].Y]++;
                 }
             }
             origin = PointF.Empty;

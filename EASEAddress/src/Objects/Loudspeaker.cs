@@ -5,30 +5,30 @@ using EASE.Base.GLL;
 namespace EASE.Address.Objects
 {
     /// <summary>
-    /// A ceiling loudspeaker of a room: its type w, its place z, aa (x and y in metres) at the
-    /// height Height, and how it is driven: a gain y in dB on a low-impedance line, or a
-    /// transformer t and tap u on a 70 V or 100 V line. A muted one (az_) sounds nowhere.
+    /// A ceiling loudspeaker of a room: its type, its place X, Y (in metres) at the height
+    /// Height, and how it is driven: a gain in dB on a low-impedance line, or a transformer and
+    /// tap on a 70 V or 100 V line. A muted one sounds nowhere.
     /// </summary>
     public class Loudspeaker
     {
         private double[] yCurveEQ;
 
-        public GLLMetadata w;
-        public float z;
-        public float aa;
+        public GLLMetadata Type;
+        public float X;
+        public float Y;
         public float Height;
-        public float y;
-        public string t = "";
-        public string u = "";
-        public bool az_;
+        public float Gain;
+        public string TrafoKey = "";
+        public string TapKey = "";
+        public bool Muted;
         /// <summary>Whether the loudspeaker stands where its arrangement laid it out.</summary>
-        public bool x = true;
+        public bool IsArranged = true;
 
         public Loudspeaker(GLLMetadata type, float x, float y, float z)
         {
-            w = type;
-            this.z = x;
-            aa = y;
+            Type = type;
+            X = x;
+            Y = y;
             Height = z;
         }
 
@@ -40,13 +40,13 @@ namespace EASE.Address.Objects
 
         public void SetGain(float gain)
         {
-            y = gain;
+            Gain = gain;
         }
 
         public void SetTapAndTrafoKey(string trafoKey, string tapKey)
         {
-            t = trafoKey;
-            u = tapKey;
+            TrafoKey = trafoKey;
+            TapKey = tapKey;
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace EASE.Address.Objects
         /// </summary>
         public bool SetDelayAccordingToBoxType(NetworkVoltage voltage)
         {
-            return voltage.c <= 0 || Tap(voltage) != null;
+            return voltage.Volts <= 0 || Tap(voltage) != null;
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace EASE.Address.Objects
         /// </summary>
         public bool SetDelayRelatedToFourSpeaker(NetworkVoltage voltage)
         {
-            string[] keys = w.i(voltage);
+            string[] keys = Type.GetTrafoAndTapKeys(voltage);
             if (keys == null)
                 return false;
             SetTapAndTrafoKey(keys[0], keys[1]);
@@ -74,55 +74,55 @@ namespace EASE.Address.Objects
         /// Whether the loudspeaker can be driven on this line once its type changed: as it is set,
         /// or with the transformer and tap the new type names for the line.
         /// </summary>
-        public bool i(NetworkVoltage voltage)
+        public bool CanBeDriven(NetworkVoltage voltage)
         {
             return SetDelayAccordingToBoxType(voltage) || SetDelayRelatedToFourSpeaker(voltage);
         }
 
         /// <summary>The radius covered on a plane the given distance below the loudspeaker.</summary>
-        public float n(float distance)
+        public float CoverageRadius(float distance)
         {
-            return w.BoxType.GetIRHeadroom(distance);
+            return Type.BoxType.GetIRHeadroom(distance);
         }
 
         public void SaveToSBProperties(ref SBProperties dest, string person)
         {
-            dest.SetValue(person + ".Type", w.Name);
-            dest.SetGeometryValue(person + ".X", z);
-            dest.SetGeometryValue(person + ".Y", aa);
-            dest.SetGeometryValue(person + ".Gain", y);
-            dest.SetValue(person + ".TrafoKey", t);
-            dest.SetValue(person + ".TapKey", u);
-            dest.Set(person + ".Muted", az_);
+            dest.SetValue(person + ".Type", Type.Name);
+            dest.SetGeometryValue(person + ".X", X);
+            dest.SetGeometryValue(person + ".Y", Y);
+            dest.SetGeometryValue(person + ".Gain", Gain);
+            dest.SetValue(person + ".TrafoKey", TrafoKey);
+            dest.SetValue(person + ".TapKey", TapKey);
+            dest.Set(person + ".Muted", Muted);
         }
 
         /// <summary>A saved loudspeaker of the room, at its ceiling; the room's type stands in for an unknown one.</summary>
         public static Loudspeaker LoadFromSBProperties(SBProperties source, string person, Room room)
         {
             string type = source.GetValue(person + ".Type", "");
-            var speaker = new Loudspeaker(EASEAddress.rr.av_.Find(m => m.Name == type) ?? room.GLLMetaData,
+            var speaker = new Loudspeaker(EASEAddress.LoudspeakerTypes.All.Find(m => m.Name == type) ?? room.GLLMetaData,
                 source.GetGeometryValueDouble(person + ".X", 0), source.GetGeometryValueDouble(person + ".Y", 0), room.Height2);
-            speaker.y = source.GetGeometryValueDouble(person + ".Gain", 0);
+            speaker.Gain = source.GetGeometryValueDouble(person + ".Gain", 0);
             speaker.SetTapAndTrafoKey(source.GetValue(person + ".TrafoKey", ""), source.GetValue(person + ".TapKey", ""));
-            speaker.az_ = source.Is(person + ".Muted", false);
+            speaker.Muted = source.Is(person + ".Muted", false);
             speaker.SetYCurveEQ(room.YCurveEQ);
             return speaker;
         }
 
         public PointF XYConstraints()
         {
-            return new PointF(z, aa);
+            return new PointF(X, Y);
         }
 
         /// <summary>The tap the loudspeaker is set to at this line voltage; null when none.</summary>
         private TapSetting Tap(NetworkVoltage voltage)
         {
-            GLLTransformer transformer = w.n.__nff8c0dca41cfb35f2bafe21d.__n71394a12a41de5bfdcc1a7e6.Find(tr => tr.Key == t);
+            GLLTransformer transformer = Type.Data.SystemData.Transformers.Find(tr => tr.Key == TrafoKey);
             if (transformer == null)
                 return null;
-            TapSettingBuffer taps = transformer.__n42dc869db5c3559c5d8cc69d(voltage.c, w.n.__nff8c0dca41cfb35f2bafe21d.__n3750e03a0135a49769112a84[0].__nd22ac7780c3e6822dc147a2d[0].__n216a6bbd2653609466e44d1a[0].__n216a6bbd2653609466e44d1a, GLLManager.aea);
+            TapSettingBuffer taps = transformer.GetTaps(voltage.Volts, Type.Data.SystemData.Inputs[0].Configurations[0].Values[0].Value, GLLManager.DefaultTapMode);
             for (int i = 0; i < taps.Count; i++)
-                if (taps[i].Key == u)
+                if (taps[i].Key == TapKey)
                     return taps[i];
             return null;
         }
@@ -130,16 +130,16 @@ namespace EASE.Address.Objects
         /// <summary>The power in W it is driven with: its tap on a line, 1 W raised by the gain otherwise.</summary>
         public double Power(NetworkVoltage voltage)
         {
-            if (voltage.c <= 0)
-                return Math.Pow(10, 0.1 * y);
+            if (voltage.Volts <= 0)
+                return Math.Pow(10, 0.1 * Gain);
             TapSetting tap = Tap(voltage);
             return tap == null ? 0 : tap.Power;
         }
 
         /// <summary>The tap and the transformer it is set to, as the report lists them.</summary>
-        public string h()
+        public string TapDescription()
         {
-            return string.Format("{0} ({1})", u, t);
+            return string.Format("{0} ({1})", TapKey, TrafoKey);
         }
 
         /// <summary>
@@ -148,14 +148,14 @@ namespace EASE.Address.Objects
         /// </summary>
         public double[] GetLevels(float px, float py, float pz, double power)
         {
-            double dx = px - z, dy = py - aa, dz = Height - pz;
+            double dx = px - X, dy = py - Y, dz = Height - pz;
             double distance = Math.Max(Math.Sqrt(dx * dx + dy * dy + dz * dz), 0.1);
             double angle = Math.Acos(Math.Min(1, Math.Abs(dz) / distance));
             double powerAndDistance = 10 * Math.Log10(power) - 20 * Math.Log10(distance);
             double[] levels = new double[EASEAddress.FrequencyViewScale.NumberOfBands];
             for (int band = 0; band < levels.Length; band++)
             {
-                levels[band] = w.BoxType.GetLevel(EASEAddress.FrequencyViewScale.GetFrequency(band), angle) + powerAndDistance;
+                levels[band] = Type.BoxType.GetLevel(EASEAddress.FrequencyViewScale.GetFrequency(band), angle) + powerAndDistance;
                 if (yCurveEQ != null)
                     levels[band] += yCurveEQ[band];
             }

@@ -13,30 +13,25 @@ namespace EASE.Address.Objects
 
     /// <summary>
     /// A mapping pass averaged over its bands: one level per grid point (negative infinity
-    /// outside the area), the lowest and highest of them, and the grid the pass covered (d, e:
-    /// first x and y index, f: step, g, h: grid size).
+    /// outside the area), the lowest and highest of them, and the grid the pass covered (its
+    /// first x and y index, its step and the grid's size).
     /// </summary>
     public class MappingAveragedData
     {
         public readonly float[,] Levels;
         public readonly float Minimum;
         public readonly float Maximum;
-        public int d;
-        public int e;
-        public int f;
-        public int g;
-        public int h;
+        public int FirstX;
+        public int FirstY;
+        public int Step;
+        public int SizeX;
+        public int SizeY;
 
         public MappingAveragedData(float[,] levels, float minimum, float maximum)
         {
             Levels = levels;
             Minimum = minimum;
             Maximum = maximum;
-        }
-
-        public MappingAveragedData a()
-        {
-            return this;
         }
 
         /// <summary>
@@ -47,7 +42,7 @@ namespace EASE.Address.Objects
         {
             double power = 0;
             for (int i = 0; i < levels.Length; i++)
-                power += Math.Pow(10, 0.1 * (weighting == FrequencyWeighting.AWeighted ? levels[i] + EASEAddress.ea[i] : levels[i]));
+                power += Math.Pow(10, 0.1 * (weighting == FrequencyWeighting.AWeighted ? levels[i] + EASEAddress.AWeighting[i] : levels[i]));
             return 10 * Math.Log10(power);
         }
     }

@@ -54,7 +54,7 @@ namespace EASE.Address.Objects
             string serializedValues = properties.GetValue(path + ".Values", "");
             if (serializedValues.Length > 0)
             {
-                this.Values = SBProperties.x(serializedValues);                
+                this.Values = SBProperties.ParseArray(serializedValues);                
             }
             else
             {
@@ -70,7 +70,7 @@ namespace EASE.Address.Objects
             properties.SetGeometryValue(path + ".MappingBounds.Y", this.MappingBounds.Y);
             properties.SetGeometryValue(path + ".MappingBounds.Width", this.MappingBounds.Width);
             properties.SetGeometryValue(path + ".MappingBounds.Height", this.MappingBounds.Height);
-            properties.SetValue(path + ".Values", SBProperties.w(this.Values));
+            properties.SetValue(path + ".Values", SBProperties.FormatArray(this.Values));
         }
 
 
@@ -134,7 +134,7 @@ namespace EASE.Address.Objects
                 {
                     for (int k = index; k <= num5; k++)
                     {
-                        num7 += Math.Pow(10.0, 0.1 * noiseLevels.bd_[k]);
+                        num7 += Math.Pow(10.0, 0.1 * noiseLevels.Levels[k]);
                     }
                     // Noise bands summed as powers and turned back to dB, e.g. two 40 dB bands
                     // give about 43 dB.
@@ -159,14 +159,14 @@ namespace EASE.Address.Objects
                                 objectReference[i, j] = Values[i, j, index];
                                 if (AWeighted)
                                 {
-                                    objectReference[i, j] += EASEAddress.ea[index];
+                                    objectReference[i, j] += EASEAddress.AWeighting[index];
                                 }
                             }
                             else
                             {
                                 for (int num11 = index; num11 <= num5; num11++)
                                 {
-                                    double d = AWeighted ? (Values[i, j, num11] + EASEAddress.ea[num11]) : Values[i, j, num11];
+                                    double d = AWeighted ? (Values[i, j, num11] + EASEAddress.AWeighting[num11]) : Values[i, j, num11];
                                     // Bands are added as powers; two equal 60 dB bands give about
                                     // 63 dB.
                                     num10 += Math.Pow(10.0, 0.1 * d);
@@ -191,13 +191,13 @@ namespace EASE.Address.Objects
                 }
                 // With no point averaged, the min stays float.MaxValue and the max float.MinValue.
                 this.averagedData = new MappingAveragedData(objectReference, num6, single4);
-                this.averagedData.d = this.FirstX;
-                this.averagedData.e = this.FirstY;
-                this.averagedData.f = this.LevelInterval;
-                this.averagedData.g = this.Values.GetLength(0);
-                this.averagedData.h = this.Values.GetLength(1);
+                this.averagedData.FirstX = this.FirstX;
+                this.averagedData.FirstY = this.FirstY;
+                this.averagedData.Step = this.LevelInterval;
+                this.averagedData.SizeX = this.Values.GetLength(0);
+                this.averagedData.SizeY = this.Values.GetLength(1);
             }
-            return averagedData.a();
+            return averagedData;
         }
     }
 }

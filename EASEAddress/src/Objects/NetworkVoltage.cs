@@ -3,7 +3,7 @@ using System.Globalization;
 namespace EASE.Address.Objects
 {
     /// <summary>
-    /// The nominal voltage of the loudspeaker line of a room: c in volts and d as text. Standard,
+    /// The nominal voltage of the loudspeaker line of a room: in volts and as text. Standard,
     /// 0 V, is a low-impedance line without transformers, where loudspeakers get a gain instead of
     /// a tap.
     /// </summary>
@@ -11,16 +11,16 @@ namespace EASE.Address.Objects
     {
         public static readonly NetworkVoltage Standard = new NetworkVoltage(0);
 
-        public readonly double c;
+        public readonly double Volts;
 
         public NetworkVoltage(double volts)
         {
-            c = volts;
+            Volts = volts;
         }
 
-        public string d
+        public string Text
         {
-            get { return c > 0 ? c.ToString("0.#", CultureInfo.InvariantCulture) + " V" : "Low impedance"; }
+            get { return Volts > 0 ? Volts.ToString("0.#", CultureInfo.InvariantCulture) + " V" : "Low impedance"; }
         }
     }
 }

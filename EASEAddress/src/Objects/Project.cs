@@ -77,13 +77,13 @@ namespace EASE.Address.Objects
         public static readonly ColorSpectrum LevelColors = new ColorSpectrum(60, 100);
 
         /// <summary>How many loudspeakers of each type the rooms hold.</summary>
-        public List<LoudspeakerCount> b()
+        public List<LoudspeakerCount> GetLoudspeakerCounts()
         {
             return LoudspeakerCount.Of(Rooms.SelectMany(r => r.Loudspeakers));
         }
 
         /// <summary>The rooms side by side, each in a cell three quarters as high as wide.</summary>
-        public Bitmap c(int resolution)
+        public Bitmap GetOverviewBitmap(int resolution)
         {
             int cell = resolution / Math.Max(1, Rooms.Count);
             var bitmap = new Bitmap(resolution, Math.Max(1, 3 * cell / 4));

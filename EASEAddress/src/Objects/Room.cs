@@ -37,7 +37,7 @@ namespace EASE.Address.Objects
         public SpeakerArrangement SpeakerArrangement { get; } = new SpeakerArrangement();
 
         /// <summary>The loudspeaker type the arrangement lays out; in a new room the one chosen last.</summary>
-        public GLLMetadata GLLMetaData { get; set; } = EASEAddress.rr.aw_;
+        public GLLMetadata GLLMetaData { get; set; } = EASEAddress.LoudspeakerTypes.LastChosen;
 
         /// <summary>The corners of the floor; a layout needs at least three.</summary>
         public int DefinedSpeakers { get { return boundary.Length; } }
@@ -54,7 +54,7 @@ namespace EASE.Address.Objects
         public double[] YCurveEQ { get; set; }
 
         /// <summary>Whether the loudspeakers are set by a gain rather than a transformer tap: on a low-impedance line.</summary>
-        public bool UseThisSpeakerLocal { get { return NetworkVoltage.c <= 0; } }
+        public bool UseThisSpeakerLocal { get { return NetworkVoltage.Volts <= 0; } }
 
         public FrequencyWeighting FrequencyWeighting
         {
@@ -81,12 +81,12 @@ namespace EASE.Address.Objects
         {
             double[] levels = GetFrequencyResponse(x, y, Balloon.MaxRayCount);
             for (int band = 0; band < levels.Length; band++)
-                levels[band] -= noise.bd_[band];
+                levels[band] -= noise.Levels[band];
             return levels;
         }
 
         /// <summary>The floor area in square metres.</summary>
-        public float bc()
+        public float GetFloorArea()
         {
             double area = 0;
             for (int i = 0, j = boundary.Length - 1; i < boundary.Length; j = i++)
@@ -95,7 +95,7 @@ namespace EASE.Address.Objects
         }
 
         /// <summary>Whether a cell of the mapping grid touches the floor.</summary>
-        public bool bw(RectangleF cell)
+        public bool CellTouchesFloor(RectangleF cell)
         {
             PointF[] corners = { new PointF(cell.X + cell.Width / 2, cell.Y + cell.Height / 2), cell.Location,
                 new PointF(cell.Right, cell.Top), new PointF(cell.Right, cell.Bottom), new PointF(cell.Left, cell.Bottom) };
@@ -103,7 +103,7 @@ namespace EASE.Address.Objects
         }
 
         /// <summary>The level per band at a point of the listener plane, from all loudspeakers.</summary>
-        public double[] bo(float x, float y)
+        public double[] GetLevelsAt(float x, float y)
         {
             return GetFrequencyResponse(x, y, Balloon.MaxRayCount);
         }
@@ -112,23 +112,23 @@ namespace EASE.Address.Objects
         /// The largest ratio by which the line voltage falls short at a loudspeaker, and that
         /// loudspeaker's index; the line is taken as lossless.
         /// </summary>
-        public double cx_ = 1;
-        public int cy_;
+        public double VoltageShortfall = 1;
+        public int VoltageShortfallIndex;
 
         /// <summary>The power in W the loudspeakers are driven with, muted ones too when asked.</summary>
-        public double bm(bool withMuted)
+        public double GetTotalPower(bool withMuted)
         {
-            return Loudspeakers.Where(l => withMuted || !l.az_).Sum(l => l.Power(NetworkVoltage));
+            return Loudspeakers.Where(l => withMuted || !l.Muted).Sum(l => l.Power(NetworkVoltage));
         }
 
         /// <summary>How many loudspeakers of each type the room holds.</summary>
-        public List<LoudspeakerCount> cm_
+        public List<LoudspeakerCount> LoudspeakerCounts
         {
             get { return LoudspeakerCount.Of(Loudspeakers); }
         }
 
         /// <summary>The room's plan with its mapped levels, resolution pixels on the longer side.</summary>
-        public Bitmap bj(int resolution)
+        public Bitmap GetPlanBitmap(int resolution)
         {
             RectangleF bounds = RoomView.FloorBounds(boundary);
             float scale = resolution / Math.Max(Math.Max(bounds.Width, bounds.Height), 0.1f);
@@ -142,7 +142,7 @@ namespace EASE.Address.Objects
         }
 
         /// <summary>The distribution of the mapped levels, resolution by a third of it.</summary>
-        public Bitmap bk(int resolution)
+        public Bitmap GetDistributionBitmap(int resolution)
         {
             var bitmap = new Bitmap(resolution, resolution / 3);
             using (var graph = new Chart2D_DistributionGraph { Size = bitmap.Size })
@@ -185,7 +185,7 @@ namespace EASE.Address.Objects
         {
             double[] power = new double[EASEAddress.FrequencyViewScale.NumberOfBands];
             var point = new PointF(x, y);
-            foreach (Loudspeaker speaker in Loudspeakers.Where(l => !l.az_).OrderBy(l => Geometry2DHelper.DistanceSquared(point, l.XYConstraints())).Take(maxRays))
+            foreach (Loudspeaker speaker in Loudspeakers.Where(l => !l.Muted).OrderBy(l => Geometry2DHelper.DistanceSquared(point, l.XYConstraints())).Take(maxRays))
             {
                 double[] levels = speaker.GetLevels(x, y, Height1, speaker.Power(NetworkVoltage));
                 for (int band = 0; band < power.Length; band++)
@@ -232,7 +232,7 @@ namespace EASE.Address.Objects
                 dest.SetGeometryValue(person + ".Polygon." + i + ".Y", boundary[i].Y);
             }
             CeilingGrid.Checkpoint(ref dest, person + ".CeilingGrid");
-            dest.SetGeometryValue(person + ".NetworkVoltage", (float)NetworkVoltage.c);
+            dest.SetGeometryValue(person + ".NetworkVoltage", (float)NetworkVoltage.Volts);
             if (MappingResult != null)
                 MappingResult.Serialize(ref dest, person + ".Mapping");
             SpeakerArrangement.SaveToSBProperties(ref dest, person + ".SpeakerArrangement");
@@ -269,7 +269,7 @@ namespace EASE.Address.Objects
             }
             // The type is read first: the arrangement lays the loudspeakers out as it loads.
             string type = source.GetValue(person + ".LoudspeakerType", "");
-            GLLMetaData = EASEAddress.rr.av_.Find(m => m.Name == type) ?? GLLMetaData;
+            GLLMetaData = EASEAddress.LoudspeakerTypes.All.Find(m => m.Name == type) ?? GLLMetaData;
             SpeakerArrangement.LoadFromSBProperties(source, person + ".SpeakerArrangement");
             int cursors = source.GetIntegerValue(person + ".ReferenceCursors", 0);
             if (cursors > 0)

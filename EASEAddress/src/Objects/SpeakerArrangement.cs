@@ -412,8 +412,8 @@ namespace EASE.Address.Objects
 			{
 				// Where the room's ceiling grid is on, each loudspeaker goes to its grid position.
 				PointF gridPosition = room.CeilingGrid.GridCenterPosition(loudspeakers[i].XYConstraints());
-				loudspeakers[i].z = gridPosition.X;
-				loudspeakers[i].aa = gridPosition.Y;
+				loudspeakers[i].X = gridPosition.X;
+				loudspeakers[i].Y = gridPosition.Y;
 
 				if (room.YCurveEQ != null)
 					loudspeakers[i].SetYCurveEQ(room.YCurveEQ);

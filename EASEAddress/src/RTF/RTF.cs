@@ -52,12 +52,12 @@ namespace EASE.Address.RTF
         /// </summary>
         public static int PageTextWidth = 9412 ; //= 16 * 567 + 20;
         /// <summary>Paragraph flags: centred, right-aligned, left-aligned.</summary>
-        public static int zq = 1;
-        public static int zr = 2;
-        public static int zs = 0;
+        public static int ParaCenter = 1;
+        public static int ParaRight = 2;
+        public static int ParaLeft = 0;
         /// <summary>Cell flags: the first cell of a vertical merge, and a cell merged into it.</summary>
-        public static int aai = 1;
-        public static int aaj = 2;
+        public static int CellMergeFirst = 1;
+        public static int CellMerged = 2;
 
         public static int RcgNewDoc() => RCG32.RcgNewDoc();
 

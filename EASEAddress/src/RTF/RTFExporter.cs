@@ -67,14 +67,14 @@ namespace EASE.Address.RTF
             else
             {
                 RTF.RcgTextFont(doc, "Arial", 14, 0, 1);
-                RTF.RcgParaFlags(doc, RTF.zq);
+                RTF.RcgParaFlags(doc, RTF.ParaCenter);
                 RTF.RcgInsertText(doc, Environment.NewLine + Environment.NewLine);
             }
             RTF.RcgTextFont(doc, "Arial", 14, 0, 1);
             RTF.RcgTextColor(doc, 0, 0);
-            RTF.RcgParaFlags(doc, RTF.zq);
+            RTF.RcgParaFlags(doc, RTF.ParaCenter);
             RTF.RcgInsertText(doc, string.Format("{0}: {1}", Strings.dt, room.Name) + Environment.NewLine + Environment.NewLine);
-            RTF.RcgParaFlags(doc, RTF.zq);
+            RTF.RcgParaFlags(doc, RTF.ParaCenter);
             // The room image is scaled so that its longer side equals RTF.PageTextWidth and the aspect ratio
             // is kept; for example a 2000 x 1000 bitmap gives a width of RTF.PageTextWidth and a height of
             // RTF.PageTextWidth / 2. This reads roomBitmaps[roomIndex], so SaveRoomImage must have run for
@@ -93,7 +93,7 @@ namespace EASE.Address.RTF
             filename = this.Filename + string.Format(".Distribution_{0}.bmp", roomIndex);
             RTF.RcgInsertPictFile(doc, filename, width, height, 0);
             RTF.RcgInsertText(doc, Environment.NewLine + Environment.NewLine);
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, RTF.PageTextWidth - this.labelColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
@@ -109,7 +109,7 @@ namespace EASE.Address.RTF
             RTF.RcgInsertText(doc, room.Name);
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, RTF.PageTextWidth - this.labelColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
@@ -125,7 +125,7 @@ namespace EASE.Address.RTF
             RTF.RcgInsertText(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.Height2), UnitHelper.LengthTag));
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, RTF.PageTextWidth - this.labelColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
@@ -141,7 +141,7 @@ namespace EASE.Address.RTF
             RTF.RcgInsertText(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.Height1), UnitHelper.LengthTag));
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, RTF.PageTextWidth - this.labelColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
@@ -154,18 +154,18 @@ namespace EASE.Address.RTF
             RTF.RcgResetTextProp(doc);
             RTF.RcgTextFont(doc, "Arial", this.fontSize, 0, 1);
             RTF.RcgTextColor(doc, 0, 0);
-            RTF.RcgInsertText(doc, room.NetworkVoltage.d);
+            RTF.RcgInsertText(doc, room.NetworkVoltage.Text);
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
-            // A value of cx_ at or below 1 skips this row. Above 1 it is shown as a negative
-            // level: for example cx_ = 2 gives -20 * log10(2) = -6.0. The row is still left out
+            // A value of VoltageShortfall at or below 1 skips this row. Above 1 it is shown as a negative
+            // level: for example VoltageShortfall = 2 gives -20 * log10(2) = -6.0. The row is still left out
             // when that level rounds to 0.0 at one decimal place.
-            if (room.cx_ > 1.0)
+            if (room.VoltageShortfall > 1.0)
             {
-                double num5 = -20.0 * Math.Log10(room.cx_);
+                double num5 = -20.0 * Math.Log10(room.VoltageShortfall);
                 if (Math.Round(num5, 1) != 0.0)
                 {
-                    RTF.RcgParaFlags(doc, RTF.zs);
+                    RTF.RcgParaFlags(doc, RTF.ParaLeft);
                     RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
                     RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
                     RTF.RcgNextCellInfo(doc, RTF.PageTextWidth - this.labelColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
@@ -178,13 +178,13 @@ namespace EASE.Address.RTF
                     RTF.RcgResetTextProp(doc);
                     RTF.RcgTextFont(doc, "Arial", this.fontSize, 0, 1);
                     RTF.RcgTextColor(doc, 0, 0);
-                    // cy_ is shown one-based.
-                    RTF.RcgInsertText(doc, string.Format(Strings.gj, room.cy_ + 1, num5));
+                    // VoltageShortfallIndex is shown one-based.
+                    RTF.RcgInsertText(doc, string.Format(Strings.gj, room.VoltageShortfallIndex + 1, num5));
                     RTF.RcgEndCellText(doc);
                     RTF.RcgEndTableRow(doc);
                 }
             }
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, RTF.PageTextWidth - this.labelColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
@@ -197,7 +197,7 @@ namespace EASE.Address.RTF
             RTF.RcgResetTextProp(doc);
             RTF.RcgTextFont(doc, "Arial", this.fontSize, 0, 1);
             RTF.RcgTextColor(doc, 0, 0);
-            RTF.RcgInsertText(doc, string.Format("{0:F0}W", room.bm(false)));
+            RTF.RcgInsertText(doc, string.Format("{0:F0}W", room.GetTotalPower(false)));
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
             // The value columns share the width that remains after the label column; at first it
@@ -205,12 +205,12 @@ namespace EASE.Address.RTF
             int num = (RTF.PageTextWidth - this.labelColumnWidth) / 3;
             if (room.CeilingGrid.Enabled)
             {
-                RTF.RcgParaFlags(doc, RTF.zs);
+                RTF.RcgParaFlags(doc, RTF.ParaLeft);
                 RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
-                // Only the first row of this block passes RTF.aai for the label cell, and the rows
-                // that follow pass RTF.aaj with an empty label, so the label cells are treated as
+                // Only the first row of this block passes RTF.CellMergeFirst for the label cell, and the rows
+                // that follow pass RTF.CellMerged with an empty label, so the label cells are treated as
                 // one group across dX, dY and the following rows.
-                RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.aai);
+                RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMergeFirst);
                 RTF.RcgNextCellInfo(doc, num, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
                 RTF.RcgNextCellInfo(doc, (RTF.PageTextWidth - this.labelColumnWidth) - num, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
                 RTF.RcgBeginCellText(doc);
@@ -221,19 +221,19 @@ namespace EASE.Address.RTF
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgTextFont(doc, "Arial", 10, RTF.TextBold, 1);
                 RTF.RcgTextColor(doc, 0, 0);
-                RTF.RcgParaFlags(doc, RTF.zr);
+                RTF.RcgParaFlags(doc, RTF.ParaRight);
                 RTF.RcgInsertText(doc, "dX:");
                 RTF.RcgEndCellText(doc);
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgResetTextProp(doc);
                 RTF.RcgTextFont(doc, "Arial", 10, 0, 1);
                 RTF.RcgTextColor(doc, 0, 0);
-                RTF.RcgParaFlags(doc, RTF.zs);
+                RTF.RcgParaFlags(doc, RTF.ParaLeft);
                 RTF.RcgInsertText(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.CeilingGrid.XInterval), UnitHelper.LengthTag));
                 RTF.RcgEndCellText(doc);
                 RTF.RcgEndTableRow(doc);
                 RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.aaj);
+                RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMerged);
                 RTF.RcgNextCellInfo(doc, num, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
                 RTF.RcgNextCellInfo(doc, (RTF.PageTextWidth - this.labelColumnWidth) - num, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
                 RTF.RcgBeginCellText(doc);
@@ -244,19 +244,19 @@ namespace EASE.Address.RTF
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgTextFont(doc, "Arial", 10, RTF.TextBold, 1);
                 RTF.RcgTextColor(doc, 0, 0);
-                RTF.RcgParaFlags(doc, RTF.zr);
+                RTF.RcgParaFlags(doc, RTF.ParaRight);
                 RTF.RcgInsertText(doc, "dY:");
                 RTF.RcgEndCellText(doc);
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgResetTextProp(doc);
                 RTF.RcgTextFont(doc, "Arial", 10, 0, 1);
                 RTF.RcgTextColor(doc, 0, 0);
-                RTF.RcgParaFlags(doc, RTF.zs);
+                RTF.RcgParaFlags(doc, RTF.ParaLeft);
                 RTF.RcgInsertText(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.CeilingGrid.YInterval), UnitHelper.LengthTag));
                 RTF.RcgEndCellText(doc);
                 RTF.RcgEndTableRow(doc);
                 RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.aaj);
+                RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMerged);
                 RTF.RcgNextCellInfo(doc, num, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
                 RTF.RcgNextCellInfo(doc, (RTF.PageTextWidth - this.labelColumnWidth) - num, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
                 RTF.RcgBeginCellText(doc);
@@ -267,19 +267,19 @@ namespace EASE.Address.RTF
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgTextFont(doc, "Arial", 10, RTF.TextBold, 1);
                 RTF.RcgTextColor(doc, 0, 0);
-                RTF.RcgParaFlags(doc, RTF.zr);
+                RTF.RcgParaFlags(doc, RTF.ParaRight);
                 RTF.RcgInsertText(doc, Strings.gp + ":");
                 RTF.RcgEndCellText(doc);
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgResetTextProp(doc);
                 RTF.RcgTextFont(doc, "Arial", 10, 0, 1);
                 RTF.RcgTextColor(doc, 0, 0);
-                RTF.RcgParaFlags(doc, RTF.zs);
+                RTF.RcgParaFlags(doc, RTF.ParaLeft);
                 RTF.RcgInsertText(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.CeilingGrid.OffsetX), UnitHelper.LengthTag));
                 RTF.RcgEndCellText(doc);
                 RTF.RcgEndTableRow(doc);
                 RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.aaj);
+                RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMerged);
                 RTF.RcgNextCellInfo(doc, num, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
                 RTF.RcgNextCellInfo(doc, (RTF.PageTextWidth - this.labelColumnWidth) - num, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
                 RTF.RcgBeginCellText(doc);
@@ -290,19 +290,19 @@ namespace EASE.Address.RTF
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgTextFont(doc, "Arial", 10, RTF.TextBold, 1);
                 RTF.RcgTextColor(doc, 0, 0);
-                RTF.RcgParaFlags(doc, RTF.zr);
+                RTF.RcgParaFlags(doc, RTF.ParaRight);
                 RTF.RcgInsertText(doc, Strings.gq + ":");
                 RTF.RcgEndCellText(doc);
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgResetTextProp(doc);
                 RTF.RcgTextFont(doc, "Arial", 10, 0, 1);
                 RTF.RcgTextColor(doc, 0, 0);
-                RTF.RcgParaFlags(doc, RTF.zs);
+                RTF.RcgParaFlags(doc, RTF.ParaLeft);
                 RTF.RcgInsertText(doc, string.Format("{0:F2} {1}", UnitHelper.ConvertM2X(room.CeilingGrid.OffsetY), UnitHelper.LengthTag));
                 RTF.RcgEndCellText(doc);
                 RTF.RcgEndTableRow(doc);
                 RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.aaj);
+                RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMerged);
                 RTF.RcgNextCellInfo(doc, num, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
                 RTF.RcgNextCellInfo(doc, (RTF.PageTextWidth - this.labelColumnWidth) - num, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
                 RTF.RcgBeginCellText(doc);
@@ -313,29 +313,29 @@ namespace EASE.Address.RTF
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgTextFont(doc, "Arial", 10, RTF.TextBold, 1);
                 RTF.RcgTextColor(doc, 0, 0);
-                RTF.RcgParaFlags(doc, RTF.zr);
+                RTF.RcgParaFlags(doc, RTF.ParaRight);
                 RTF.RcgInsertText(doc, Strings.dy + ":");
                 RTF.RcgEndCellText(doc);
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgResetTextProp(doc);
                 RTF.RcgTextFont(doc, "Arial", 10, 0, 1);
                 RTF.RcgTextColor(doc, 0, 0);
-                RTF.RcgParaFlags(doc, RTF.zs);
+                RTF.RcgParaFlags(doc, RTF.ParaLeft);
                 RTF.RcgInsertText(doc, string.Format("{0:F1}°", room.CeilingGrid.Angle));
                 RTF.RcgEndCellText(doc);
                 RTF.RcgEndTableRow(doc);
             }
             // This shares the layout of the project-wide counts table; a full-width white row
             // follows it as a spacer.
-            this.WriteLoudspeakerCounts(doc, room.cm_);
+            this.WriteLoudspeakerCounts(doc, room.LoudspeakerCounts);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, RTF.PageTextWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
             RTF.RcgBeginCellText(doc);
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 1, 0);
-            RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.aai);
+            RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMergeFirst);
             RTF.RcgNextCellInfo(doc, num, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, num, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, num, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
@@ -344,7 +344,7 @@ namespace EASE.Address.RTF
             RTF.RcgTextColor(doc, 0, 0);
             RTF.RcgInsertText(doc, Strings.ev + ":");
             RTF.RcgEndCellText(doc);
-            RTF.RcgParaFlags(doc, RTF.zr);
+            RTF.RcgParaFlags(doc, RTF.ParaRight);
             RTF.RcgBeginCellText(doc);
             RTF.RcgTextFont(doc, "Arial", 10, RTF.TextBold, 1);
             RTF.RcgInsertText(doc, Strings.da);
@@ -361,7 +361,7 @@ namespace EASE.Address.RTF
             for (int i = 0; i < room.GetBoundaryPolygon().Length; i++)
             {
                 RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.aaj);
+                RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMerged);
                 RTF.RcgNextCellInfo(doc, num, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
                 RTF.RcgNextCellInfo(doc, num, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
                 RTF.RcgNextCellInfo(doc, num, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
@@ -370,7 +370,7 @@ namespace EASE.Address.RTF
                 RTF.RcgTextColor(doc, 0, 0);
                 RTF.RcgInsertText(doc, "");
                 RTF.RcgEndCellText(doc);
-                RTF.RcgParaFlags(doc, RTF.zr);
+                RTF.RcgParaFlags(doc, RTF.ParaRight);
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgInsertText(doc, string.Format("{0}", i + 1));
                 RTF.RcgEndCellText(doc);
@@ -391,7 +391,7 @@ namespace EASE.Address.RTF
             // This value of num is not read again in this method; the loudspeaker table below uses
             // fixed widths instead.
             num = (RTF.PageTextWidth - this.labelColumnWidth) / 5;
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 1, 0);
             // These are fixed cell widths for the X, Y and last columns, and for the first data
             // column. The remaining width goes to the second column, which is RTF.PageTextWidth -
@@ -400,7 +400,7 @@ namespace EASE.Address.RTF
             int num3 = (int)Math.Round(737.0999999999999);
             int num2 = (int)Math.Round(453.60000000000002);
             int num4 = (int)Math.Round((double)2268.0);
-            RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.aai);
+            RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMergeFirst);
             RTF.RcgNextCellInfo(doc, num2, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             // Each data row repeats this same width expression so that its columns line up with
             // the header row.
@@ -413,16 +413,16 @@ namespace EASE.Address.RTF
             RTF.RcgTextColor(doc, 0, 0);
             RTF.RcgInsertText(doc, Strings.co + ":");
             RTF.RcgEndCellText(doc);
-            RTF.RcgParaFlags(doc, RTF.zr);
+            RTF.RcgParaFlags(doc, RTF.ParaRight);
             RTF.RcgTextFont(doc, "Arial", 10, RTF.TextBold, 1);
             RTF.RcgBeginCellText(doc);
             RTF.RcgInsertText(doc, Strings.da);
             RTF.RcgEndCellText(doc);
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginCellText(doc);
             RTF.RcgInsertText(doc, Strings.gf);
             RTF.RcgEndCellText(doc);
-            RTF.RcgParaFlags(doc, RTF.zr);
+            RTF.RcgParaFlags(doc, RTF.ParaRight);
             RTF.RcgBeginCellText(doc);
             RTF.RcgInsertText(doc, string.Format("X [{0}]", UnitHelper.LengthTag));
             RTF.RcgEndCellText(doc);
@@ -430,9 +430,9 @@ namespace EASE.Address.RTF
             RTF.RcgInsertText(doc, string.Format("Y [{0}]", UnitHelper.LengthTag));
             RTF.RcgEndCellText(doc);
             RTF.RcgBeginCellText(doc);
-            // The header of the last column and the value in each row both depend on NetworkVoltage.c > 0, so
+            // The header of the last column and the value in each row both depend on NetworkVoltage.Volts > 0, so
             // these two places have to change together.
-            if (room.NetworkVoltage.c > 0.0)
+            if (room.NetworkVoltage.Volts > 0.0)
             {
                 RTF.RcgInsertText(doc, Strings.ey);
             }
@@ -450,7 +450,7 @@ namespace EASE.Address.RTF
                 // loudspeaker.
                 int num7 = (j % 2) == 0 ? 0xffffff : 0xf8f8f8;
                 RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.aaj);
+                RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMerged);
                 RTF.RcgNextCellInfo(doc, num2, 0, 0, num7, 0, 0, 0, 0, 0);
                 RTF.RcgNextCellInfo(doc, ((RTF.PageTextWidth - this.labelColumnWidth) - num4) - num2 - (2 * num3), 0, 0, num7, 0, 0, 0, 0, 0);
                 RTF.RcgNextCellInfo(doc, num3, 0, 0, num7, 0, 0, 0, 0, 0);
@@ -461,35 +461,35 @@ namespace EASE.Address.RTF
                 RTF.RcgTextColor(doc, 0, 0);
                 RTF.RcgInsertText(doc, "");
                 RTF.RcgEndCellText(doc);
-                RTF.RcgParaFlags(doc, RTF.zr);
+                RTF.RcgParaFlags(doc, RTF.ParaRight);
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgInsertText(doc, string.Format("{0}", j + 1));
                 RTF.RcgEndCellText(doc);
-                RTF.RcgParaFlags(doc, RTF.zs);
+                RTF.RcgParaFlags(doc, RTF.ParaLeft);
                 RTF.RcgBeginCellText(doc);
-                RTF.RcgInsertText(doc, loudspeaker.w.ToString());
+                RTF.RcgInsertText(doc, loudspeaker.Type.ToString());
                 RTF.RcgEndCellText(doc);
-                RTF.RcgParaFlags(doc, RTF.zr);
+                RTF.RcgParaFlags(doc, RTF.ParaRight);
                 RTF.RcgBeginCellText(doc);
-                RTF.RcgInsertText(doc, string.Format("{0:F2}", UnitHelper.ConvertM2X(loudspeaker.z)));
-                RTF.RcgEndCellText(doc);
-                RTF.RcgBeginCellText(doc);
-                RTF.RcgInsertText(doc, string.Format("{0:F2}", UnitHelper.ConvertM2X(loudspeaker.aa)));
+                RTF.RcgInsertText(doc, string.Format("{0:F2}", UnitHelper.ConvertM2X(loudspeaker.X)));
                 RTF.RcgEndCellText(doc);
                 RTF.RcgBeginCellText(doc);
-                // When az_ is set, the row shows the Strings.cx text instead of a value, whichever
-                // mode NetworkVoltage.c selects.
-                if (loudspeaker.az_)
+                RTF.RcgInsertText(doc, string.Format("{0:F2}", UnitHelper.ConvertM2X(loudspeaker.Y)));
+                RTF.RcgEndCellText(doc);
+                RTF.RcgBeginCellText(doc);
+                // When Muted is set, the row shows the Strings.cx text instead of a value, whichever
+                // mode NetworkVoltage.Volts selects.
+                if (loudspeaker.Muted)
                 {
                     RTF.RcgInsertText(doc, Strings.cx);
                 }
-                else if (room.NetworkVoltage.c > 0.0)
+                else if (room.NetworkVoltage.Volts > 0.0)
                 {
-                    RTF.RcgInsertText(doc, string.Format("{0}", loudspeaker.h()));
+                    RTF.RcgInsertText(doc, string.Format("{0}", loudspeaker.TapDescription()));
                 }
                 else
                 {
-                    RTF.RcgInsertText(doc, string.Format("{0:F1}", loudspeaker.y));
+                    RTF.RcgInsertText(doc, string.Format("{0:F1}", loudspeaker.Gain));
                 }
                 RTF.RcgEndCellText(doc);
                 RTF.RcgResetParaProp(doc);
@@ -503,7 +503,7 @@ namespace EASE.Address.RTF
             // Stores the bitmap size so that WriteProjectSummary can scale the overview image with
             // its aspect ratio kept; overviewSize stays empty if there are no rooms, and the image
             // is then not referenced.
-            Bitmap bitmap = this.Project.c(this.imageResolution);
+            Bitmap bitmap = this.Project.GetOverviewBitmap(this.imageResolution);
             bitmap.Save(this.Filename + ".Overview.bmp", ImageFormat.Bmp);
             this.tempFiles.Add(this.Filename + ".Overview.bmp");
             this.overviewSize = new Size(bitmap.Width, bitmap.Height);
@@ -512,7 +512,7 @@ namespace EASE.Address.RTF
 
         private void SaveRoomImage(int roomIndex)
         {
-            Bitmap bitmap = this.Project.Rooms[roomIndex].bj(this.imageResolution);
+            Bitmap bitmap = this.Project.Rooms[roomIndex].GetPlanBitmap(this.imageResolution);
             string filename = this.Filename + string.Format(".Room_{0}.bmp", roomIndex);
             bitmap.Save(filename, ImageFormat.Bmp);
             this.tempFiles.Add(filename);
@@ -523,7 +523,7 @@ namespace EASE.Address.RTF
 
         private void SaveDistributionImage(int roomIndex)
         {
-            Bitmap bitmap = this.Project.Rooms[roomIndex].bk(this.imageResolution);
+            Bitmap bitmap = this.Project.Rooms[roomIndex].GetDistributionBitmap(this.imageResolution);
             string filename = this.Filename + string.Format(".Distribution_{0}.bmp", roomIndex);
             bitmap.Save(filename, ImageFormat.Bmp);
             this.tempFiles.Add(filename);
@@ -533,7 +533,7 @@ namespace EASE.Address.RTF
         private void WriteLoudspeakerCounts(int doc, List<LoudspeakerCount> counts)
         {
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
-            RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.aai);
+            RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMergeFirst);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth / 2, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             // Together the three cells fill RTF.PageTextWidth: labelColumnWidth + labelColumnWidth/2 +
             // (RTF.PageTextWidth - 3*labelColumnWidth/2).
@@ -547,7 +547,7 @@ namespace EASE.Address.RTF
             RTF.RcgResetTextProp(doc);
             RTF.RcgTextFont(doc, "Arial", 10, RTF.TextBold, 1);
             RTF.RcgTextColor(doc, 0, 0);
-            RTF.RcgParaFlags(doc, RTF.zq);
+            RTF.RcgParaFlags(doc, RTF.ParaCenter);
             RTF.RcgInsertText(doc, Strings.dx);
             RTF.RcgEndCellText(doc);
             RTF.RcgResetParaProp(doc);
@@ -561,7 +561,7 @@ namespace EASE.Address.RTF
             for (int i = 0; i < counts.Count; i++)
             {
                 RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.aaj);
+                RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMerged);
                 // The stripes start with white for the first entry and alternate with a light
                 // grey; the first cell of each row is left empty so that only the label column
                 // spans the group.
@@ -571,17 +571,17 @@ namespace EASE.Address.RTF
                 RTF.RcgEndCellText(doc);
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgResetTextProp(doc);
-                RTF.RcgParaFlags(doc, RTF.zq);
+                RTF.RcgParaFlags(doc, RTF.ParaCenter);
                 RTF.RcgTextFont(doc, "Arial", 10, 0, 1);
                 RTF.RcgTextColor(doc, 0, 0);
-                RTF.RcgInsertText(doc, counts[i].c.ToString());
+                RTF.RcgInsertText(doc, counts[i].Count.ToString());
                 RTF.RcgEndCellText(doc);
                 RTF.RcgResetParaProp(doc);
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgResetTextProp(doc);
                 RTF.RcgTextFont(doc, "Arial", 10, 0, 1);
                 RTF.RcgTextColor(doc, 0, 0);
-                RTF.RcgInsertText(doc, counts[i].d);
+                RTF.RcgInsertText(doc, counts[i].TypeName);
                 RTF.RcgEndCellText(doc);
                 RTF.RcgEndTableRow(doc);
             }
@@ -600,12 +600,12 @@ namespace EASE.Address.RTF
             RTF.RcgTextColor(doc, 0, 0);
             // The date and time are taken when the header is written, using the current culture's
             // short formats.
-            RTF.RcgInsertText(doc, EASEAddress.sc + Environment.NewLine + string.Format(Strings.eg, DateTime.Now.ToShortDateString(), DateTime.Now.ToShortTimeString()));
+            RTF.RcgInsertText(doc, EASEAddress.ApplicationName + Environment.NewLine + string.Format(Strings.eg, DateTime.Now.ToShortDateString(), DateTime.Now.ToShortTimeString()));
             RTF.RcgEndCellText(doc);
             RTF.RcgBeginCellText(doc);
             RTF.RcgTextFont(doc, "Arial", 8, 0, 1);
             RTF.RcgTextColor(doc, 0, 0);
-            RTF.RcgParaFlags(doc, RTF.zr);
+            RTF.RcgParaFlags(doc, RTF.ParaRight);
             RTF.RcgInsertText(doc, this.Project.Title);
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
@@ -630,7 +630,7 @@ namespace EASE.Address.RTF
             RTF.RcgBeginCellText(doc);
             RTF.RcgTextFont(doc, "Arial", 8, 0, 1);
             RTF.RcgTextColor(doc, 0, 0);
-            RTF.RcgParaFlags(doc, RTF.zr);
+            RTF.RcgParaFlags(doc, RTF.ParaRight);
             RTF.RcgInsertText(doc, " - ");
             RTF.RcgInsertPageField(doc, RTF.PageFieldNumber);
             RTF.RcgInsertText(doc, " - ");
@@ -644,12 +644,12 @@ namespace EASE.Address.RTF
             RTF.RcgBeginSectText(doc);
             RTF.RcgTextFont(doc, "Arial", 14, 0, 1);
             RTF.RcgTextColor(doc, 0, 0);
-            RTF.RcgParaFlags(doc, RTF.zq);
+            RTF.RcgParaFlags(doc, RTF.ParaCenter);
             RTF.RcgInsertText(doc, Strings.et + Environment.NewLine + Environment.NewLine);
             // This resets the label column width to its initial value before the summary table,
             // which all the later tables reuse.
             this.labelColumnWidth = 0xb0b;
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, RTF.PageTextWidth - this.labelColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
@@ -665,7 +665,7 @@ namespace EASE.Address.RTF
             RTF.RcgInsertText(doc, this.Project.Title);
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, RTF.PageTextWidth - this.labelColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
@@ -681,7 +681,7 @@ namespace EASE.Address.RTF
             RTF.RcgInsertText(doc, this.Project.Author);
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, RTF.PageTextWidth - this.labelColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
@@ -697,7 +697,7 @@ namespace EASE.Address.RTF
             RTF.RcgInsertText(doc, this.Project.AuthorsCompany);
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, RTF.PageTextWidth - this.labelColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
@@ -714,15 +714,15 @@ namespace EASE.Address.RTF
             // only the formatted line is written, with no leading blank line.
             if (this.project.Notes != "")
             {
-                RTF.RcgInsertText(doc, this.Project.Notes + Environment.NewLine + string.Format(Strings.dj, EASEAddress.ru));
+                RTF.RcgInsertText(doc, this.Project.Notes + Environment.NewLine + string.Format(Strings.dj, EASEAddress.NameAndVersion));
             }
             else
             {
-                RTF.RcgInsertText(doc, string.Format(Strings.dj, EASEAddress.ru));
+                RTF.RcgInsertText(doc, string.Format(Strings.dj, EASEAddress.NameAndVersion));
             }
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, RTF.PageTextWidth - this.labelColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
@@ -738,7 +738,7 @@ namespace EASE.Address.RTF
             RTF.RcgInsertText(doc, string.Format("{0:F1}{1}", UnitHelper.TemperatureFromInternal(this.Project.Temperature), UnitHelper.TemperatureUnit));
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, RTF.PageTextWidth - this.labelColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
@@ -757,7 +757,7 @@ namespace EASE.Address.RTF
             RTF.RcgInsertText(doc, UnitHelper.HumidityUnits[Math.Max(0, Array.IndexOf<float>(UnitHelper.HumidityFactors, this.Project.HumidityFactor))]);
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, RTF.PageTextWidth - this.labelColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
@@ -773,7 +773,7 @@ namespace EASE.Address.RTF
             RTF.RcgInsertText(doc, UnitHelper.AirPressureUnits[Math.Max(0, Array.IndexOf<float>(UnitHelper.AirPressureFactors, this.Project.AirPressureFactor))]);
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, RTF.PageTextWidth - this.labelColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
@@ -816,7 +816,7 @@ namespace EASE.Address.RTF
             RTF.RcgInsertText(doc, str);
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, RTF.PageTextWidth - this.labelColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
@@ -844,7 +844,7 @@ namespace EASE.Address.RTF
             }
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
-            RTF.RcgParaFlags(doc, RTF.zs);
+            RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, RTF.PageTextWidth - this.labelColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
@@ -867,7 +867,7 @@ namespace EASE.Address.RTF
             }
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
-            this.WriteLoudspeakerCounts(doc, this.Project.b());
+            this.WriteLoudspeakerCounts(doc, this.Project.GetLoudspeakerCounts());
             // The overview heading and image appear only when the project has rooms, which matches
             // the condition under which SaveOverviewImage wrote the file.
             if (this.Project.Rooms.Count > 0)
@@ -875,9 +875,9 @@ namespace EASE.Address.RTF
                 RTF.RcgInsertText(doc, Environment.NewLine + Environment.NewLine);
                 RTF.RcgTextFont(doc, "Arial", 14, 0, 1);
                 RTF.RcgTextColor(doc, 0, 0);
-                RTF.RcgParaFlags(doc, RTF.zq);
+                RTF.RcgParaFlags(doc, RTF.ParaCenter);
                 RTF.RcgInsertText(doc, Strings.en + Environment.NewLine + Environment.NewLine);
-                RTF.RcgParaFlags(doc, RTF.zq);
+                RTF.RcgParaFlags(doc, RTF.ParaCenter);
                 // This has the same longest-side scaling as the room images.
                 int width = (RTF.PageTextWidth * this.overviewSize.Width) / Math.Max(this.overviewSize.Width, this.overviewSize.Height);
                 int height = (RTF.PageTextWidth * this.overviewSize.Height) / Math.Max(this.overviewSize.Width, this.overviewSize.Height);
