@@ -51,12 +51,12 @@ namespace EASE.Address.Objects
             CoverageCalculationArgs argument = (CoverageCalculationArgs) e.Argument;
             BackgroundWorker worker = (BackgroundWorker) sender;
             PointF[] points = argument.PointsPixel;
-            List<Loudspeaker> list = argument.Loudspeakers;
-            float num = argument.Coverage;
-            GraphicsPath objectReference = new GraphicsPath();
-            objectReference.AddPolygon(points);
-            objectReference.CloseAllFigures();
-            RectangleF bounds = objectReference.GetBounds();
+            List<Loudspeaker> loudspeakers = argument.Loudspeakers;
+            float distance = argument.Coverage;
+            GraphicsPath polygon = new GraphicsPath();
+            polygon.AddPolygon(points);
+            polygon.CloseAllFigures();
+            RectangleF bounds = polygon.GetBounds();
             int length = 100;
             Bitmap image = new Bitmap(length, length);
             Graphics graphics = Graphics.FromImage(image);
@@ -65,10 +65,10 @@ namespace EASE.Address.Objects
             // Maps the polygon's bounds onto the whole bitmap with Y flipped: bounds' top-left
             // goes to (0, length), top-right to (length, length) and bottom-left to (0, 0).
             graphics.Transform = new Matrix(bounds, new PointF[] { 
-                new PointF(0f, (float) length), new PointF((float) length, (float) length), new PointF(0f, 0f) });
+                new PointF(0f, length), new PointF(length, length), new PointF(0f, 0f) });
             graphics.Clear(Color.White);
-            graphics.FillPath(Brushes.Black, objectReference);
-            int num3 = 0;
+            graphics.FillPath(Brushes.Black, polygon);
+            int polygonPixels = 0;
             // Format32bppRgb gives one uint per pixel with no row padding, so the buffer can be
             // walked as length*length entries.
             BitmapData bitmapdata = image.LockBits(new Rectangle(0, 0, length, length), ImageLockMode.ReadOnly, PixelFormat.Format32bppRgb);
@@ -79,7 +79,7 @@ namespace EASE.Address.Objects
                 // background gives 0xff.
                 if ((scan[0] & 0xff) == 0)
                 {
-                    num3++;
+                    polygonPixels++;
                 }
                 scan++;
             }
@@ -93,22 +93,22 @@ namespace EASE.Address.Objects
             {
                 graphics.Clear(Color.White);
                 // Clipping to the polygon keeps circle parts outside the floor from being counted.
-                graphics.SetClip(objectReference);
-                for (int j = 0; j < list.Count; j++)
+                graphics.SetClip(polygon);
+                for (int j = 0; j < loudspeakers.Count; j++)
                 {
-                    float radius = list[j].CoverageRadius(num);
+                    float radius = loudspeakers[j].CoverageRadius(distance);
                     // The circles are drawn in the same transformed space as the polygon, so X, Y
                     // and the radius must share the polygon's pixel units.
-                    graphics.FillEllipse(Brushes.Black, (list[j].X - radius), (list[j].Y - radius), (2f * radius), (2f * radius));
+                    graphics.FillEllipse(Brushes.Black, (loudspeakers[j].X - radius), (loudspeakers[j].Y - radius), (2f * radius), (2f * radius));
                 }
-                int num4 = 0;
+                int coveredPixels = 0;
                 bitmapdata = image.LockBits(new Rectangle(0, 0, length, length), ImageLockMode.ReadOnly, PixelFormat.Format32bppRgb);
                 scan = (uint*) bitmapdata.Scan0;
                 for (int k = 0; k < (length * length); k++)
                 {
                     if ((scan[0] & 0xff) == 0)
                     {
-                        num4++;
+                        coveredPixels++;
                     }
                     scan++;
                 }
@@ -116,11 +116,11 @@ namespace EASE.Address.Objects
                 // Covered pixels divided by polygon pixels, e.g. 2500 of 5000 gives 0.5; a polygon
                 // covering no pixel gives 0/0 = NaN, or an infinite value if circles still
                 // counted.
-                e.Result = new CoverageCalculatedEventArgs(((float) num4) / ((float) num3));
+                e.Result = new CoverageCalculatedEventArgs((float) coveredPixels / polygonPixels);
             }
             graphics.Dispose();
             image.Dispose();
-            objectReference.Dispose();
+            polygon.Dispose();
         }
 
         private void Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)

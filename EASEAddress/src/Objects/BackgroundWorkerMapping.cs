@@ -1,7 +1,6 @@
 namespace EASE.Address.Objects
 {
     using S3.CustomTypes;
-    using ALSAZO.SignalProc;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -18,7 +17,6 @@ namespace EASE.Address.Objects
         private BackgroundWorker bw_mapping;
         private bool restartRequested;
         private Room room;
-        private LogSpectrumDefinition logSpectrumDefinition;
 
         public event MappingCalculationCompletedEventHandler MappingCalculationCompleted;
 
@@ -33,7 +31,6 @@ namespace EASE.Address.Objects
             this.bw_mapping.ProgressChanged += new ProgressChangedEventHandler(this.ProgressChanged_OnChanged);
             this.bw_mapping.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.RunWorkerCompleted_OnCompleted);
             this.bw_mapping.DoWork += new DoWorkEventHandler(this.Worker_DoWork);
-            logSpectrumDefinition = CLogSpectrum.GetEASE4ThirdOctaveDefinition();
         }
 
         public bool IsBusy
@@ -85,59 +82,57 @@ namespace EASE.Address.Objects
                 return 0f;
             }
             MappingQuality mapQuality = (MappingQuality) EASEAddress.Settings.MappingQuality;
-            float[] numArray = null;
+            float[] steps = null;
             switch (mapQuality)
             {
                 case MappingQuality.VeryLow:
-                    numArray = new float[] { 1f, 0.5f, 0f, 0f };
+                    steps = new float[] { 1f, 0.5f, 0f, 0f };
                     break;
 
                 case MappingQuality.Low:
-                    numArray = new float[] { 1f, 0.5f, 0.25f, 0f };
+                    steps = new float[] { 1f, 0.5f, 0.25f, 0f };
                     break;
 
                 case MappingQuality.Medium:
-                    numArray = new float[] { 1f, 0.5f, 0.25f, 0.125f };
+                    steps = new float[] { 1f, 0.5f, 0.25f, 0.125f };
                     break;
 
                 case MappingQuality.High:
-                    numArray = new float[] { 1f, 0.25f, 0.125f, 0.0625f };
+                    steps = new float[] { 1f, 0.25f, 0.125f, 0.0625f };
                     break;
 
                 case MappingQuality.VeryHigh:
-                    numArray = new float[] { 1f, 0.25f, 0.0625f, 0.03125f };
+                    steps = new float[] { 1f, 0.25f, 0.0625f, 0.03125f };
                     break;
 
                 default:
-                    numArray = new float[] { 1f, 0.5f, 0.25f, 0.125f };
+                    steps = new float[] { 1f, 0.5f, 0.25f, 0.125f };
                     break;
             }
 
             // Base step is the rounded tenth of the square root of GetFloorArea(), at least 1; e.g. GetFloorArea() =
             // 400 gives 2, so Medium gives steps 2, 1, 0.5, 0.25.
-            float num2 = (float) Math.Max(1.0, Math.Round((double) (0.1 * Math.Sqrt((double) this.room.GetFloorArea()))));
-            return (numArray[level] * num2);
+            float baseStep = (float) Math.Max(1.0, Math.Round(0.1 * Math.Sqrt(this.room.GetFloorArea())));
+            return steps[level] * baseStep;
         }
 
         private float Minimumresolution()
         {
-            float num = float.MaxValue;
+            float finest = float.MaxValue;
             for (int i = 0; i < 4; i++)
             {
                 // Zero steps are skipped so the minimum is taken only over passes that exist.
-                num = (float) Math.Min((double) ((this.Spatialresolution(i) > 0f) ? this.Spatialresolution(i) : num), (double) num);
+                finest = Math.Min((this.Spatialresolution(i) > 0f) ? this.Spatialresolution(i) : finest, finest);
             }
             // The finest step is capped at an eighth of the coarsest, so every pass step is a
             // whole multiple of it in the usual presets.
-            return Math.Min((float) (0.125f * this.Spatialresolution(0)), num);
+            return Math.Min(0.125f * this.Spatialresolution(0), finest);
         }
 
         private void Worker_DoWork(object obj, DoWorkEventArgs e)
         {
             try
             {
-                int bandIndex = this.logSpectrumDefinition.GetBandIndex(EASEAddress.Settings.MappingFrequency);
-                BackgroundWorker bw_mapping = (BackgroundWorker) obj;
                 PointF[] vertices = this.room.GetBoundaryPolygon();
                 GraphicsPath path = new GraphicsPath();
                 path.AddPolygon(vertices);
@@ -149,32 +144,32 @@ namespace EASE.Address.Objects
                     e.Cancel = true;
                     return;
                 }
-                float num4 = this.Spatialresolution(0);
-                float num5 = this.Minimumresolution();
+                float coarseStep = this.Spatialresolution(0);
+                float fineStep = this.Minimumresolution();
                 // Grid limits in coarse steps, widened by one cell on every side so the coarse
                 // grid covers the whole bounds.
-                int num6 = ((int) Math.Floor((double) (((float) bounds.Left) / num4))) - 1;
-                int num7 = ((int) Math.Ceiling((double) (((float) bounds.Right) / num4))) + 1;
-                int num8 = ((int) Math.Floor((double) (((float) bounds.Top) / num4))) - 1;
-                int num9 = ((int) Math.Ceiling((double) (((float) bounds.Bottom) / num4))) + 1;
+                int coarseLeft = (int) Math.Floor(bounds.Left / coarseStep) - 1;
+                int coarseRight = (int) Math.Ceiling(bounds.Right / coarseStep) + 1;
+                int coarseTop = (int) Math.Floor(bounds.Top / coarseStep) - 1;
+                int coarseBottom = (int) Math.Ceiling(bounds.Bottom / coarseStep) + 1;
                 // Converts the coarse limits to indices on the finest grid so all passes write
                 // into one array.
-                int num10 = (int) Math.Round((double) ((num6 * num4) / num5));
-                int num11 = (int) Math.Round((double) ((num7 * num4) / num5));
-                int num12 = (int) Math.Round((double) ((num8 * num4) / num5));
-                int num13 = (int) Math.Round((double) ((num9 * num4) / num5));
-                int num14 = (num11 - num10) + 1;
-                int num15 = (num13 - num12) + 1;
-                PointF ptf = new PointF(num10 * num5, num12 * num5);
+                int fineLeft = (int) Math.Round(coarseLeft * coarseStep / fineStep);
+                int fineRight = (int) Math.Round(coarseRight * coarseStep / fineStep);
+                int fineTop = (int) Math.Round(coarseTop * coarseStep / fineStep);
+                int fineBottom = (int) Math.Round(coarseBottom * coarseStep / fineStep);
+                int columns = (fineRight - fineLeft) + 1;
+                int rows = (fineBottom - fineTop) + 1;
+                PointF origin = new PointF(fineLeft * fineStep, fineTop * fineStep);
                 // NaN marks points not yet computed; later passes skip any point that is not NaN.
-                float[,,] fArray = new float[num14, num15, EASEAddress.FrequencyViewScale.NumberOfBands];
-                for (int bandNumber = 0; bandNumber < num14; bandNumber++)
+                float[,,] values = new float[columns, rows, EASEAddress.FrequencyViewScale.NumberOfBands];
+                for (int column = 0; column < columns; column++)
                 {
-                    for (int i = 0; i < num15; i++)
+                    for (int row = 0; row < rows; row++)
                     {
-                        for (int j = 0; j < EASEAddress.FrequencyViewScale.NumberOfBands; j++)
+                        for (int band = 0; band < EASEAddress.FrequencyViewScale.NumberOfBands; band++)
                         {
-                            fArray[bandNumber, i, j] = float.NaN;
+                            values[column, row, band] = float.NaN;
                         }
                     }
                 }
@@ -183,51 +178,51 @@ namespace EASE.Address.Objects
                     e.Cancel = true;
                     return;
                 }
-                int num17 = 0;
-                float num2 = this.Spatialresolution(num17);
-                int num18 = 0;
+                int pass = 0;
+                float step = this.Spatialresolution(pass);
+                int computed = 0;
                 while (true)
                 {
                     // Index stride on the fine grid for this pass, e.g. step 1 with fine step 0.25
                     // gives 4.
-                    int num19 = (int) Math.Round((double) (num2 / num5));
-                    int num20 = -1;
-                    int num21 = -1;
-                    float f = 0f;
-                    float num23 = 0f;
-                    float num24 = 0f;
+                    int stride = (int) Math.Round(step / fineStep);
+                    int firstX = -1;
+                    int firstY = -1;
+                    float x = 0f;
+                    float y = 0f;
+                    float offGrid = 0f;
                     // Finds the first fine index whose coordinate lies on a multiple of this
                     // pass's step (within 1%), so passes share aligned points.
                     do
                     {
-                        num20++;
-                        f = ptf.X + (num20 * num5);
-                        num24 = (float) Math.Abs((double) (Math.Round((double) (f / num2)) - (f / num2)));
+                        firstX++;
+                        x = origin.X + (firstX * fineStep);
+                        offGrid = (float) Math.Abs(Math.Round(x / step) - x / step);
                     }
-                    while (num24 > 0.01f);
+                    while (offGrid > 0.01f);
                     do
                     {
-                        num21++;
-                        num23 = ptf.Y + (num21 * num5);
-                        num24 = (float) Math.Abs((double) (Math.Round((double) (num23 / num2)) - (num23 / num2)));
+                        firstY++;
+                        y = origin.Y + (firstY * fineStep);
+                        offGrid = (float) Math.Abs(Math.Round(y / step) - y / step);
                     }
-                    while (num24 > 0.01f);
+                    while (offGrid > 0.01f);
                     if (this.bw_mapping.CancellationPending)
                     {
                         e.Cancel = true;
                         return;
                     }
                     double[] levels;
-                    double[] objectReference = new double[EASEAddress.FrequencyViewScale.NumberOfBands];
-                    for (int k = 0; k < objectReference.Length; k++)
+                    double[] outside = new double[EASEAddress.FrequencyViewScale.NumberOfBands];
+                    for (int k = 0; k < outside.Length; k++)
                     {
-                        objectReference[k] = double.NegativeInfinity;
+                        outside[k] = double.NegativeInfinity;
                     }
                     long ticks = DateTime.Now.Ticks;
                     // Test cell is 2% larger than one pass cell and centred on the point, so cells
                     // overlap slightly and none is lost at edges.
-                    RectangleF rect = new RectangleF(0f, 0f, (1.02f * num5) * num19, (1.02f * num5) * num19);
-                    for (int bandNumber = num20; bandNumber < num14; bandNumber += num19)
+                    RectangleF rect = new RectangleF(0f, 0f, (1.02f * fineStep) * stride, (1.02f * fineStep) * stride);
+                    for (int column = firstX; column < columns; column += stride)
                     {
                         if (this.bw_mapping.CancellationPending)
                         {
@@ -239,54 +234,54 @@ namespace EASE.Address.Objects
                             // Throttles this mode to give other threads time.
                             Thread.Sleep(10);
                         }
-                        f = ptf.X + (bandNumber * num5);
-                        for (int i = num21; i < num15; i += num19)
+                        x = origin.X + (column * fineStep);
+                        for (int row = firstY; row < rows; row += stride)
                         {
-                            if (!float.IsNaN(fArray[bandNumber, i, 0]))
+                            if (!float.IsNaN(values[column, row, 0]))
                             {
                                 continue;
                             }
-                            num23 = ptf.Y + (i * num5);
-                            rect.X = f - ((0.51f * num5) * num19);
-                            rect.Y = num23 - ((0.51f * num5) * num19);
+                            y = origin.Y + (row * fineStep);
+                            rect.X = x - ((0.51f * fineStep) * stride);
+                            rect.Y = y - ((0.51f * fineStep) * stride);
                             // Points whose cell misses the area get negative infinity in every
                             // band instead of being computed.
                             if (this.room.CellTouchesFloor(rect))
                             {
-                                levels = this.room.GetLevelsAt(f, num23);
+                                levels = this.room.GetLevelsAt(x, y);
                             }
                             else
                             {
-                                levels = objectReference;
+                                levels = outside;
                             }
-                            for (int j = 0; j < EASEAddress.FrequencyViewScale.NumberOfBands; j++)
+                            for (int band = 0; band < EASEAddress.FrequencyViewScale.NumberOfBands; band++)
                             {
-                                fArray[bandNumber, i, j] = (float) levels[j];
+                                values[column, row, band] = (float) levels[band];
                             }
-                            num18++;
+                            computed++;
                         }
                         if (this.bw_mapping.CancellationPending)
                         {
                             e.Cancel = true;
                             return;
                         }
-                        this.bw_mapping.ReportProgress(num17, new MappingProgressData(num17, (int) (DateTime.Now.Ticks - ticks), bandNumber, num14, num18, num14 * num15));
+                        this.bw_mapping.ReportProgress(pass, new MappingProgressData(pass, (int) (DateTime.Now.Ticks - ticks), column, columns, computed, columns * rows));
                     }
-                    RectangleF ef2 = new RectangleF(ptf, new SizeF(((float) num14) * num5, ((float) num15) * num5));
-                    ef2.Offset(-0.5f * num5, -0.5f * num5);
+                    RectangleF mappingBounds = new RectangleF(origin, new SizeF(columns * fineStep, rows * fineStep));
+                    mappingBounds.Offset(-0.5f * fineStep, -0.5f * fineStep);
                     // Every pass publishes a full result; the UI sees it through ReportProgress
                     // and the last one becomes the completed result.
-                    e.Result = new MappingCalculationCompletedEventArgs(fArray, ef2, num19, num20, num21);
-                    this.bw_mapping.ReportProgress(num17, e.Result);
-                    num17++;
-                    num2 = this.Spatialresolution(num17);
-                    if (!(num2 > 0f))
+                    e.Result = new MappingCalculationCompletedEventArgs(values, mappingBounds, stride, firstX, firstY);
+                    this.bw_mapping.ReportProgress(pass, e.Result);
+                    pass++;
+                    step = this.Spatialresolution(pass);
+                    if (!(step > 0f))
                     {
                         break;
                     }
                 }
                 // The -1 values mark the end of all passes for progress listeners.
-                this.bw_mapping.ReportProgress(num17, new MappingProgressData(-1, -1, 1, 1));
+                this.bw_mapping.ReportProgress(pass, new MappingProgressData(-1, -1, 1, 1));
             }
             catch (Exception exception)
             {
@@ -305,98 +300,98 @@ namespace EASE.Address.Objects
         /// </summary>
         private void GetGridParameters(out PointF origin, out SizeF spacing)
         {
-            SortedList<float, int> list = new SortedList<float, int>();
-            SortedList<float, int> list2 = new SortedList<float, int>();
-            SortedList<float, int> list3 = new SortedList<float, int>();
-            SortedList<float, int> list4 = new SortedList<float, int>();
+            SortedList<float, int> xCounts = new SortedList<float, int>();
+            SortedList<float, int> yCounts = new SortedList<float, int>();
+            SortedList<float, int> xGaps = new SortedList<float, int>();
+            SortedList<float, int> yGaps = new SortedList<float, int>();
             for (int i = 0; i < this.room.Loudspeakers.Count; i++)
             {
                 if (!this.room.Loudspeakers[i].IsArranged)
                 {
                     continue;
                 }
-                if (!list.ContainsKey(this.room.Loudspeakers[i].X))
+                if (!xCounts.ContainsKey(this.room.Loudspeakers[i].X))
                 {
-                    list[this.room.Loudspeakers[i].X] = 1;
+                    xCounts[this.room.Loudspeakers[i].X] = 1;
                 }
                 else
                 {
-                    list[this.room.Loudspeakers[i].X]++;
+                    xCounts[this.room.Loudspeakers[i].X]++;
                 }
-                if (!list2.ContainsKey(this.room.Loudspeakers[i].Y))
+                if (!yCounts.ContainsKey(this.room.Loudspeakers[i].Y))
                 {
-                    list2[this.room.Loudspeakers[i].Y] = 1;
+                    yCounts[this.room.Loudspeakers[i].Y] = 1;
                 }
                 else
                 {
-                    list2[this.room.Loudspeakers[i].Y]++;
+                    yCounts[this.room.Loudspeakers[i].Y]++;
                 }
             }
             origin = PointF.Empty;
-            int num2 = 0;
-            float num3 = float.NaN;
-            foreach (KeyValuePair<float, int> pair in list)
+            int mostCommon = 0;
+            float previous = float.NaN;
+            foreach (KeyValuePair<float, int> pair in xCounts)
             {
-                if (num2 < pair.Value)
+                if (mostCommon < pair.Value)
                 {
-                    num2 = pair.Value;
+                    mostCommon = pair.Value;
                     origin.X = pair.Key;
                 }
-                if (!float.IsNaN(num3))
+                if (!float.IsNaN(previous))
                 {
                     // Gaps rounded to 5 decimals so float noise does not split equal gaps.
-                    float key = (float) Math.Round((double) (pair.Key - num3), 5);
-                    if (!list3.ContainsKey(key))
+                    float gap = (float) Math.Round(pair.Key - previous, 5);
+                    if (!xGaps.ContainsKey(gap))
                     {
-                        list3.Add(key, 1);
+                        xGaps.Add(gap, 1);
                     }
                     else
                     {
-                        list3[key]++;
+                        xGaps[gap]++;
                     }
                 }
-                num3 = pair.Key;
+                previous = pair.Key;
             }
-            num2 = 0;
-            num3 = float.NaN;
-            foreach (KeyValuePair<float, int> pair2 in list2)
+            mostCommon = 0;
+            previous = float.NaN;
+            foreach (KeyValuePair<float, int> pair in yCounts)
             {
-                if (num2 < pair2.Value)
+                if (mostCommon < pair.Value)
                 {
-                    num2 = pair2.Value;
-                    origin.Y = pair2.Key;
+                    mostCommon = pair.Value;
+                    origin.Y = pair.Key;
                 }
-                if (!float.IsNaN(num3))
+                if (!float.IsNaN(previous))
                 {
-                    float num4 = (float) Math.Round((double) (pair2.Key - num3), 5);
-                    if (!list4.ContainsKey(num4))
+                    float gap = (float) Math.Round(pair.Key - previous, 5);
+                    if (!yGaps.ContainsKey(gap))
                     {
-                        list4.Add(num4, 1);
+                        yGaps.Add(gap, 1);
                     }
                     else
                     {
-                        list4[num4]++;
+                        yGaps[gap]++;
                     }
                 }
-                num3 = pair2.Key;
+                previous = pair.Key;
             }
             spacing = SizeF.Empty;
             // With fewer than two distinct coordinates no gap exists, so 10 is used.
-            if (list3.Count == 0)
+            if (xGaps.Count == 0)
             {
                 spacing.Width = 10f;
             }
             else
             {
-                spacing.Width = list3.Keys[list3.Count - 1];
+                spacing.Width = xGaps.Keys[xGaps.Count - 1];
             }
-            if (list4.Count == 0)
+            if (yGaps.Count == 0)
             {
                 spacing.Height = 10f;
             }
             else
             {
-                spacing.Height = list4.Keys[list4.Count - 1];
+                spacing.Height = yGaps.Keys[yGaps.Count - 1];
             }
             // Halves the larger spacing until the two are within a factor of 2, e.g. 10 by 40
             // becomes 10 by 20.

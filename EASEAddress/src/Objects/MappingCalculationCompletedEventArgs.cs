@@ -99,98 +99,98 @@ namespace EASE.Address.Objects
             }
             if (averagedData == null || this.cachedNoiseLevels != noiseLevels)
             {
-                int length = Values.GetLength(0);
-                int num3 = Values.GetLength(1);
-                float[,] objectReference = new float[length, num3];
-                int index = 0;
-                int num5 = EASEAddress.FrequencyViewScale.NumberOfBands - 1;
-                float num6 = float.MaxValue;
-                float single4 = float.MinValue;
+                int sizeX = Values.GetLength(0);
+                int sizeY = Values.GetLength(1);
+                float[,] levels = new float[sizeX, sizeY];
+                int firstBand = 0;
+                int lastBand = EASEAddress.FrequencyViewScale.NumberOfBands - 1;
+                float minimum = float.MaxValue;
+                float maximum = float.MinValue;
                 // Chooses the band range: the single band, the band and its neighbours, four bands
                 // either side, or otherwise all bands.
                 switch (averaging)
                 {
                     case MappingAveraging.Unweighted:
-                        index = frequencyIndex;
-                        num5 = frequencyIndex;
+                        firstBand = frequencyIndex;
+                        lastBand = frequencyIndex;
                         break;
 
                     case MappingAveraging.OneThird:
-                        index = Math.Max(index, frequencyIndex - 1);
-                        num5 = Math.Min(frequencyIndex + 1, num5);
+                        firstBand = Math.Max(firstBand, frequencyIndex - 1);
+                        lastBand = Math.Min(frequencyIndex + 1, lastBand);
                         break;
 
                     case MappingAveraging.OneSixth:
-                        index = Math.Max(index, frequencyIndex - 4);
-                        num5 = Math.Min(frequencyIndex + 4, num5);
+                        firstBand = Math.Max(firstBand, frequencyIndex - 4);
+                        lastBand = Math.Min(frequencyIndex + 4, lastBand);
                         break;
 
                     default:
                         break;
                 }
-                double num7 = 0.0;
-                float num8 = 0f;
+                double noisePower = 0.0;
+                float noiseLevel = 0f;
                 if (noiseLevels != null)
                 {
-                    for (int k = index; k <= num5; k++)
+                    for (int k = firstBand; k <= lastBand; k++)
                     {
-                        num7 += Math.Pow(10.0, 0.1 * noiseLevels.Levels[k]);
+                        noisePower += Math.Pow(10.0, 0.1 * noiseLevels.Levels[k]);
                     }
                     // Noise bands summed as powers and turned back to dB, e.g. two 40 dB bands
                     // give about 43 dB.
-                    num8 = (float)(10.0 * Math.Log10(num7));
+                    noiseLevel = (float)(10.0 * Math.Log10(noisePower));
                 }
                 // Only points on this pass's grid are averaged; others stay 0 in the output array.
-                for (int i = this.FirstX; i < length; i += this.LevelInterval) 
+                for (int i = this.FirstX; i < sizeX; i += this.LevelInterval) 
                 {
                     int j = this.FirstY;
-                    while (j < num3)
+                    while (j < sizeY)
                     {
                         // Outside points keep negative infinity and stay out of the min and max.
                         if (float.IsNegativeInfinity(Values[i, j, 0]))
                         {
-                            objectReference[i, j] = float.NegativeInfinity;
+                            levels[i, j] = float.NegativeInfinity;
                         }
                         else
                         {
-                            double num10 = 0.0;
-                            if (index == num5)
+                            double power = 0.0;
+                            if (firstBand == lastBand)
                             {
-                                objectReference[i, j] = Values[i, j, index];
+                                levels[i, j] = Values[i, j, firstBand];
                                 if (AWeighted)
                                 {
-                                    objectReference[i, j] += EASEAddress.AWeighting[index];
+                                    levels[i, j] += EASEAddress.AWeighting[firstBand];
                                 }
                             }
                             else
                             {
-                                for (int num11 = index; num11 <= num5; num11++)
+                                for (int band = firstBand; band <= lastBand; band++)
                                 {
-                                    double d = AWeighted ? (Values[i, j, num11] + EASEAddress.AWeighting[num11]) : Values[i, j, num11];
+                                    double level = AWeighted ? (Values[i, j, band] + EASEAddress.AWeighting[band]) : Values[i, j, band];
                                     // Bands are added as powers; two equal 60 dB bands give about
                                     // 63 dB.
-                                    num10 += Math.Pow(10.0, 0.1 * d);
+                                    power += Math.Pow(10.0, 0.1 * level);
                                 }
-                                num10 = 10.0 * Math.Log10(num10);
-                                objectReference[i, j] = (float)num10;
+                                power = 10.0 * Math.Log10(power);
+                                levels[i, j] = (float)power;
                             }
                             // Subtracting the noise level in dB gives a signal-to-noise ratio;
                             // with no noise 0 is subtracted.
-                            objectReference[i, j] -= num8;
-                            if (objectReference[i, j] < num6)
+                            levels[i, j] -= noiseLevel;
+                            if (levels[i, j] < minimum)
                             {
-                                num6 = objectReference[i, j];
+                                minimum = levels[i, j];
                             }
-                            if (objectReference[i, j] > single4)
+                            if (levels[i, j] > maximum)
                             {
-                                single4 = objectReference[i, j];
+                                maximum = levels[i, j];
                             }
                         }
                         j += this.LevelInterval;
                     }
                 }
                 // With no point averaged, the min stays float.MaxValue and the max float.MinValue.
-                this.averagedData = new MappingAveragedData(objectReference, num6, single4);
+                this.averagedData = new MappingAveragedData(levels, minimum, maximum);
                 this.averagedData.FirstX = this.FirstX;
                 this.averagedData.FirstY = this.FirstY;
                 this.averagedData.Step = this.LevelInterval;

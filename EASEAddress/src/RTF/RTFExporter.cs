@@ -22,9 +22,9 @@ namespace EASE.Address.RTF
         private List<Bitmap> roomBitmaps;
         private bool cancelled;
         private Size overviewSize = Size.Empty;
-        private int imageResolution = 0x3e8;
+        private int imageResolution = 1000;
         private int imageQuality = 100;
-        private int labelColumnWidth = 0xb0b;
+        private int labelColumnWidth = 2827;
         private int fontSize = 10;
 
         public RTFExporter()
@@ -162,8 +162,8 @@ namespace EASE.Address.RTF
             // when that level rounds to 0.0 at one decimal place.
             if (room.VoltageShortfall > 1.0)
             {
-                double num5 = -20.0 * Math.Log10(room.VoltageShortfall);
-                if (Math.Round(num5, 1) != 0.0)
+                double shortfallLevel = -20.0 * Math.Log10(room.VoltageShortfall);
+                if (Math.Round(shortfallLevel, 1) != 0.0)
                 {
                     RTF.RcgParaFlags(doc, RTF.ParaLeft);
                     RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
@@ -179,7 +179,7 @@ namespace EASE.Address.RTF
                     RTF.RcgTextFont(doc, "Arial", this.fontSize, 0, 1);
                     RTF.RcgTextColor(doc, 0, 0);
                     // VoltageShortfallIndex is shown one-based.
-                    RTF.RcgInsertText(doc, string.Format(Strings.gj, room.VoltageShortfallIndex + 1, num5));
+                    RTF.RcgInsertText(doc, string.Format(Strings.gj, room.VoltageShortfallIndex + 1, shortfallLevel));
                     RTF.RcgEndCellText(doc);
                     RTF.RcgEndTableRow(doc);
                 }
@@ -202,7 +202,7 @@ namespace EASE.Address.RTF
             RTF.RcgEndTableRow(doc);
             // The value columns share the width that remains after the label column; at first it
             // is split into thirds, and it is reassigned later for the loudspeaker table.
-            int num = (RTF.PageTextWidth - this.labelColumnWidth) / 3;
+            int valueColumnWidth = (RTF.PageTextWidth - this.labelColumnWidth) / 3;
             if (room.CeilingGrid.Enabled)
             {
                 RTF.RcgParaFlags(doc, RTF.ParaLeft);
@@ -211,8 +211,8 @@ namespace EASE.Address.RTF
                 // that follow pass RTF.CellMerged with an empty label, so the label cells are treated as
                 // one group across dX, dY and the following rows.
                 RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMergeFirst);
-                RTF.RcgNextCellInfo(doc, num, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, (RTF.PageTextWidth - this.labelColumnWidth) - num, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, valueColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, (RTF.PageTextWidth - this.labelColumnWidth) - valueColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgTextFont(doc, "Arial", this.fontSize, RTF.TextBold, 1);
                 RTF.RcgTextColor(doc, 0, 0);
@@ -234,8 +234,8 @@ namespace EASE.Address.RTF
                 RTF.RcgEndTableRow(doc);
                 RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
                 RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMerged);
-                RTF.RcgNextCellInfo(doc, num, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, (RTF.PageTextWidth - this.labelColumnWidth) - num, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, valueColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, (RTF.PageTextWidth - this.labelColumnWidth) - valueColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgTextFont(doc, "Arial", this.fontSize, RTF.TextBold, 1);
                 RTF.RcgTextColor(doc, 0, 0);
@@ -257,8 +257,8 @@ namespace EASE.Address.RTF
                 RTF.RcgEndTableRow(doc);
                 RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
                 RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMerged);
-                RTF.RcgNextCellInfo(doc, num, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, (RTF.PageTextWidth - this.labelColumnWidth) - num, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, valueColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, (RTF.PageTextWidth - this.labelColumnWidth) - valueColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgTextFont(doc, "Arial", this.fontSize, RTF.TextBold, 1);
                 RTF.RcgTextColor(doc, 0, 0);
@@ -280,8 +280,8 @@ namespace EASE.Address.RTF
                 RTF.RcgEndTableRow(doc);
                 RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
                 RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMerged);
-                RTF.RcgNextCellInfo(doc, num, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, (RTF.PageTextWidth - this.labelColumnWidth) - num, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, valueColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, (RTF.PageTextWidth - this.labelColumnWidth) - valueColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgTextFont(doc, "Arial", this.fontSize, RTF.TextBold, 1);
                 RTF.RcgTextColor(doc, 0, 0);
@@ -303,8 +303,8 @@ namespace EASE.Address.RTF
                 RTF.RcgEndTableRow(doc);
                 RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
                 RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMerged);
-                RTF.RcgNextCellInfo(doc, num, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, (RTF.PageTextWidth - this.labelColumnWidth) - num, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, valueColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, (RTF.PageTextWidth - this.labelColumnWidth) - valueColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgTextFont(doc, "Arial", this.fontSize, RTF.TextBold, 1);
                 RTF.RcgTextColor(doc, 0, 0);
@@ -336,9 +336,9 @@ namespace EASE.Address.RTF
             RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 1, 0);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMergeFirst);
-            RTF.RcgNextCellInfo(doc, num, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
-            RTF.RcgNextCellInfo(doc, num, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
-            RTF.RcgNextCellInfo(doc, num, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
+            RTF.RcgNextCellInfo(doc, valueColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
+            RTF.RcgNextCellInfo(doc, valueColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
+            RTF.RcgNextCellInfo(doc, valueColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgBeginCellText(doc);
             RTF.RcgTextFont(doc, "Arial", this.fontSize, RTF.TextBold, 1);
             RTF.RcgTextColor(doc, 0, 0);
@@ -362,9 +362,9 @@ namespace EASE.Address.RTF
             {
                 RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
                 RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMerged);
-                RTF.RcgNextCellInfo(doc, num, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, num, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, num, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, valueColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, valueColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, valueColumnWidth, 0, 0, 0xffffff, 0, 0, 0, 0, 0);
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgTextFont(doc, "Arial", 10, 0, 1);
                 RTF.RcgTextColor(doc, 0, 0);
@@ -388,26 +388,23 @@ namespace EASE.Address.RTF
             RTF.RcgBeginCellText(doc);
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
-            // This value of num is not read again in this method; the loudspeaker table below uses
-            // fixed widths instead.
-            num = (RTF.PageTextWidth - this.labelColumnWidth) / 5;
             RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 1, 0);
             // These are fixed cell widths for the X, Y and last columns, and for the first data
             // column. The remaining width goes to the second column, which is RTF.PageTextWidth -
-            // labelColumnWidth - num4 - num2 - 2 * num3. If RTF.PageTextWidth is not wide enough, this can
-            // become zero or negative.
-            int num3 = (int)Math.Round(737.0999999999999);
-            int num2 = (int)Math.Round(453.60000000000002);
-            int num4 = (int)Math.Round((double)2268.0);
+            // labelColumnWidth - lastColumnWidth - numberColumnWidth - 2 * coordinateColumnWidth.
+            // If RTF.PageTextWidth is not wide enough, this can become zero or negative.
+            int coordinateColumnWidth = (int)Math.Round(1.3 * RTF.TwipsPerCentimeter);
+            int numberColumnWidth = (int)Math.Round(0.8 * RTF.TwipsPerCentimeter);
+            int lastColumnWidth = 4 * RTF.TwipsPerCentimeter;
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMergeFirst);
-            RTF.RcgNextCellInfo(doc, num2, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
+            RTF.RcgNextCellInfo(doc, numberColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             // Each data row repeats this same width expression so that its columns line up with
             // the header row.
-            RTF.RcgNextCellInfo(doc, ((RTF.PageTextWidth - this.labelColumnWidth) - num4) - num2 - (2 * num3), 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
-            RTF.RcgNextCellInfo(doc, num3, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
-            RTF.RcgNextCellInfo(doc, num3, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
-            RTF.RcgNextCellInfo(doc, num4, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
+            RTF.RcgNextCellInfo(doc, ((RTF.PageTextWidth - this.labelColumnWidth) - lastColumnWidth) - numberColumnWidth - (2 * coordinateColumnWidth), 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
+            RTF.RcgNextCellInfo(doc, coordinateColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
+            RTF.RcgNextCellInfo(doc, coordinateColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
+            RTF.RcgNextCellInfo(doc, lastColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
             RTF.RcgBeginCellText(doc);
             RTF.RcgTextFont(doc, "Arial", this.fontSize, RTF.TextBold, 1);
             RTF.RcgTextColor(doc, 0, 0);
@@ -448,14 +445,14 @@ namespace EASE.Address.RTF
                 Loudspeaker loudspeaker = room.Loudspeakers[j];
                 // Rows alternate between white and a light grey, starting with white for the first
                 // loudspeaker.
-                int num7 = (j % 2) == 0 ? 0xffffff : 0xf8f8f8;
+                int rowColor = (j % 2) == 0 ? 0xffffff : 0xf8f8f8;
                 RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
                 RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, RTF.CellMerged);
-                RTF.RcgNextCellInfo(doc, num2, 0, 0, num7, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, ((RTF.PageTextWidth - this.labelColumnWidth) - num4) - num2 - (2 * num3), 0, 0, num7, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, num3, 0, 0, num7, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, num3, 0, 0, num7, 0, 0, 0, 0, 0);
-                RTF.RcgNextCellInfo(doc, num4, 0, 0, num7, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, numberColumnWidth, 0, 0, rowColor, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, ((RTF.PageTextWidth - this.labelColumnWidth) - lastColumnWidth) - numberColumnWidth - (2 * coordinateColumnWidth), 0, 0, rowColor, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, coordinateColumnWidth, 0, 0, rowColor, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, coordinateColumnWidth, 0, 0, rowColor, 0, 0, 0, 0, 0);
+                RTF.RcgNextCellInfo(doc, lastColumnWidth, 0, 0, rowColor, 0, 0, 0, 0, 0);
                 RTF.RcgBeginCellText(doc);
                 RTF.RcgTextFont(doc, "Arial", 10, 0, 1);
                 RTF.RcgTextColor(doc, 0, 0);
@@ -648,7 +645,7 @@ namespace EASE.Address.RTF
             RTF.RcgInsertText(doc, Strings.et + Environment.NewLine + Environment.NewLine);
             // This resets the label column width to its initial value before the summary table,
             // which all the later tables reuse.
-            this.labelColumnWidth = 0xb0b;
+            this.labelColumnWidth = 2827;
             RTF.RcgParaFlags(doc, RTF.ParaLeft);
             RTF.RcgBeginTableRow(doc, 0, 0, 0, 0, 0);
             RTF.RcgNextCellInfo(doc, this.labelColumnWidth, 0, 0, 0xe0e0e0, 0, 0, 0, 0, 0);
@@ -786,34 +783,34 @@ namespace EASE.Address.RTF
             RTF.RcgResetTextProp(doc);
             RTF.RcgTextFont(doc, "Arial", this.fontSize, 0, 1);
             RTF.RcgTextColor(doc, 0, 0);
-            string str = "";
-            string str2 = ((LogSpectrumResolution)EASEAddress.FrequencyViewScale).GetFrequencyISOLabel(EASEAddress.FrequencyViewScale.GetBandIndex(EASEAddress.Settings.MappingFrequency), true);
+            string mappingText = "";
+            string bandLabel = ((LogSpectrumResolution)EASEAddress.FrequencyViewScale).GetFrequencyISOLabel(EASEAddress.FrequencyViewScale.GetBandIndex(EASEAddress.Settings.MappingFrequency), true);
             // An averaging value of 3 replaces the band label with a fixed text; values outside 0
             // to 3 leave the band part empty, and only the weighting text follows.
             switch (EASEAddress.Settings.MappingAveraging)
             {
                 case 0:
-                    str = str + string.Format("{0}", str2);
+                    mappingText = mappingText + string.Format("{0}", bandLabel);
                     break;
 
                 case 1:
-                    str = str + string.Format("{0} ({1})", str2, Strings.db);
+                    mappingText = mappingText + string.Format("{0} ({1})", bandLabel, Strings.db);
                     break;
 
                 case 2:
-                    str = str + string.Format("{0} ({1})", str2, Strings.fx);
+                    mappingText = mappingText + string.Format("{0} ({1})", bandLabel, Strings.fx);
                     break;
 
                 case 3:
-                    str = str + Strings.h;
+                    mappingText = mappingText + Strings.h;
                     break;
             }
-            str = str + (EASEAddress.Settings.MappingAWeighted ? (", " + Strings.e) : (", " + Strings.go));
+            mappingText = mappingText + (EASEAddress.Settings.MappingAWeighted ? (", " + Strings.e) : (", " + Strings.go));
             if (EASEAddress.Settings.MappingIsRelative)
             {
-                str = str + string.Format(", {0}: ±{1:F0}dB", Strings.ds, EASEAddress.Settings.MappingRelativeTarget);
+                mappingText = mappingText + string.Format(", {0}: ±{1:F0}dB", Strings.ds, EASEAddress.Settings.MappingRelativeTarget);
             }
-            RTF.RcgInsertText(doc, str);
+            RTF.RcgInsertText(doc, mappingText);
             RTF.RcgEndCellText(doc);
             RTF.RcgEndTableRow(doc);
             RTF.RcgParaFlags(doc, RTF.ParaLeft);
