@@ -83,7 +83,7 @@ namespace EASE.Address
 				if (_distribution != null)
 				{
 					var maximum = Single.MinValue;
-					// Scans only the bins from octaveFirst to octaveLast; the maximum found sets
+					// Scans only the bins from iLower to iUpper; the maximum found sets
 					// the top of the Y axis below.
 					for (var octave = _distribution.iLower; octave <= _distribution.iUpper; octave++)
 						maximum = Math.Max(maximum, _distribution.Histogram[octave]);
@@ -98,14 +98,14 @@ namespace EASE.Address
 						if (octave % 2 == 0) priority |= TickPriorities.Lvl2;
 						if (octave % 4 == 0) priority |= TickPriorities.Lvl3;
 						if (octave % 10 == 0) priority |= TickPriorities.Lvl4;
-						// Bin indices are multiplied by steping to give the axis value; with
-						// steping 2, bin 5 sits at 10.
+						// Bin indices are multiplied by dBin to give the axis value; with
+						// dBin 2, bin 5 sits at 10.
 						var currentTick = new ChartTick(octave * _distribution.dBin, string.Format("{0}", octave * _distribution.dBin), priority);
 						markers.Add(currentTick);
 					}
 					this.SetFrequencyAxisTicks(markers);
 					// The X range reaches half a step beyond the outer bins so the first and last
-					// bars are shown at full width; with steping 2 and bins 3 to 7 the range is 5
+					// bars are shown at full width; with dBin 2 and bins 3 to 7 the range is 5
 					// to 15.
 					this.FrequencyAxis.Low = _distribution.dBin * (_distribution.iLower - 0.5f);
 					this.FrequencyAxis.High = _distribution.dBin * (_distribution.iUpper + 0.5f);
@@ -206,7 +206,7 @@ namespace EASE.Address
 				for (var octave = _distribution.iLower; octave <= _distribution.iUpper; octave++)
 				{
 					// Matching against MarkedFrequencies uses exact float equality with octave *
-					// steping, so marked values must be produced by the same product.
+					// dBin, so marked values must be produced by the same product.
 					var aaa = octave * _distribution.dBin;
 					if (!_markedFrequencies.Contains(aaa)) continue;
 					var info = string.Format(@"{0:F1}", _distribution.Histogram[octave]);

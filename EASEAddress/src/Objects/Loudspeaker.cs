@@ -85,26 +85,26 @@ namespace EASE.Address.Objects
             return Type.BoxType.GetIRHeadroom(distance);
         }
 
-        public void SaveToSBProperties(ref SBProperties dest, string person)
+        public void SaveToSBProperties(ref SBProperties dest, string path)
         {
-            dest.SetValue(person + ".Type", Type.Name);
-            dest.SetGeometryValue(person + ".X", X);
-            dest.SetGeometryValue(person + ".Y", Y);
-            dest.SetGeometryValue(person + ".Gain", Gain);
-            dest.SetValue(person + ".TrafoKey", TrafoKey);
-            dest.SetValue(person + ".TapKey", TapKey);
-            dest.Set(person + ".Muted", Muted);
+            dest.SetValue(path + ".Type", Type.Name);
+            dest.SetGeometryValue(path + ".X", X);
+            dest.SetGeometryValue(path + ".Y", Y);
+            dest.SetGeometryValue(path + ".Gain", Gain);
+            dest.SetValue(path + ".TrafoKey", TrafoKey);
+            dest.SetValue(path + ".TapKey", TapKey);
+            dest.Set(path + ".Muted", Muted);
         }
 
         /// <summary>A saved loudspeaker of the room, at its ceiling; the room's type stands in for an unknown one.</summary>
-        public static Loudspeaker LoadFromSBProperties(SBProperties source, string person, Room room)
+        public static Loudspeaker LoadFromSBProperties(SBProperties source, string path, Room room)
         {
-            string type = source.GetValue(person + ".Type", "");
+            string type = source.GetValue(path + ".Type", "");
             var speaker = new Loudspeaker(EASEAddress.LoudspeakerTypes.All.Find(m => m.Name == type) ?? room.GLLMetaData,
-                source.GetGeometryValueDouble(person + ".X", 0), source.GetGeometryValueDouble(person + ".Y", 0), room.Height2);
-            speaker.Gain = source.GetGeometryValueDouble(person + ".Gain", 0);
-            speaker.SetTapAndTrafoKey(source.GetValue(person + ".TrafoKey", ""), source.GetValue(person + ".TapKey", ""));
-            speaker.Muted = source.Is(person + ".Muted", false);
+                source.GetGeometryValueDouble(path + ".X", 0), source.GetGeometryValueDouble(path + ".Y", 0), room.Height2);
+            speaker.Gain = source.GetGeometryValueDouble(path + ".Gain", 0);
+            speaker.SetTapAndTrafoKey(source.GetValue(path + ".TrafoKey", ""), source.GetValue(path + ".TapKey", ""));
+            speaker.Muted = source.Is(path + ".Muted", false);
             speaker.SetYCurveEQ(room.YCurveEQ);
             return speaker;
         }

@@ -149,24 +149,24 @@ namespace EASE.Address.Objects
 			set { _room = value; }
 		}
 
-		public void LoadFromSBProperties(SBProperties source, string person)
+		public void LoadFromSBProperties(SBProperties source, string path)
 		{
-			px = source.GetGeometryValueDouble(person + ".X", px);
-			py = source.GetGeometryValueDouble(person + ".Y", py);
-			fz = source.GetGeometryValueDouble(person + ".Z", fz);
+			px = source.GetGeometryValueDouble(path + ".X", px);
+			py = source.GetGeometryValueDouble(path + ".Y", py);
+			fz = source.GetGeometryValueDouble(path + ".Z", fz);
 			// Stored as 1 or 0. Loading writes the fields directly and raises no events.
-			_DrawRedLine = source.GetIntegerValue(person + ".SnapToLoudspeaker", 0) == 1;
+			_DrawRedLine = source.GetIntegerValue(path + ".SnapToLoudspeaker", 0) == 1;
 
 			_frequencyResponse = null;
 			_closestLoudspeaker = null;
 		}
 
-		public void SaveToSBProperties(ref SBProperties dest, string person)
+		public void SaveToSBProperties(ref SBProperties dest, string path)
 		{
-			dest.SetGeometryValue(person + ".X", px);
-			dest.SetGeometryValue(person + ".Y", py);
-			dest.SetGeometryValue(person + ".Z", fz);
-			dest.SetValue(person + ".SnapToLoudspeaker", _DrawRedLine ? 1 : 0);
+			dest.SetGeometryValue(path + ".X", px);
+			dest.SetGeometryValue(path + ".Y", py);
+			dest.SetGeometryValue(path + ".Z", fz);
+			dest.SetValue(path + ".SnapToLoudspeaker", _DrawRedLine ? 1 : 0);
 		}
 
 		public static Color[] COLORS = new Color[] { 

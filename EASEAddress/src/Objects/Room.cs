@@ -220,69 +220,69 @@ namespace EASE.Address.Objects
             ArrangeLoudspeakers();
         }
 
-        public void SaveToSBProperties(ref SBProperties dest, string person)
+        public void SaveToSBProperties(ref SBProperties dest, string path)
         {
-            dest.SetValue(person + ".Name", Name);
-            dest.SetGeometryValue(person + ".Height1", Height1);
-            dest.SetGeometryValue(person + ".Height2", Height2);
-            dest.SetValue(person + ".Polygon.Count", boundary.Length);
+            dest.SetValue(path + ".Name", Name);
+            dest.SetGeometryValue(path + ".Height1", Height1);
+            dest.SetGeometryValue(path + ".Height2", Height2);
+            dest.SetValue(path + ".Polygon.Count", boundary.Length);
             for (int i = 0; i < boundary.Length; i++)
             {
-                dest.SetGeometryValue(person + ".Polygon." + i + ".X", boundary[i].X);
-                dest.SetGeometryValue(person + ".Polygon." + i + ".Y", boundary[i].Y);
+                dest.SetGeometryValue(path + ".Polygon." + i + ".X", boundary[i].X);
+                dest.SetGeometryValue(path + ".Polygon." + i + ".Y", boundary[i].Y);
             }
-            CeilingGrid.Checkpoint(ref dest, person + ".CeilingGrid");
-            dest.SetGeometryValue(person + ".NetworkVoltage", (float)NetworkVoltage.Volts);
+            CeilingGrid.Checkpoint(ref dest, path + ".CeilingGrid");
+            dest.SetGeometryValue(path + ".NetworkVoltage", (float)NetworkVoltage.Volts);
             if (MappingResult != null)
-                MappingResult.Serialize(ref dest, person + ".Mapping");
-            SpeakerArrangement.SaveToSBProperties(ref dest, person + ".SpeakerArrangement");
-            dest.SetValue(person + ".LoudspeakerType", GLLMetaData == null ? "" : GLLMetaData.Name);
-            dest.SetValue(person + ".Loudspeakers", Loudspeakers.Count);
+                MappingResult.Serialize(ref dest, path + ".Mapping");
+            SpeakerArrangement.SaveToSBProperties(ref dest, path + ".SpeakerArrangement");
+            dest.SetValue(path + ".LoudspeakerType", GLLMetaData == null ? "" : GLLMetaData.Name);
+            dest.SetValue(path + ".Loudspeakers", Loudspeakers.Count);
             for (int i = 0; i < Loudspeakers.Count; i++)
-                Loudspeakers[i].SaveToSBProperties(ref dest, person + ".Loudspeaker" + i);
-            dest.SetValue(person + ".ReferenceCursors", ReferenceCursors.Count);
+                Loudspeakers[i].SaveToSBProperties(ref dest, path + ".Loudspeaker" + i);
+            dest.SetValue(path + ".ReferenceCursors", ReferenceCursors.Count);
             for (int i = 0; i < ReferenceCursors.Count; i++)
-                ReferenceCursors[i].SaveToSBProperties(ref dest, person + ".ReferenceCursor" + i);
+                ReferenceCursors[i].SaveToSBProperties(ref dest, path + ".ReferenceCursor" + i);
         }
 
-        public void LoadFromSBProperties(SBProperties source, string person)
+        public void LoadFromSBProperties(SBProperties source, string path)
         {
-            Name = source.GetValue(person + ".Name", Name);
-            Height1 = source.GetGeometryValueDouble(person + ".Height1", Height1);
-            Height2 = source.GetGeometryValueDouble(person + ".Height2", Height2);
-            int count = source.GetIntegerValue(person + ".Polygon.Count", 0);
+            Name = source.GetValue(path + ".Name", Name);
+            Height1 = source.GetGeometryValueDouble(path + ".Height1", Height1);
+            Height2 = source.GetGeometryValueDouble(path + ".Height2", Height2);
+            int count = source.GetIntegerValue(path + ".Polygon.Count", 0);
             if (count >= 3)
             {
                 boundary = new PointF[count];
                 for (int i = 0; i < count; i++)
-                    boundary[i] = new PointF(source.GetGeometryValueDouble(person + ".Polygon." + i + ".X", 0),
-                                             source.GetGeometryValueDouble(person + ".Polygon." + i + ".Y", 0));
+                    boundary[i] = new PointF(source.GetGeometryValueDouble(path + ".Polygon." + i + ".X", 0),
+                                             source.GetGeometryValueDouble(path + ".Polygon." + i + ".Y", 0));
             }
-            CeilingGrid.Restore(source, person + ".CeilingGrid");
-            float volts = source.GetGeometryValueDouble(person + ".NetworkVoltage", 0);
+            CeilingGrid.Restore(source, path + ".CeilingGrid");
+            float volts = source.GetGeometryValueDouble(path + ".NetworkVoltage", 0);
             NetworkVoltage = volts > 0 ? new NetworkVoltage(volts) : NetworkVoltage.Standard;
             MappingResult = null;
-            if (source.GetValue(person + ".Mapping.Values", "").Length > 0)
+            if (source.GetValue(path + ".Mapping.Values", "").Length > 0)
             {
                 MappingResult = new MappingCalculationCompletedEventArgs();
-                MappingResult.Deserialize(source, person + ".Mapping");
+                MappingResult.Deserialize(source, path + ".Mapping");
             }
             // The type is read first: the arrangement lays the loudspeakers out as it loads.
-            string type = source.GetValue(person + ".LoudspeakerType", "");
+            string type = source.GetValue(path + ".LoudspeakerType", "");
             GLLMetaData = EASEAddress.LoudspeakerTypes.All.Find(m => m.Name == type) ?? GLLMetaData;
-            SpeakerArrangement.LoadFromSBProperties(source, person + ".SpeakerArrangement");
-            int cursors = source.GetIntegerValue(person + ".ReferenceCursors", 0);
+            SpeakerArrangement.LoadFromSBProperties(source, path + ".SpeakerArrangement");
+            int cursors = source.GetIntegerValue(path + ".ReferenceCursors", 0);
             if (cursors > 0)
                 ReferenceCursors.Clear();
             for (int i = 0; i < cursors; i++)
-                AddReferenceCursor(PointF.Empty).LoadFromSBProperties(source, person + ".ReferenceCursor" + i);
+                AddReferenceCursor(PointF.Empty).LoadFromSBProperties(source, path + ".ReferenceCursor" + i);
             ArrangeLoudspeakers();
             // The loudspeakers as they were saved, edits included, replace the new layout.
-            int speakers = source.GetIntegerValue(person + ".Loudspeakers", -1);
+            int speakers = source.GetIntegerValue(path + ".Loudspeakers", -1);
             if (speakers >= 0)
                 Loudspeakers.Clear();
             for (int i = 0; i < speakers; i++)
-                Loudspeakers.Add(Loudspeaker.LoadFromSBProperties(source, person + ".Loudspeaker" + i, this));
+                Loudspeakers.Add(Loudspeaker.LoadFromSBProperties(source, path + ".Loudspeaker" + i, this));
         }
     }
 }

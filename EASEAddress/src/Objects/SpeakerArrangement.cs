@@ -439,36 +439,36 @@ namespace EASE.Address.Objects
 			return loudspeakers;
 		}
 
-		public void LoadFromSBProperties(SBProperties source, string person)
+		public void LoadFromSBProperties(SBProperties source, string path)
 		{
 			// These go through setters, so PropertyChanged fires. The remaining fields are written
 			// silently. Missing keys keep the current values.
-			this.GridType = (SpeakerLayoutType)source.GetIntegerValue(person + ".GridType", (int)this._LayoutType);
-			this.OverlapType = (OverlapType)source.GetIntegerValue(person + ".OverlapType", (int)this._OverlapType);
-			this.SpeakerDistance = source.GetGeometryValueDouble(person + ".SpeakerDistance", this._SpeakerDistance);
-			this._Angle = source.GetGeometryValueDouble(person + ".Angle", this._Angle);
+			this.GridType = (SpeakerLayoutType)source.GetIntegerValue(path + ".GridType", (int)this._LayoutType);
+			this.OverlapType = (OverlapType)source.GetIntegerValue(path + ".OverlapType", (int)this._OverlapType);
+			this.SpeakerDistance = source.GetGeometryValueDouble(path + ".SpeakerDistance", this._SpeakerDistance);
+			this._Angle = source.GetGeometryValueDouble(path + ".Angle", this._Angle);
 			// Raw offsets are loaded; clamping happens when they are read.
-			this.px = source.GetGeometryValueDouble(person + ".XOffset", this.px);
-			this.py = source.GetGeometryValueDouble(person + ".YOffset", this.py);
-			this._TrafoKey = source.GetValue(person + ".TrafoKey", this._TrafoKey);
-			this._TapKey = source.GetValue(person + ".TapKey", this._TapKey);
-			this._Gain = source.GetGeometryValueDouble(person + ".Gain", this._Gain);
-			this.Enabled = source.GetIntegerValue(person + ".Enabled", this.enabled?1:0) == 1;
+			this.px = source.GetGeometryValueDouble(path + ".XOffset", this.px);
+			this.py = source.GetGeometryValueDouble(path + ".YOffset", this.py);
+			this._TrafoKey = source.GetValue(path + ".TrafoKey", this._TrafoKey);
+			this._TapKey = source.GetValue(path + ".TapKey", this._TapKey);
+			this._Gain = source.GetGeometryValueDouble(path + ".Gain", this._Gain);
+			this.Enabled = source.GetIntegerValue(path + ".Enabled", this.enabled?1:0) == 1;
 		}
 
-		public void SaveToSBProperties(ref SBProperties dest, string person)
+		public void SaveToSBProperties(ref SBProperties dest, string path)
 		{
 			// Keys must match those read in LoadFromSBProperties.
-			dest.SetValue(person + ".OverlapType", (int)this._OverlapType);
-			dest.SetValue(person + ".GridType", (int)this._LayoutType);
-			dest.SetGeometryValue(person + ".SpeakerDistance", this._SpeakerDistance);
-			dest.SetGeometryValue(person + ".XOffset", this.px);
-			dest.SetGeometryValue(person + ".YOffset", this.py);
-			dest.SetGeometryValue(person + ".Angle", this._Angle);
-			dest.SetValue(person + ".TrafoKey", this._TrafoKey);
-			dest.SetValue(person + ".TapKey", this._TapKey);
-			dest.SetGeometryValue(person + ".Gain", this._Gain);
-			dest.SetValue(person + ".Enabled", this.enabled ? 1 : 0);
+			dest.SetValue(path + ".OverlapType", (int)this._OverlapType);
+			dest.SetValue(path + ".GridType", (int)this._LayoutType);
+			dest.SetGeometryValue(path + ".SpeakerDistance", this._SpeakerDistance);
+			dest.SetGeometryValue(path + ".XOffset", this.px);
+			dest.SetGeometryValue(path + ".YOffset", this.py);
+			dest.SetGeometryValue(path + ".Angle", this._Angle);
+			dest.SetValue(path + ".TrafoKey", this._TrafoKey);
+			dest.SetValue(path + ".TapKey", this._TapKey);
+			dest.SetGeometryValue(path + ".Gain", this._Gain);
+			dest.SetValue(path + ".Enabled", this.enabled ? 1 : 0);
 		}
 
 		private void Notify(string propName)
