@@ -289,17 +289,17 @@ namespace ALSAZO.Math
 
         for (int i = 0; i < count; ++i)
         {
-          daAngleParRad[i] = 0.017453292519943295 * (double) _parallelsCache[i] * _parallelsResolutionDeg;
+          daAngleParRad[i] = System.Math.PI / 180 * _parallelsCache[i] * _parallelsResolutionDeg;
 
           if (_symmetry == Symmetry.Horizontal)
           {
             // With Horizontal symmetry the meridians start at 90 degrees, so they cover 90 to 270
             // degrees. GetInterpolatedPoint takes the same offset away again.
-            daAngleMerRad[i] = 1.5707963267948966 + 0.017453292519943295 * (double) _meridiansCache[i] * _meridiansResolutionDeg;
+            daAngleMerRad[i] = System.Math.PI / 2 + System.Math.PI / 180 * _meridiansCache[i] * _meridiansResolutionDeg;
           }
           else
           {
-            daAngleMerRad[i] = 0.017453292519943295 * (double) _meridiansCache[i] * _meridiansResolutionDeg;
+            daAngleMerRad[i] = System.Math.PI / 180 * _meridiansCache[i] * _meridiansResolutionDeg;
           }
         }
       }
@@ -335,7 +335,7 @@ namespace ALSAZO.Math
         laPoints = new int[4];
         daWeights = new double[4];
 
-        if (_isFrontHalfOnly && dParRad > 1.5707963267948966)
+        if (_isFrontHalfOnly && dParRad > System.Math.PI / 2)
         {
           return -1;
         }
@@ -350,31 +350,31 @@ namespace ALSAZO.Math
 
         case Symmetry.Quarter:
           if (dMerRad >= 4.71238898038469)
-            dMerRad = (6.283185307179586 - dMerRad);
-          else if (dMerRad >= 3.141592653589793)
-            dMerRad -= 3.141592653589793;
-          else if (dMerRad >= 1.5707963267948966)
-            dMerRad = (3.141592653589793 - dMerRad);
+            dMerRad = (2 * System.Math.PI - dMerRad);
+          else if (dMerRad >= System.Math.PI)
+            dMerRad -= System.Math.PI;
+          else if (dMerRad >= System.Math.PI / 2)
+            dMerRad = (System.Math.PI - dMerRad);
           break;
 
         case Symmetry.Vertical:
-          if (dMerRad >= 3.141592653589793)
-            dMerRad = (6.283185307179586 - dMerRad);
+          if (dMerRad >= System.Math.PI)
+            dMerRad = (2 * System.Math.PI - dMerRad);
           break;
 
         case Symmetry.Horizontal:
           if (System.Math.Abs(dParRad) < 0.0001 ||
-            System.Math.Abs(dParRad - 6.283185307179586) < 0.0001)
+            System.Math.Abs(dParRad - 2 * System.Math.PI) < 0.0001)
           {
             dMerRad = 0.0;          
           }
           else
           {
-            dMerRad = dMerRad - 1.5707963267948966;
+            dMerRad = dMerRad - System.Math.PI / 2;
             if (dMerRad < 0.0)
               dMerRad = -dMerRad;
-            else if (dMerRad >= 3.141592653589793)
-              dMerRad = (6.283185307179586 - dMerRad);
+            else if (dMerRad >= System.Math.PI)
+              dMerRad = (2 * System.Math.PI - dMerRad);
           }
           break;
 
@@ -384,11 +384,11 @@ namespace ALSAZO.Math
 
         // The modulo wraps the column index round a full circle for None. Example at 10 degrees:
         // 355 degrees gives merPos 35.5, i 35, and i2 = 36 % 36 = 0.
-        merPos = (dMerRad/(0.017453292519943295 * _meridiansResolutionDeg))%GetMerPoints();
+        merPos = (dMerRad/(System.Math.PI / 180 * _meridiansResolutionDeg))%GetMerPoints();
         i = (int) System.Math.Floor(merPos);
         i2 = (int) System.Math.Ceiling(merPos) % GetMerPoints();
 
-        dd = (dParRad/(0.017453292519943295*_parallelsResolutionDeg));
+        dd = (dParRad/(System.Math.PI / 180 * _parallelsResolutionDeg));
         j = (int) System.Math.Floor(dd);
         // On an exact grid angle Floor and Ceiling are equal, so one point carries all the weight.
         j2 = (int) System.Math.Ceiling(dd);
@@ -570,7 +570,7 @@ namespace ALSAZO.Math
 
         cList.GetInterpolatedPoint(dMer, dPar, out la, out da);
         cList.GetInterpolatedPoint(2.9670597283903604, dPar, out la, out da);
-        cList.GetInterpolatedPoint(1.5707963267948966, dPar, out la, out da);
+        cList.GetInterpolatedPoint(System.Math.PI / 2, dPar, out la, out da);
         cList.GetInterpolatedPoint(3.3161255787892263, dPar, out la, out da);
         cList.GetInterpolatedPoint(6.1086523819801535, dPar, out la, out da);
       }
@@ -619,9 +619,9 @@ namespace ALSAZO.Math
 			{
 				dpPhi = System.Math.Atan(iVec[2] / iVec[0]);
 				if (iVec[0] < 0 && iVec[2] > 0)
-					dpPhi = dpPhi - 3.1415926535897931;
+					dpPhi = dpPhi - System.Math.PI;
 				if (iVec[0] < 0 && iVec[2] < 0)
-					dpPhi = dpPhi + 3.1415926535897931;
+					dpPhi = dpPhi + System.Math.PI;
 			}
 			else
 			{
@@ -630,7 +630,7 @@ namespace ALSAZO.Math
 					if (iVec[2] < 0)
 						dpPhi = 4.71238898038469;
 					if (iVec[2] > 0)
-						dpPhi = 1.5707963267948966;
+						dpPhi = System.Math.PI / 2;
 					if (iVec[2] == 0)
 						dpPhi = 0;
 				}
@@ -640,18 +640,18 @@ namespace ALSAZO.Math
 			if (iVec[2] == 0)
 			{
 				if (iVec[0] < 0)
-					dpPhi = 3.1415926535897931;
+					dpPhi = System.Math.PI;
 				if (iVec[0] > 0)
 					dpPhi = 0;
 			}
 
 			if (dpPhi < 0)
 			{   
-				dpPhi = dpPhi + 6.283185307179586;
+				dpPhi = dpPhi + 2 * System.Math.PI;
 			}
 
 			// Theta is pi minus the angle to +y, so the -y direction gives theta 0.
-			dpTheta = 3.1415926535897931 - Base.AcosSafe(iVec[1]);
+			dpTheta = System.Math.PI - Base.AcosSafe(iVec[1]);
 		}
 
 		/// <summary>
@@ -662,7 +662,7 @@ namespace ALSAZO.Math
 		/// </summary>
 		public static void GetIndexAndWeightFromThetaPhi(double dTheta, double dPhi, out int ipTheta0, out int ipTheta1, out double dpDeltaTheta, out int ipPhi0, out int ipPhi1, out double dpDeltaPhi)
 		{
-			double dNormDTheta = dTheta * 0.2 * 57.29577951308232 + 10E-06;
+			double dNormDTheta = dTheta * 0.2 * (180 / System.Math.PI) + 10E-06;
 			double dFakDTheta;
 
 			int nIndTheta0;
@@ -686,7 +686,7 @@ namespace ALSAZO.Math
 			}
 	
 			// Lateral;     
-			dNormDPhi = dPhi * 0.2 * 57.29577951308232 + 10E-06;
+			dNormDPhi = dPhi * 0.2 * (180 / System.Math.PI) + 10E-06;
 			nIndPhi0 = ((int) dNormDPhi) % 72;
 			dFakDPhi = dNormDPhi - (int) dNormDPhi;
 			nIndPhi1 = (nIndPhi0 + 1) % 72;
