@@ -15,7 +15,7 @@ namespace EASE.Address
 			var values = new System.Collections.Generic.List<float>();
 			if (result != null && result.Values != null)
 			{
-				MappingAveragedData averaged = result.GetWeightedAveraged(EASEAddress.SAFETYBAG);
+				MappingAveragedData averaged = result.GetWeightedAveraged(EASEAddress.BackgroundNoise);
 				for (int i = averaged.FirstX; i < averaged.SizeX; i += averaged.Step)
 					for (int j = averaged.FirstY; j < averaged.SizeY; j += averaged.Step)
 						values.Add(averaged.Levels[i, j]);

@@ -50,7 +50,7 @@ namespace EASE
         /// The background noise per band that signal-to-noise ratios are taken against; no noise
         /// is entered anywhere, so it is 0 dB in every band.
         /// </summary>
-        public static readonly S3.CustomTypes.NoiseLevels SAFETYBAG = new S3.CustomTypes.NoiseLevels();
+        public static readonly S3.CustomTypes.NoiseLevels BackgroundNoise = new S3.CustomTypes.NoiseLevels();
 
         /// <summary>The band averaging of the mapping, named as the settings hold it.</summary>
         public static string MappingAveragingName()

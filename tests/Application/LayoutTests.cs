@@ -190,7 +190,7 @@ namespace EASE.Address.Tests.Application
             Assert.Equal(nearest.Y, snapped.Y, 2);
             Assert.Equal(new PointF(1, 1), free.GetObjectLocation());
             Assert.True(done.WaitOne(10000));
-            Assert.Equal(room.GetLevelsAt(snapped.X, snapped.Y), snapped.R);
+            Assert.Equal(room.GetLevelsAt(snapped.X, snapped.Y), snapped.RatioValues);
 
             OnMessageLoop(() =>
             {
@@ -205,7 +205,7 @@ namespace EASE.Address.Tests.Application
                 late.Check();
                 PumpUntil(() => checks.Count > 0);
                 Assert.Equal(new Exception[] { null }, checks);
-                Assert.Equal(room.GetLevelsAt(2, 3), free.R);
+                Assert.Equal(room.GetLevelsAt(2, 3), free.RatioValues);
                 // A run that fails hands on its error once and is not repeated.
                 room.Loudspeakers.Add(new Loudspeaker(null, 2, 3, 3));
                 late.Check();

@@ -197,7 +197,7 @@ namespace S3.GUI
         {
             MappingCalculationCompletedEventArgs result = room.MappingResult;
             if (result == null || result.Values == null) return;
-            MappingAveragedData averaged = result.GetWeightedAveraged(EASE.EASEAddress.SAFETYBAG);
+            MappingAveragedData averaged = result.GetWeightedAveraged(EASE.EASEAddress.BackgroundNoise);
             float cell = result.MappingBounds.Width / averaged.Levels.GetLength(0);
             float size = cell * result.LevelInterval;
             GraphicsState state = g.Save();

@@ -106,7 +106,7 @@ namespace EASE.Address.Objects {
         // so the run is repeated and no completion event is raised.
         if (mRoom.ReferenceCursors.Count == t_results.Count) {
           for (int t_idx = 0 ; t_idx < mRoom.ReferenceCursors.Count ; ++ t_idx) {
-            mRoom.ReferenceCursors[t_idx].R = t_results[t_idx];
+            mRoom.ReferenceCursors[t_idx].RatioValues = t_results[t_idx];
           }
         } else {
           mBackgroundWorker.RunWorkerAsync ();
@@ -131,7 +131,7 @@ namespace EASE.Address.Objects {
           } else {
             ReferenceCursor rc = mRoom.ReferenceCursors[t_idx];
             if (Geometry2DHelper.Contains (rc.GetObjectLocation(), t_validPoints)) {
-              t_results.Add (mRoom.CalculateRatioValuesAt (rc.X, rc.Y, EASEAddress.SAFETYBAG));
+              t_results.Add (mRoom.CalculateRatioValuesAt (rc.X, rc.Y, EASEAddress.BackgroundNoise));
             } else {
               // A null entry keeps the result list aligned with the cursor indices for cursors
               // outside the valid area.

@@ -133,7 +133,7 @@ namespace EASE.Address.Objects
 		}
 
 		/// <summary>The signal-to-noise ratio in dB per band at the cursor; null outside the room.</summary>
-		public double[] R;
+		public double[] RatioValues;
 
 		private double[] _frequencyResponse = null;
 		public double[] FrequencyResponse
