@@ -74,7 +74,7 @@ namespace EASE.Address.Objects {
     /// matrix in place.
     /// </summary>
     [System.ComponentModel.Browsable (false)]
-    public Matrix RevestTransformationMatrix {
+    public Matrix InverseTransformationMatrix {
       get {
         if (null == mmInverter) {
           lock (this) {
@@ -92,7 +92,7 @@ namespace EASE.Address.Objects {
         // then returned unchanged.
         if ((0 < mXInterval) && (0 < mYInterval)) {
           PointF[] po = new PointF[1] {p};
-          RevestTransformationMatrix.TransformPoints (po);
+          InverseTransformationMatrix.TransformPoints (po);
           // Example: with an interval of 0.6 a grid coordinate of 1.0 becomes Round(1.67)=2, then
           // 1.2. Math.Round rounds halves to even.
           float px = (float) (System.Math.Round (po[0].X / mXInterval) * mXInterval);
