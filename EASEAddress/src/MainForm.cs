@@ -91,7 +91,7 @@ namespace EASE.Address
             ProjectProperties.Show(DockPanel, DockState.DockRight);
 
             Project.PropertyChanged += (s, e) => UpdateTitle();
-            coverageWorker.CoverageCalculated += (s, e) => StatusLabel.Text = string.Format("Coverage: {0:P0}", e.Inaudibility);
+            coverageWorker.CoverageCalculated += (s, e) => StatusLabel.Text = string.Format("Coverage: {0:P0}", e.CoveredShare);
             Project.PropertyChanged += (s, e) => { if (e.PropertyName == "ProjectLoaded" || e.PropertyName == "ProjectCleared") WatchRoom(); };
             EASEAddress.Instance.PropertyChanged += Settings_PropertyChanged;
             UpdateUnitItems();

@@ -282,7 +282,7 @@ namespace EASE.Address.Tests.Application
             var worker = new BackgroundWorkerCoverage();
             var done = new ManualResetEvent(false);
             float share = 0;
-            worker.CoverageCalculated += (s, e) => { share = e.Inaudibility; done.Set(); };
+            worker.CoverageCalculated += (s, e) => { share = e.CoveredShare; done.Set(); };
             worker.Calculate(new CoverageCalculationArgs(room.GetBoundaryPolygon(), room.Loudspeakers, room.Height2 - room.Height1));
             Assert.True(done.WaitOne(10000));
             // One circle of radius 1.8 m * tan 60 degrees in the middle of the 10 x 8 m floor.
@@ -295,7 +295,7 @@ namespace EASE.Address.Tests.Application
             {
                 var shares = new System.Collections.Generic.List<float>();
                 var late = new BackgroundWorkerCoverage();
-                late.CoverageCalculated += (s, e) => shares.Add(e.Inaudibility);
+                late.CoverageCalculated += (s, e) => shares.Add(e.CoveredShare);
                 late.Calculate(new CoverageCalculationArgs(room.GetBoundaryPolygon(), room.Loudspeakers, room.Height2 - room.Height1));
                 Thread.Sleep(1000);
                 late.Calculate(new CoverageCalculationArgs(room.GetBoundaryPolygon(), new System.Collections.Generic.List<Loudspeaker>(), room.Height2 - room.Height1));

@@ -1,16 +1,15 @@
 namespace EASE.Address.Objects
 {
     /// <summary>
-    /// Result of one coverage run; despite the field name, the value is the covered share of the
-    /// polygon.
+    /// Result of one coverage run: the covered share of the polygon.
     /// </summary>
     public class CoverageCalculatedEventArgs
     {
-        public float Inaudibility;
+        public float CoveredShare;
 
-        public CoverageCalculatedEventArgs(float inaudibility)
+        public CoverageCalculatedEventArgs(float coveredShare)
         {
-            this.Inaudibility = inaudibility;
+            this.CoveredShare = coveredShare;
         }
     }
 }
