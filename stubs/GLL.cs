@@ -127,8 +127,8 @@ namespace EASE.Base.GLL
 	}
 
 	/// <summary>
-	/// A line transformer: its rated voltage, key, label and the power of each
-	/// tap at the rated voltage.
+	/// A line transformer: its rated voltage, key, label and the power of each tap at the rated
+	/// voltage.
 	/// </summary>
 	public class GLLTransformer
 	{
